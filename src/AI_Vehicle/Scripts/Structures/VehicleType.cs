@@ -1,0 +1,10 @@
+using UnityEngine;
+
+namespace Alvario.MyPlanetEarth.Vehicles
+{
+    public enum VehicleType
+    {
+        Car,
+        Truck
+    }
+}

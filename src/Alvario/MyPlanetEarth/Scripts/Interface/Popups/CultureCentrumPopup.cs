@@ -1,0 +1,13 @@
+using Alvario.MyPlanetEarth.Configuration.Templates;
+using Alvario.MyPlanetEarth.Configuration.Templates.ConfigurationData;
+
+namespace Alvario.MyPlanetEarth.Interface.Popups
+{
+	public class CultureCentrumPopup : BuildingPopup
+	{
+	    public void HighlightGlobalUpgrade(GlobalUpgradesTemplate template)
+	    {
+            _pageTabGroup.SelectTab<GlobalUpgradesContentPage>(x => { x.HighlightUpgrade(template); });
+        }
+	}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace Alvario.MyPlanetEarth.Manager
+{
+    public class PopulationNeedsManager : MonoBehaviour
+    {
+    }
+}

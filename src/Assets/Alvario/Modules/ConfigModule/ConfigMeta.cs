@@ -1,0 +1,9 @@
+namespace Alvario.Modules.ConfigModule
+{
+    public class ConfigMeta
+    {
+        public string Version;
+        public string Hash;
+        public string LastModified;
+    }
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+using UnityEngine.EventSystems;
+using Alvario.MyPlanetEarth.Interactables;
+using Alvario.MyPlanetEarth.Interface.Popups;
+using Alvario.MyPlanetEarth.Manager;
+using Alvario.MyPlanetEarth.PlayerControl;
+using Alvario.MyPlanetEarth.Utility;
+
+namespace Alvario.MyPlanetEarth.Input
+{
+    public class BuildingObserverInputMode
+    {
+    }
+}

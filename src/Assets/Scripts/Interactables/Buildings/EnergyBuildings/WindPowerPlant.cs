@@ -1,0 +1,6 @@
+namespace Alvario.MyPlanetEarth.Interactables.Buildings.EnergyBuildings
+{
+    public class WindPowerPlant : AutomaticEnergyBuilding
+    {
+    }
+}

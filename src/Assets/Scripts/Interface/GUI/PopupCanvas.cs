@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace Alvario.MyPlanetEarth.Interface.GUI
+{
+    public class PopupCanvas : MonoBehaviour
+    {
+    }
+}

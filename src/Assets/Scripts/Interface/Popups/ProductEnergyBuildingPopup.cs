@@ -1,0 +1,12 @@
+using TMPro;
+using UnityEngine;
+using Alvario.MyPlanetEarth.Configuration.Templates;
+using Alvario.MyPlanetEarth.Manager;
+using Alvario.MyPlanetEarth.Savegame;
+
+namespace Alvario.MyPlanetEarth.Interface.Popups
+{
+    public class ProductEnergyBuildingPopup : BuildingPopup
+    {
+    }
+}

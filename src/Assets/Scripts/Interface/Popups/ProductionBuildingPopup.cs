@@ -1,0 +1,13 @@
+using UnityEngine;
+using UnityEngine.UI;
+using JaldaVex;
+using Alvario.MyPlanetEarth.Configuration.Templates;
+using Alvario.MyPlanetEarth.Manager;
+using Alvario.MyPlanetEarth.Savegame;
+
+namespace Alvario.MyPlanetEarth.Interface.Popups
+{
+    public class ProductionBuildingPopup : BuildingPopup
+    {
+    }
+}

@@ -1,0 +1,9 @@
+using Alvario.MyPlanetEarth.Interface.Popups.Helper;
+using Alvario.MyPlanetEarth.Interface.Popups.ResourceAndProduction;
+using Alvario.MyPlanetEarth.Manager;
+using UnityEngine;
+
+public class MissionDictionary : MonoBehaviour
+{
+
+}

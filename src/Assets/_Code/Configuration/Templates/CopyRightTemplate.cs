@@ -1,0 +1,9 @@
+using System;
+
+namespace Alvario.MyPlanetEarth.Configuration.Templates
+{
+    public class CopyRightTemplate : AbstractTemplate
+    {
+        public string Version;
+    }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+using Alvario.MyPlanetEarth.Savegame;
+
+
+namespace Alvario.MyPlanetEarth.Manager
+{
+    public class TrashManager : MonoBehaviour
+    {
+    }
+}

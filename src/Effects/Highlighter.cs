@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace Alvario.MyPlanetEarth.Effects
+{
+    public class Highlighter : MonoBehaviour
+    {
+    }
+}

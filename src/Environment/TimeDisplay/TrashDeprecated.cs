@@ -1,0 +1,6 @@
+namespace Alvario.MyPlanetEarth.Environment.Trash
+{
+    public class TrashDeprecated
+    {
+    }
+}

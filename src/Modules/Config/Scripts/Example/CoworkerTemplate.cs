@@ -1,0 +1,14 @@
+namespace Alvario.Modules.ConfigModule.Example
+{
+    public class CoworkerTemplate : ConfigItem
+    {
+        public enum Genders
+        {
+            Male, Female
+        }
+
+        public int Age;
+        public int Weight;
+        public Genders Gender;
+    }
+}

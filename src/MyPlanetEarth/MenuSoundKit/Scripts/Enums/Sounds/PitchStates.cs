@@ -1,0 +1,12 @@
+namespace Alvario.MyPlanetEarth.SoundEnums
+{
+    /// <summary>
+    /// states: none, cents, halfsteps
+    /// </summary>
+    public enum  PitchStates
+    {
+        None,
+        Cents,
+        HalfStep
+    }
+}

@@ -1,0 +1,46 @@
+using UnityEngine;
+
+namespace Alvario.MyPlanetEarth.SoundEnums
+{
+    public enum SoundNames
+    {
+	    AmbientCityBuilding,
+	    AmbientCityStreet,
+	    AmbientForest,
+	    AmbientWater,
+	    EventPowerShortage,
+	    EventStartProduction,
+	    GameBackground,
+	    MenuBackground,
+	    UIButtonClick,
+	    UICategoryClick,
+	    UIPlaceBuilding,
+	    AmbientSpace,
+	    TurnEarthGrab,
+        TurnEarthRelease,
+        ButtonEnterOptions,
+        SwitchTabOptions,
+        MainButtonEnterInGame,
+        SwitchTabInGame,
+        SceneTransition,
+        UpgradeBuilding,
+        PlaceBuilding,
+        SpendRessources,
+        GetRessourcesStore,
+        GetRessourcesButtonPress,
+        GetRessourcesWhoosh,
+        GetCurrency,
+        SpendCurrency,
+        ButtonClose,
+        EventProductionStop,
+        EventProductionStart,
+        ButtonReturn,
+        SelectedLevel,
+        NeedsDeclined,
+        BuildingOpen,
+        EventPopulationShortage,
+        ButtonBuildingUIEnter,
+        DialogPopUp,
+        EventPowerRestored,
+    }
+}

@@ -1,0 +1,9 @@
+namespace Alvario.Packages.MaterialAnimations
+{
+    public enum AnimationType
+    {
+        Loop,
+        Ping,
+        Once
+    }
+}

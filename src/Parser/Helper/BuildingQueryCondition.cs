@@ -1,0 +1,8 @@
+namespace Alvario.MyPlanetEarth.Parser
+{
+    public enum BuildingQueryCondition
+    {
+        None,
+        FieldsBuildable
+    }
+}

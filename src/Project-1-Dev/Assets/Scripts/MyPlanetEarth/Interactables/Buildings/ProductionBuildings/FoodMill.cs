@@ -1,0 +1,10 @@
+using UnityEngine;
+using Alvario.MyPlanetEarth.Configuration.Templates;
+
+namespace Alvario.MyPlanetEarth.Interactables.Buildings.ProductionBuildings
+{
+    public class FoodMill : ProductionBuilding
+    {
+        
+    }
+}

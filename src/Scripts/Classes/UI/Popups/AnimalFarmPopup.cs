@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Alvario.MyPlanetEarth.Interface.Popups
+{
+    public class AnimalFarmPopup : BuildingPopup
+    {
+        
+    }
+}

@@ -1,0 +1,16 @@
+using TMPro;
+
+using Alvario.Infrastructure;
+using Alvario.MyPlanetEarth.Configuration.Templates;
+using Alvario.MyPlanetEarth.Interface.Popups.Helper;
+using Alvario.MyPlanetEarth.Manager;
+
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Alvario.MyPlanetEarth.Interface.Popups
+{
+    public class AtomicDeponyPopup : BuildingPopup
+    {
+    }
+}

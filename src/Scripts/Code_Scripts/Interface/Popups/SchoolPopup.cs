@@ -1,0 +1,23 @@
+using TMPro;
+
+using Alvario.Infrastructure;
+using Alvario.MyPlanetEarth.Configuration.Templates;
+using Alvario.MyPlanetEarth.Interface.Popups.Helper;
+using Alvario.MyPlanetEarth.Manager;
+
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Alvario.MyPlanetEarth.Interface.Popups
+{
+    public class SchoolPopup : BuildingPopup
+    {
+        public void HighlightEducationProgram(EducationProgramTemplate template)
+        {
+            _pageTabGroup.SelectTab<EducationProgramContentPage>(x =>
+            {
+                x.HighlightUpgrade(template);
+            });
+        }
+    }
+}

@@ -1,0 +1,18 @@
+using TMPro;
+
+using JaldaVex;
+using Alvario.MyPlanetEarth.Configuration.Templates;
+using Alvario.MyPlanetEarth.Database.Tables;
+using Alvario.MyPlanetEarth.Enums;
+using Alvario.MyPlanetEarth.Interface.Popups.Helper;
+using Alvario.MyPlanetEarth.Manager;
+
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Alvario.MyPlanetEarth.Interface.Popups
+{
+    public class TrashBurnFactoryPopup : BuildingPopup
+    {
+    }
+}

@@ -1,0 +1,13 @@
+using Alvario.MyPlanetEarth.Interface.Popups;
+using Alvario.MyPlanetEarth.Manager;
+
+namespace Alvario.MyPlanetEarth.Interactables.Buildings.SocialBuildings
+{
+    public class TradingHall : SocialBuilding
+    {
+        public override PopupLoadOperation ShowUI()
+        {
+            return PopupManager.Instance.ShowPopup<MarketHallPopup>(this);
+        }
+    }
+}

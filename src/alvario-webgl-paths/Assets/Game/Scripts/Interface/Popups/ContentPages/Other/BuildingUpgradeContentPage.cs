@@ -1,0 +1,24 @@
+using Alvario.MyPlanetEarth.Configuration.Templates;
+using Alvario.MyPlanetEarth.Interactables;
+using Alvario.MyPlanetEarth.Interface.Popups.Helper.Upgrades;
+using UnityEngine;
+
+namespace Alvario.MyPlanetEarth.Interface.Popups
+{
+	public class BuildingUpgradeContentPage : PopupContentPage
+	{
+		[SerializeField]
+		private UpgradeView _upgradeView;
+
+		public override void Setup(params object[] arguments)
+		{
+			Building argument = BasePopup.GetArgument<Building>(arguments, 0);
+			_upgradeView.Setup(argument);
+		}
+
+		public void HighlightUpgrade(AbstractTemplate template)
+		{
+			_upgradeView.HighlightUpgrade(template);
+		}
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Alvario.MyPlanetEarth.Interface.Popups
+{
+	public abstract class PopupContentPage : MonoBehaviour
+	{
+		public abstract void Setup(params object[] arguments);
+	}
+}

@@ -1,0 +1,21 @@
+using Alvario.MyPlanetEarth.Interactables;
+using UnityEngine;
+
+namespace Alvario.MyPlanetEarth.Interface.Popups
+{
+	public class AnimalFarmContentPage : PopupContentPage
+	{
+		[SerializeField]
+		private ProductionIntensityDisplay _productIntensityDisplay;
+
+		[SerializeField]
+		private ProductView _productView;
+
+		public override void Setup(params object[] arguments)
+		{
+			IProductBuilding argument = BasePopup.GetArgument<IProductBuilding>(arguments, 0);
+			_productView.Setup(argument);
+			_productIntensityDisplay.Setup(argument as Building);
+		}
+	}
+}

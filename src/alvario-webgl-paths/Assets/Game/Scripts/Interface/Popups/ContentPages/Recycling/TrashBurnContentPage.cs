@@ -1,0 +1,30 @@
+using Alvario.MyPlanetEarth.Interactables;
+using Alvario.MyPlanetEarth.Interactables.Buildings.RecyclingBuildings;
+using UnityEngine;
+
+namespace Alvario.MyPlanetEarth.Interface.Popups
+{
+	public class TrashBurnContentPage : PopupContentPage
+	{
+		[SerializeField]
+		private TrashCapacityView _trashCapacityView;
+
+		[SerializeField]
+		private DisposedTrashView _disposedTrashView;
+
+		[SerializeField]
+		private TrashRecyclingVisualization _visualization;
+
+		[SerializeField]
+		private ProductView _productView;
+
+		public override void Setup(params object[] arguments)
+		{
+			Building argument = BasePopup.GetArgument<Building>(arguments, 0);
+			_trashCapacityView.Setup(argument as RecyclingBuilding);
+			_disposedTrashView.Setup();
+			_visualization.Setup(argument);
+			_productView.Setup(argument as TrashBurnFactory);
+		}
+	}
+}
