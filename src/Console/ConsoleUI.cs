@@ -50,16 +50,16 @@ namespace Alvario.MyPlanetEarth.Console
 
         private void Update()
         {
-            if (Input.GetKeyDown(KeyCode.F3))
+            if (UnityEngine.Input.GetKeyDown(KeyCode.F3))
                 Toggle();
 
-            if (Input.GetKeyDown(KeyCode.Return))
+            if (UnityEngine.Input.GetKeyDown(KeyCode.Return))
                 SubmitInput();
 
-            if (Input.GetKeyDown(KeyCode.UpArrow))
+            if (UnityEngine.Input.GetKeyDown(KeyCode.UpArrow))
                 SetPreviousInput();
 
-            if (Input.GetKeyDown(KeyCode.DownArrow))
+            if (UnityEngine.Input.GetKeyDown(KeyCode.DownArrow))
                 SetNextInput();
         }
 

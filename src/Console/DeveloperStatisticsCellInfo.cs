@@ -16,7 +16,7 @@ namespace Alvario.MyPlanetEarth.Console
 
         public void Update()
         {
-            if (Physics.Raycast(GameManager.Instance.Camera.ScreenPointToRay(Input.mousePosition), out RaycastHit hit, 1000, LayerMask.GetMask("Ground")))
+            if (Physics.Raycast(GameManager.Instance.Camera.ScreenPointToRay(UnityEngine.Input.mousePosition), out RaycastHit hit, 1000, LayerMask.GetMask("Ground")))
             {
                 var hitCell = BaseGrid.Instance.GetCell(hit.point, false);
                 if ((object)hitCell != (object)_targetedCell)

@@ -3,6 +3,7 @@ using System;
 using JaldaVex;
 using Alvario.MyPlanetEarth.Configuration;
 using Alvario.MyPlanetEarth.Configuration.Templates;
+using Alvario.MyPlanetEarth.Grids.Cells;
 using Alvario.MyPlanetEarth.Console;
 using Alvario.MyPlanetEarth.Generators;
 using Alvario.MyPlanetEarth.Interactables.Buildings;

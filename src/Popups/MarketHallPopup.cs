@@ -10,7 +10,8 @@ using TMPro;
 
 using JaldaVex;
 using Alvario.MyPlanetEarth.Manager;
-using Alvario.MyPlanetEarth.Interactables.House;
+using Alvario.MyPlanetEarth.Interactables;
+using static Alvario.MyPlanetEarth.Interactables.House;
 using Alvario.MyPlanetEarth.Utility;
 using Alvario.MyPlanetEarth.Interactables.Buildings;
 using Alvario.MyPlanetEarth.List;

@@ -7,7 +7,7 @@ using UnityEngine.UI;
 using TMPro;
 
 using Alvario.MyPlanetEarth.Interface.Popups.Helper.InfoArea;
-using Alvario.MyPlanetEarth.Interactables.Building;
+using Alvario.MyPlanetEarth.Interactables;
 using Alvario.MyPlanetEarth.Interactables.Buildings;
 using Alvario.MyPlanetEarth.Manager;
 using Alvario.MyPlanetEarth.Interactables.Buildings.EnergyBuildings;

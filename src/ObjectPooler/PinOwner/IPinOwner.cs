@@ -1,5 +1,5 @@
 using System;
-using Alvario.MyPlanetEarth.Interface.Pin;
+using static Alvario.MyPlanetEarth.Interface.Pin;
 
 namespace Alvario.MyPlanetEarth.Pins
 {

@@ -1,4 +1,4 @@
-using Alvario.MyPlanetEarth.Interactables.House;
+using static Alvario.MyPlanetEarth.Interactables.House;
 
 namespace Alvario.MyPlanetEarth.Savegame
 {

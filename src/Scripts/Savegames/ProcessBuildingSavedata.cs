@@ -1,7 +1,7 @@
 using UnityEngine;
 using Alvario.MyPlanetEarth.Interactables;
 using Alvario.MyPlanetEarth.Manager;
-using Alvario.MyPlanetEarth.Interactables.House;
+using static Alvario.MyPlanetEarth.Interactables.House;
 
 namespace Alvario.MyPlanetEarth.Savegame
 {

@@ -9,7 +9,7 @@ using Alvario.MyPlanetEarth.Configuration;
 using Alvario.MyPlanetEarth.Environment.World;
 using Alvario.MyPlanetEarth.Grids;
 using Alvario.MyPlanetEarth.Interactables;
-using Alvario.MyPlanetEarth.Interactables.House;
+using static Alvario.MyPlanetEarth.Interactables.House;
 using Alvario.MyPlanetEarth.Manager;
 using Alvario.MyPlanetEarth.Interface.Popups.Helper;
 using UnityEngine;

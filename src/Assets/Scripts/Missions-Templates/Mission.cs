@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Alvario.MyPlanetEarth.Configuration.Templates;
+using Alvario.MyPlanetEarth.Interface.Popups.Helper;
 using UnityEngine;
 using UnityEngine.Events;
 public class Mission 

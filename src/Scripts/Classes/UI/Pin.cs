@@ -34,7 +34,7 @@ namespace Alvario.MyPlanetEarth.Interface
             {
                 pinImage.sprite = sprite.Asset;
             };
-            if (GameOverManager.Instance.StateOfGame != BaseLevelGoal.GoalState.InProcess)
+            if (GameOverManager.Instance.StateOfGame != GameOverManager.GameState.OnGoing)
             {
                 DisablePinInteractivity();
             }

@@ -194,7 +194,7 @@ namespace Alvario.MyPlanetEarth.Manager
             }
 
             if (obj % StatisticsIntervalTime == 0 && obj != 0 &&
-                GameOverManager.Instance.StateOfGame == GameStateOfGame.Running)
+                GameOverManager.Instance.StateOfGame == GameOverManager.GameState.OnGoing)
             {
                 StartNewStatisticsInterval();
                 currentStatisticsInterval = statisticsIntervals.Last();

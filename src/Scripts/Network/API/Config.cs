@@ -58,6 +58,12 @@ namespace Alvario.MyPlanetEarth.Configuration
             public const int SequencesTemplate = 37;
         }
 
+        public enum ConfigType
+        {
+            BUILDING = ConfigID.RessourceBuildingsTemplate,
+            SOCIAL_BUILDING = ConfigID.SocialBuildingsTemplate
+        }
+
         private static Config instance;
 
         public const string GameConfigVersion = "1.22.0";
@@ -224,6 +230,19 @@ namespace Alvario.MyPlanetEarth.Configuration
         public List<T> GetConfigs<T>(int configID) where T : AbstractTemplate
         {
             return configModule.GetSheet<T>(configID).ConfigItems;
+        }
+
+        public List<T> GetConfigs<T>() where T : AbstractTemplate
+        {
+            foreach (var sheet in configs.Values)
+            {
+                if (sheet is ConfigSheet<T> typedSheet)
+                {
+                    return typedSheet.ConfigItems;
+                }
+            }
+
+            return null;
         }
 
         public bool HasConfig<T>(int configID) where T : AbstractTemplate

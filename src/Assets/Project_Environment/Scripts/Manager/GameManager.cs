@@ -4,7 +4,7 @@ using Alvario.MyPlanetEarth.Configuration;
 using Alvario.MyPlanetEarth.Configuration.Templates;
 using Alvario.MyPlanetEarth.Console;
 using Alvario.MyPlanetEarth.Grids;
-using Alvario.MyPlanetEarth.Interactables.House;
+using static Alvario.MyPlanetEarth.Interactables.House;
 using Alvario.MyPlanetEarth.Interface.Popups.Helper;
 using Alvario.MyPlanetEarth.Savegame;
 using Alvario.Modules.ConfigModule;

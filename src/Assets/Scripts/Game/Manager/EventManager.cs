@@ -5,7 +5,7 @@ using Alvario.MyPlanetEarth.Configuration.Templates;
 using Alvario.MyPlanetEarth.Grids;
 using Alvario.MyPlanetEarth.Interactables;
 using Alvario.MyPlanetEarth.Interactables.Buildings;
-using Alvario.MyPlanetEarth.Interactables.House;
+using static Alvario.MyPlanetEarth.Interactables.House;
 using Alvario.MyPlanetEarth.Interactables.Roads;
 using Alvario.MyPlanetEarth.IngameLevelEditor;
 using Alvario.MyPlanetEarth.Parser;

@@ -8,6 +8,7 @@ using UnityEngine;
 using UnityEngine.Events;
 
 using Alvario.MyPlanetEarth.Configuration.Templates;
+using Alvario.MyPlanetEarth.Configuration;
 using Alvario.MyPlanetEarth.SoundEnums;
 using Alvario.MyPlanetEarth.Savegame;
 using Alvario.MyPlanetEarth.Interactables;

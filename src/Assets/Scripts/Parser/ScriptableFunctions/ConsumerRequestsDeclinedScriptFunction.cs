@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Alvario.MyPlanetEarth.Interactables.House;
+using static Alvario.MyPlanetEarth.Interactables.House;
 using Alvario.MyPlanetEarth.Manager;
 
 namespace Alvario.MyPlanetEarth.Parser

@@ -64,7 +64,7 @@ namespace Alvario.MyPlanetEarth.Pins
 
             IconLoader.LoadItemIcon(PopulationNeed.itemTemplate, icon);
             
-            if (GameOverManager.Instance.StateOfGame != GameOverManager.GameState.InGame) DisablePinInteractivity();
+            if (GameOverManager.Instance.StateOfGame != GameOverManager.GameState.OnGoing) DisablePinInteractivity();
             
 
             fillImage.fillAmount = 0;

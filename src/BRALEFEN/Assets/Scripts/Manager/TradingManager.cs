@@ -139,7 +139,7 @@ namespace Alvario.MyPlanetEarth.Manager
 			OnExportTradeBought?.Invoke(exportTrade);
 		}
 
-		public void Save(Savegame savegame)
+		public void Save(Savegame.Savegame savegame)
 		{
 			if (savegame == null || IngameLevelEditorManager.Instance.InEditor)
 				return;

@@ -3,7 +3,7 @@ using System.Linq;
 using System.Reflection;
 using Alvario.Modules.ConfigModule;
 using Alvario.Modules.Core;
-using Alvario.MyPlanetEarth.Configuration.Config;
+using static Alvario.MyPlanetEarth.Configuration.Config;
 
 namespace Alvario.MyPlanetEarth.Console
 {

@@ -15,7 +15,6 @@ using Alvario.MyPlanetEarth.Interface.Popups;
 using Alvario.MyPlanetEarth.Interface.Popups.Helper;
 using Alvario.MyPlanetEarth.Interface.Popups.Social;
 using Alvario.MyPlanetEarth.Interface.Popups.Social.Helper;
-using Alvario.MyPlanetEarth.Mission;
 using Alvario.MyPlanetEarth.Pins;
 using Alvario.MyPlanetEarth.Tutorial;
 using Alvario.MyPlanetEarth.Tutorial.Listener;

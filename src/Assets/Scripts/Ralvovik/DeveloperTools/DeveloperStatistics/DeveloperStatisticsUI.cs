@@ -51,7 +51,7 @@ namespace Alvario.MyPlanetEarth.Console
 
         private void Update()
         {
-            if(Input.GetKeyDown(KeyCode.F10))
+            if(UnityEngine.Input.GetKeyDown(KeyCode.F10))
             {
                 Toggle();
             }

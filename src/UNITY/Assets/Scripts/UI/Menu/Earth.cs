@@ -219,7 +219,7 @@ namespace Alvario.MyPlanetEarth.Interface.Menu
 
         private Island GetSelectedIsland()
         {
-            var hits = Physics.RaycastAll(planetMenu.Cam.ScreenPointToRay(Input.mousePosition), 100);
+            var hits = Physics.RaycastAll(planetMenu.Cam.ScreenPointToRay(UnityEngine.Input.mousePosition), 100);
             foreach (var hit in hits)
             {
                 var obj = hit.collider.transform.parent.parent;
@@ -266,7 +266,7 @@ namespace Alvario.MyPlanetEarth.Interface.Menu
         
         private Vector3 GetDragDirection()
         {
-            return DRAG_FACTOR * new Vector3(Input.GetAxis("Mouse Y"), -Input.GetAxis("Mouse X"), 0);
+            return DRAG_FACTOR * new Vector3(UnityEngine.Input.GetAxis("Mouse Y"), -UnityEngine.Input.GetAxis("Mouse X"), 0);
         }
         #endregion
     }

@@ -5,6 +5,7 @@ using Alvario.MyPlanetEarth.Configuration;
 using Alvario.MyPlanetEarth.Configuration.Templates;
 using Alvario.MyPlanetEarth.Grids;
 using Alvario.MyPlanetEarth.IngameLevelEditor;
+using Alvario.MyPlanetEarth.Input;
 using Alvario.MyPlanetEarth.Interface;
 using Alvario.MyPlanetEarth.Interface.GUI;
 using Alvario.MyPlanetEarth.Savegame;

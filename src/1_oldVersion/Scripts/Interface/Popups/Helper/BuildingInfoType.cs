@@ -1,0 +1,8 @@
+namespace Alvario.MyPlanetEarth.Interface.Popups.Helper
+{
+    public enum BuildingInfoType
+    {
+        STANDARD,
+        REVERSED
+    }
+}

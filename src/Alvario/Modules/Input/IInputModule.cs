@@ -1,0 +1,8 @@
+using Alvario.Modules.Core;
+
+namespace Alvario.Modules.Input
+{
+    public interface IInputModule : IModule
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using Alvario.Modules.Core;
+
+namespace Alvario.Modules.Translation
+{
+    public interface ITranslationModule : IModule
+    {
+    }
+}

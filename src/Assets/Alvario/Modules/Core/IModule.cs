@@ -1,0 +1,11 @@
+namespace Alvario.Modules.Core
+{
+    public interface IModule
+    {
+        void OnRegister();
+
+        void OnGameInitialized();
+
+        void Dispose();
+    }
+}

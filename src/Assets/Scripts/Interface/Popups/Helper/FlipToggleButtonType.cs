@@ -1,0 +1,8 @@
+namespace Alvario.MyPlanetEarth.Interface.Popups
+{
+    public enum FlipToggleButtonType
+    {
+        LEFT,
+        RIGHT
+    }
+}

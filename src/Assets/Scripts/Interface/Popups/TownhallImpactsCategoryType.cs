@@ -1,0 +1,13 @@
+namespace Alvario.MyPlanetEarth.Interface.Popups
+{
+    public enum TownhallImpactsCategoryType
+    {
+        ENERGY,
+        RESOURCE,
+        PRODUCTION,
+        HOUSE,
+        RECYCLING,
+        SOCIAL,
+        ENVIRONMENT
+    }
+}

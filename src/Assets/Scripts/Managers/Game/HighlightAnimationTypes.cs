@@ -1,0 +1,10 @@
+namespace Alvario.MyPlanetEarth.Manager
+{
+    public enum HighlightAnimationTypes
+    {
+        Default,
+        Tap,
+        Button,
+        Square
+    }
+}

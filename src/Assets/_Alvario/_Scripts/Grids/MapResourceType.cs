@@ -1,0 +1,9 @@
+namespace Alvario.MyPlanetEarth.Grids
+{
+    public enum MapResourceType
+    {
+        NONE,
+        WOOD,
+        STONE
+    }
+}

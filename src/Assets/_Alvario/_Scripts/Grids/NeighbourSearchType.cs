@@ -1,0 +1,8 @@
+namespace Alvario.MyPlanetEarth.Grids
+{
+    public enum NeighbourSearchType
+    {
+        CARDINAL,
+        INTERCARDINAL
+    }
+}

@@ -1,0 +1,10 @@
+namespace Alvario.MyPlanetEarth.Grids
+{
+    public enum PlacementValidationResult
+    {
+        VALID,
+        OUT_OF_GRID,
+        WRONG_LAYER,
+        OCCUPIED
+    }
+}

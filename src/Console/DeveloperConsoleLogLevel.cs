@@ -1,0 +1,10 @@
+namespace Alvario.MyPlanetEarth.Console
+{
+    public enum DeveloperConsoleLogLevel
+    {
+        INFO,
+        USER_INPUT,
+        ERROR,
+        ACTION
+    }
+}

@@ -1,0 +1,8 @@
+namespace Alvario.MyPlanetEarth.Environment
+{
+    public enum RulePatternFlag
+    {
+        FREE,
+        OCCUPIED
+    }
+}

@@ -1,0 +1,6 @@
+namespace Alvario.MyPlanetEarth.Manager
+{
+    public class ScenarioMappingData
+    {
+    }
+}

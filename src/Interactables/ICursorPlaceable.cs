@@ -1,0 +1,7 @@
+namespace Alvario.MyPlanetEarth.Interactables
+{
+    public interface ICursorPlaceable
+    {
+        bool CheckCurrency();
+    }
+}

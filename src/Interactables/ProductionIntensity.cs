@@ -1,0 +1,9 @@
+namespace Alvario.MyPlanetEarth.Interactables
+{
+    public enum ProductionIntensity
+    {
+        NONE,
+        EXTENSIVE,
+        INTENSIVE
+    }
+}

@@ -1,0 +1,8 @@
+namespace Alvario.Modules.ConfigModule
+{
+    public enum LoadingConfigFailReasons
+    {
+        CannotReadFile,
+        FileNotFound
+    }
+}

@@ -1,0 +1,9 @@
+namespace Alvario.Modules.ConfigModule
+{
+    public enum WritingConfigFailReasons
+    {
+        ConfigIdInvalid,
+        CannotCreateDirectory,
+        CannotCreateAndWriteToFile
+    }
+}

@@ -1,0 +1,10 @@
+namespace Alvario.MyPlanetEarth.Interface.Popups.Helper
+{
+    public enum MissionCheckTypes
+    {
+        Greater,
+        Equal,
+        Lower,
+        Less = Lower
+    }
+}

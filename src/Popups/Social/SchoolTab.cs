@@ -1,0 +1,8 @@
+namespace Alvario.MyPlanetEarth.Interface.Popups.Social
+{
+    public enum SchoolTab
+    {
+        EDUCATION_PROGRAM,
+        UPGRADES
+    }
+}

@@ -1,0 +1,7 @@
+namespace Alvario.MyPlanetEarth.Interface.ToolTips
+{
+    public enum ToolTipRenderOrder
+    {
+        Back
+    }
+}

@@ -1,0 +1,8 @@
+namespace Alvario.Modules.ConfigModule
+{
+    public enum DownloadType
+    {
+        ConfigFile,
+        VersionMeta
+    }
+}

@@ -1,0 +1,11 @@
+namespace Alvario.Modules.ConfigModule
+{
+    public enum ServerFailReasons
+    {
+        NoConfigsAvailable,
+        ConnectionTimeOut,
+        WrongApiToken,
+        InvalidVersionNumber,
+        Various
+    }
+}

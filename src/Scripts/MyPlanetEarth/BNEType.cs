@@ -1,0 +1,9 @@
+namespace Alvario.MyPlanetEarth
+{
+    public enum BNEType
+    {
+        ECOLOGY,
+        SOCIAL,
+        ECONOMY
+    }
+}

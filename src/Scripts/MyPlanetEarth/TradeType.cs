@@ -1,0 +1,8 @@
+namespace Alvario.MyPlanetEarth
+{
+    public enum TradeType
+    {
+        IMPORT,
+        EXPORT
+    }
+}

@@ -1,0 +1,7 @@
+namespace Alvario.MyPlanetEarth.Configuration
+{
+    public static class ConfigFileType
+    {
+        public const int CopyRight = Config.ConfigID.CopyRightTemplate;
+    }
+}

@@ -1,0 +1,9 @@
+namespace Alvario.MyPlanetEarth.Interface.Popups
+{
+    public enum ImportPopupType
+    {
+        PUBLISH,
+        EXPORT,
+        IMPORT
+    }
+}

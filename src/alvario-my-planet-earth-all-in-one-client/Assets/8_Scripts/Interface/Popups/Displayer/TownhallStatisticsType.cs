@@ -1,0 +1,13 @@
+namespace Alvario.MyPlanetEarth.Interface.Popups
+{
+    public enum TownhallStatisticsType
+    {
+        POPULATION,
+        ENERGY,
+        SPACE,
+        FOREST,
+        TRAFFIC,
+        TRASH,
+        CONSUMER_REQUESTS
+    }
+}

@@ -1,0 +1,9 @@
+namespace Alvario.MyPlanetEarth.Interface.Popups
+{
+    public enum BuyPopupType
+    {
+        BUILDING,
+        FIELD,
+        FOREST_PATCH
+    }
+}

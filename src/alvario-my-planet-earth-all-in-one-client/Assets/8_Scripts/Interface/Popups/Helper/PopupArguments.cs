@@ -1,0 +1,9 @@
+namespace Alvario.MyPlanetEarth.Interface.Popups
+{
+    public enum PopupArguments
+    {
+        TYPE = 0,
+        PARAMETER = 1,
+        BUILDING = 0
+    }
+}

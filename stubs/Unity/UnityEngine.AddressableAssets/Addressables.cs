@@ -1,0 +1,63 @@
+// Stand-in for UnityEngine.AddressableAssets.Addressables: assets are stand-ins built from the key (see PrefabStandIn), scenes come from SceneManager; all finish on a later frame.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine.ResourceManagement.AsyncOperations;
+using UnityEngine.ResourceManagement.ResourceLocations;
+using UnityEngine.ResourceManagement.ResourceProviders;
+using UnityEngine.SceneManagement;
+
+namespace UnityEngine.AddressableAssets.ResourceLocators
+{
+    public interface IResourceLocator
+    {
+    }
+}
+
+namespace UnityEngine.AddressableAssets
+{
+    public static class Addressables
+    {
+        private static AsyncOperationHandle<T> Later<T>(Func<T> load)
+        {
+            var operation = new Operation<T>();
+            operation.FinishNextFrame(load);
+            return new AsyncOperationHandle<T>(operation);
+        }
+
+        public static AsyncOperationHandle<ResourceLocators.IResourceLocator> InitializeAsync() => Later<ResourceLocators.IResourceLocator>(() => null);
+
+        public static AsyncOperationHandle<TObject> LoadAssetAsync<TObject>(object key) => Later(() => (TObject)(object)PrefabStandIn.Load(key.ToString(), typeof(TObject)));
+
+        // No catalog exists, so a label names no locations.
+        public static AsyncOperationHandle<IList<IResourceLocation>> LoadResourceLocationsAsync(object key) => Later<IList<IResourceLocation>>(() => new List<IResourceLocation>());
+
+        public static AsyncOperationHandle<IList<TObject>> LoadAssetsAsync<TObject>(IList<IResourceLocation> locations, Action<TObject> callback = null)
+        {
+            return Later<IList<TObject>>(() =>
+            {
+                var assets = locations.Select(location => (TObject)(object)PrefabStandIn.Load(location.PrimaryKey, typeof(TObject))).ToList();
+                assets.ForEach(asset => callback?.Invoke(asset));
+                return assets;
+            });
+        }
+
+        public static AsyncOperationHandle<IList<TObject>> LoadAssetsAsync<TObject>(object key, Action<TObject> callback) => Later<IList<TObject>>(() => new List<TObject>());
+
+        public static AsyncOperationHandle<SceneInstance> LoadSceneAsync(object key, LoadSceneMode loadMode, bool activateOnLoad, int priority)
+        {
+            var operation = new Operation<SceneInstance>();
+            AsyncOperation loading = SceneManager.LoadSceneAsync(key.ToString(), loadMode);
+            loading.completed += _ => operation.Finish(() => new SceneInstance { Scene = SceneManager.GetActiveScene() });
+            return new AsyncOperationHandle<SceneInstance>(operation);
+        }
+
+        public static void Release<TObject>(TObject obj)
+        {
+        }
+
+        public static void ClearResourceLocators()
+        {
+        }
+    }
+}

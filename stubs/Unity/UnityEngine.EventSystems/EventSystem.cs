@@ -1,0 +1,169 @@
+// Stand-in for UnityEngine.EventSystems.EventSystem: selection, and the player's pointer (hover and click) delivered to handlers; no raycasting.
+using System.Collections.Generic;
+
+namespace UnityEngine.EventSystems
+{
+    public class EventSystem : UIBehaviour
+    {
+        private static EventSystem s_Current;
+        private static GameObject s_PointerOver;
+
+        private GameObject m_CurrentSelected;
+
+        public static EventSystem current
+        {
+            get
+            {
+                if (s_Current == null)
+                {
+                    var go = new GameObject("EventSystem");
+                    DontDestroyOnLoad(go);
+                    s_Current = go.AddComponent<EventSystem>();
+                }
+                return s_Current;
+            }
+        }
+
+        public GameObject currentSelectedGameObject => m_CurrentSelected;
+
+        protected override void OnEnable()
+        {
+            base.OnEnable();
+            if (s_Current == null)
+            {
+                s_Current = this;
+            }
+        }
+
+        protected override void OnDisable()
+        {
+            if (s_Current == this)
+            {
+                s_Current = null;
+            }
+            base.OnDisable();
+        }
+
+        public void SetSelectedGameObject(GameObject selected)
+        {
+            m_CurrentSelected = selected;
+        }
+
+        public bool IsPointerOverGameObject()
+        {
+            return s_PointerOver != null && s_PointerOver.activeInHierarchy;
+        }
+
+        public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)
+        {
+            raycastResults.Clear();
+            if (IsPointerOverGameObject())
+            {
+                raycastResults.Add(new RaycastResult { gameObject = s_PointerOver });
+            }
+        }
+
+        // Player hook: the pointer moves onto this user-interface object (null: off the user interface), sending exit/enter as Unity does.
+        public static void Hover(GameObject target)
+        {
+            GameObject old = s_PointerOver != null ? s_PointerOver : null;
+            if (old == target)
+            {
+                return;
+            }
+            Transform root = CommonRoot(old, target);
+            var data = new PointerEventData(current);
+            for (Transform t = old != null ? old.transform : null; t != null && t != root; t = t.parent)
+            {
+                Execute<IPointerExitHandler>(t.gameObject, h => h.OnPointerExit(data));
+            }
+            s_PointerOver = target;
+            for (Transform t = target != null ? target.transform : null; t != null && t != root; t = t.parent)
+            {
+                Execute<IPointerEnterHandler>(t.gameObject, h => h.OnPointerEnter(data));
+            }
+        }
+
+        // Player hook: a left click on this user-interface object, as Unity delivers it: enter, down, up and click to the
+        // nearest object up the hierarchy that handles them (Button and Toggle handle clicks). False (and no hover) if none does.
+        public static bool Click(GameObject target)
+        {
+            if (target == null || !target.activeInHierarchy)
+            {
+                return false;
+            }
+            GameObject downHandler = Handler<IPointerDownHandler>(target);
+            GameObject clickHandler = Handler<IPointerClickHandler>(target);
+            if (downHandler == null && clickHandler == null)
+            {
+                return false;
+            }
+            Hover(target);
+            // The click lands on the object's centre: its position, in screen units on an overlay canvas.
+            var data = new PointerEventData(current) { position = target.transform.position };
+            GameObject press = downHandler != null ? downHandler : clickHandler;
+            if (downHandler != null)
+            {
+                Execute<IPointerDownHandler>(downHandler, h => h.OnPointerDown(data));
+            }
+            Execute<IPointerUpHandler>(press, h => h.OnPointerUp(data));
+            if (clickHandler == press)
+            {
+                Execute<IPointerClickHandler>(clickHandler, h => h.OnPointerClick(data));
+            }
+            return true;
+        }
+
+        private static Transform CommonRoot(GameObject a, GameObject b)
+        {
+            if (a == null || b == null)
+            {
+                return null;
+            }
+            for (Transform t = a.transform; t != null; t = t.parent)
+            {
+                for (Transform u = b.transform; u != null; u = u.parent)
+                {
+                    if (t == u)
+                    {
+                        return t;
+                    }
+                }
+            }
+            return null;
+        }
+
+        private static List<T> Handlers<T>(GameObject go) where T : class, IEventSystemHandler
+        {
+            var list = new List<T>();
+            foreach (Component c in go.GetComponents<Component>())
+            {
+                if (c is T handler && (!(c is Behaviour b) || b.isActiveAndEnabled))
+                {
+                    list.Add(handler);
+                }
+            }
+            return list;
+        }
+
+        private static void Execute<T>(GameObject go, System.Action<T> call) where T : class, IEventSystemHandler
+        {
+            foreach (T handler in Handlers<T>(go))
+            {
+                call(handler);
+            }
+        }
+
+        private static GameObject Handler<T>(GameObject go) where T : class, IEventSystemHandler
+        {
+            for (Transform t = go.transform; t != null; t = t.parent)
+            {
+                if (Handlers<T>(t.gameObject).Count > 0)
+                {
+                    return t.gameObject;
+                }
+            }
+            return null;
+        }
+    }
+}

@@ -1,0 +1,7 @@
+// Stand-in for UnityEngine.UI.MaskableGraphic: a Graphic that a mask may clip (clipping is not drawn).
+namespace UnityEngine.UI
+{
+    public abstract class MaskableGraphic : Graphic
+    {
+    }
+}

@@ -1,0 +1,57 @@
+// Stand-in for UnityEngine.Animation, Animator and RuntimeAnimatorController: which clip or state was asked to play, no animating.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class Animation : Behaviour
+    {
+        private readonly Queue<string> queued = new Queue<string>();
+
+        public string playing { get; private set; }
+
+        public bool Play(string animation)
+        {
+            playing = animation;
+            queued.Clear();
+            return true;
+        }
+
+        public void PlayQueued(string animation)
+        {
+            if (playing == null)
+            {
+                playing = animation;
+            }
+            else
+            {
+                queued.Enqueue(animation);
+            }
+        }
+    }
+
+    public class Animator : Behaviour
+    {
+        private string state;
+
+        public void Play(string stateName) => state = stateName;
+
+        // No clips exist, so a state lasts no time.
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo(state);
+    }
+
+    public struct AnimatorStateInfo
+    {
+        private readonly string state;
+
+        public AnimatorStateInfo(string state)
+        {
+            this.state = state;
+        }
+
+        public float length => 0f;
+    }
+
+    public class RuntimeAnimatorController : Object
+    {
+    }
+}

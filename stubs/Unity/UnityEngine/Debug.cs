@@ -1,0 +1,24 @@
+// Stand-in for UnityEngine.Debug: log lines to standard output (errors to standard error); a development build.
+using System;
+
+namespace UnityEngine
+{
+    public static class Debug
+    {
+        public static bool isDebugBuild => true;
+
+        public static void Log(object message) => Console.Out.WriteLine(message);
+
+        public static void Log(object message, Object context) => Console.Out.WriteLine(message);
+
+        public static void LogWarning(object message) => Console.Out.WriteLine("Warning: " + message);
+
+        public static void LogWarning(object message, Object context) => Console.Out.WriteLine("Warning: " + message);
+
+        public static void LogError(object message) => Console.Error.WriteLine("Error: " + message);
+
+        public static void LogError(object message, Object context) => Console.Error.WriteLine("Error: " + message);
+
+        public static void LogException(Exception exception) => Console.Error.WriteLine("Exception: " + exception);
+    }
+}

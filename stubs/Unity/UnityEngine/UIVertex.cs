@@ -1,0 +1,15 @@
+// Stand-in for UnityEngine.UIVertex: one vertex of a UI mesh.
+namespace UnityEngine
+{
+    public struct UIVertex
+    {
+        public Vector3 position;
+        public Color32 color;
+        public Vector4 uv0;
+
+        public static UIVertex simpleVert = new UIVertex
+        {
+            color = new Color32(255, 255, 255, 255)
+        };
+    }
+}
