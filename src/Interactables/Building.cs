@@ -5,7 +5,6 @@ using System.Diagnostics.CodeAnalysis;
 using JaldaVex;
 using Alvario.MyPlanetEarth.Configuration;
 using Alvario.MyPlanetEarth.Configuration.Templates;
-using Alvario.MyPlanetEarth.Generators;
 using Alvario.MyPlanetEarth.Grids;
 using Alvario.MyPlanetEarth.Grids.Cells;
 using Alvario.MyPlanetEarth.Interactables.Buildings;

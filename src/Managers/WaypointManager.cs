@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Unity.Mathematics;
+using Alvario.Extensions;
 using Alvario.MyPlanetEarth.Interactables.Buildings;
 using Alvario.MyPlanetEarth.Vehicles;
 using static Alvario.MyPlanetEarth.Interactables.Buildings.Road;

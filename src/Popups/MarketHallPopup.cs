@@ -14,7 +14,6 @@ using Alvario.MyPlanetEarth.Interactables;
 using static Alvario.MyPlanetEarth.Interactables.House;
 using Alvario.MyPlanetEarth.Utility;
 using Alvario.MyPlanetEarth.Interactables.Buildings;
-using Alvario.MyPlanetEarth.List;
 using Alvario.MyPlanetEarth.Configuration.Templates;
 using Alvario.MyPlanetEarth.Interface.Popups.Helper;
 

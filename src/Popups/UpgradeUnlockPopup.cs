@@ -1,4 +1,3 @@
-using Alvario.MyPlanetEarth.Audio;
 using Alvario.MyPlanetEarth.Interface.Popups.Helper;
 using Alvario.MyPlanetEarth.Interface.Popups.Helper.Upgrades;
 using Alvario.MyPlanetEarth.IngameLevelEditor;

@@ -32,6 +32,7 @@ namespace MyPlanetEarth.Stubs.ConfigServer
         private readonly string translationDataPath;
         private readonly TcpListener listener;
         private readonly CancellationTokenSource stop = new CancellationTokenSource();
+        private readonly object writing = new object();
 
         private ConfigServer(string configsDir, string translationDataPath)
         {
@@ -282,7 +283,8 @@ namespace MyPlanetEarth.Stubs.ConfigServer
             if (host != ConfigHost || target.Split('?')[0].TrimEnd('/') != "/api/project/config/import/json")
                 return (404, Error("Not found", 1));
             if (!form.TryGetValue("configName", out var name) || !form.TryGetValue("data", out var data)
-                || name.Length == 0 || !name.All(c => char.IsLetterOrDigit(c) || c == '_') || name == Path.GetFileNameWithoutExtension(VersionsFile))
+                || name.Length == 0 || !name.All(c => char.IsLetterOrDigit(c) || c == '_')
+                || string.Equals(name, Path.GetFileNameWithoutExtension(VersionsFile), StringComparison.OrdinalIgnoreCase))
                 return (400, Error("Missing or invalid configName or data", 1));
             form.TryGetValue("versionNumber", out var version);
             if (!Versions().Any(v => (string)v["version"] == version))
@@ -298,7 +300,7 @@ namespace MyPlanetEarth.Stubs.ConfigServer
 
             var file = SheetFiles().FirstOrDefault(f => string.Equals(Path.GetFileNameWithoutExtension(f), name, StringComparison.OrdinalIgnoreCase))
                        ?? Path.Combine(configsDir, name + ".json");
-            lock (stop)
+            lock (writing)
                 File.WriteAllText(file, data);
             return (200, new JsonObject { ["configName"] = Path.GetFileNameWithoutExtension(file), ["versionNumber"] = version }.ToJsonString(JsonOptions));
         }
@@ -343,13 +345,16 @@ namespace MyPlanetEarth.Stubs.ConfigServer
         private string Structured(string version)
         {
             var configs = new JsonArray();
-            foreach (var file in SheetFiles())
+            lock (writing)
             {
-                configs.Add(new JsonObject
+                foreach (var file in SheetFiles())
                 {
-                    ["Name"] = Path.GetFileNameWithoutExtension(file),
-                    ["Content"] = File.ReadAllText(file)
-                });
+                    configs.Add(new JsonObject
+                    {
+                        ["Name"] = Path.GetFileNameWithoutExtension(file),
+                        ["Content"] = File.ReadAllText(file)
+                    });
+                }
             }
 
             return new JsonObject { ["configVersion"] = version, ["configs"] = configs }.ToJsonString(JsonOptions);

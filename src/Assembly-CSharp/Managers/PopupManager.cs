@@ -2,21 +2,15 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
-using Alvario.Analytics;
-using Alvario.AssetManagement;
 using JaldaVex;
 using Alvario.Extensions;
-using Alvario.MyPlanetEarth.Analytics;
-using Alvario.MyPlanetEarth.Analytics.Events;
 using Alvario.MyPlanetEarth.Configuration;
 using Alvario.MyPlanetEarth.Configuration.Templates;
-using Alvario.MyPlanetEarth.Data;
 using Alvario.MyPlanetEarth.Input;
 using Alvario.MyPlanetEarth.IngameLevelEditor;
 using Alvario.MyPlanetEarth.Interface;
 using Alvario.MyPlanetEarth.Interface.GUI;
 using Alvario.MyPlanetEarth.Interface.Popups;
-using Alvario.MyPlanetEarth.Maps;
 using Alvario.MyPlanetEarth.Savegame;
 
 namespace Alvario.MyPlanetEarth.Manager

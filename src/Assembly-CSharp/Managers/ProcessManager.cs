@@ -2,9 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Alvario.AssetManagement;
-using Alvario.MyPlanetEarth.Analytics;
-using Alvario.MyPlanetEarth.Analytics.Events;
 using Alvario.MyPlanetEarth.Configuration;
 using Alvario.MyPlanetEarth.Configuration.Templates;
 using Alvario.MyPlanetEarth.Interface.GUI;
@@ -42,6 +39,8 @@ namespace Alvario.MyPlanetEarth.Manager
 		public System.Action<float> OnTick;
 		public System.Action<Process> OnFinish;
 		public System.Action<Process> OnStop;
+
+		public Process() : this(0f) { }
 
 		public Process(float startValue)
 		{

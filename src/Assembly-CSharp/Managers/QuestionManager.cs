@@ -1,12 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using Alvario.Analytics;
-using Alvario.AssetManagement;
 using JaldaVex;
 using Alvario.Extensions;
-using Alvario.MyPlanetEarth.Analytics;
-using Alvario.MyPlanetEarth.Analytics.Events;
 using Alvario.MyPlanetEarth.Configuration;
 using Alvario.MyPlanetEarth.Configuration.Templates;
 using Alvario.MyPlanetEarth.Interface.Popups;

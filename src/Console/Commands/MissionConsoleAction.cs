@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Alvario.MyPlanetEarth.Configuration.Templates;
-using Alvario.MyPlanetEarth.Logger;
 using Alvario.MyPlanetEarth.Manager;
 
 namespace Alvario.MyPlanetEarth.Console

@@ -10,7 +10,6 @@ using Alvario.MyPlanetEarth.Interactables.Buildings.ResourceBuildings;
 using Alvario.MyPlanetEarth.Manager;
 using Alvario.MyPlanetEarth.Utility;
 using Alvario.MyPlanetEarth.Interactables.Buildings.ProductionBuildings;
-using Alvario.MyPlanetEarth.Configuration.Data;
 using Alvario.MyPlanetEarth.Upgrades;
 
 namespace Alvario.MyPlanetEarth.Interface.Popups.ResourceAndProduction

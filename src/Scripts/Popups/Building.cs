@@ -2,7 +2,6 @@ using Alvario.MyPlanetEarth.Configuration.Templates;
 using Alvario.MyPlanetEarth.Interactables;
 using Alvario.MyPlanetEarth.Interface.Popups.Helper;
 using Alvario.MyPlanetEarth.Interface.Popups.Helper.Upgrades;
-using Alvario.MyPlanetEarth.Main;
 using Alvario.MyPlanetEarth.Utility;
 using System;
 using System.Linq;

@@ -172,21 +172,19 @@ namespace UnityEngine.Networking
                 request.result = outcome;
                 request.downloadHandler?.Receive(body);
                 request.isDone = true;
-                request.operation.Finish();
+                request.operation.Complete();
             }
         }
     }
 
     public class UnityWebRequestAsyncOperation : AsyncOperation
     {
-        public UnityWebRequestAsyncOperation(UnityWebRequest request)
+        internal UnityWebRequestAsyncOperation(UnityWebRequest request)
         {
             webRequest = request;
         }
 
         public UnityWebRequest webRequest { get; }
-
-        internal void Finish() => Complete();
     }
 
     public static class UnityWebRequestTexture

@@ -1,32 +1,17 @@
 // Stand-in for UnityEngine.Animation, Animator and RuntimeAnimatorController: which clip or state was asked to play, no animating.
-using System.Collections.Generic;
-
 namespace UnityEngine
 {
     public class Animation : Behaviour
     {
-        private readonly Queue<string> queued = new Queue<string>();
-
-        public string playing { get; private set; }
+        private string clip;
 
         public bool Play(string animation)
         {
-            playing = animation;
-            queued.Clear();
+            clip = animation;
             return true;
         }
 
-        public void PlayQueued(string animation)
-        {
-            if (playing == null)
-            {
-                playing = animation;
-            }
-            else
-            {
-                queued.Enqueue(animation);
-            }
-        }
+        public void PlayQueued(string animation) => clip ??= animation;
     }
 
     public class Animator : Behaviour

@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.Application: data paths under MPE_DATA, the game's version, platform facts and a quit request the player reads.
 using System;
+using System.Collections.Generic;
 using System.IO;
 
 namespace UnityEngine
@@ -50,7 +51,7 @@ namespace UnityEngine
         public static bool QuitRequested { get; set; }
 
         // Player/tests: every URL that the game asked to open.
-        public static readonly System.Collections.Generic.List<string> OpenedUrls = new System.Collections.Generic.List<string>();
+        public static readonly List<string> OpenedUrls = new List<string>();
 
         public static void Quit()
         {

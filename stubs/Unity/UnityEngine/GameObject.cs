@@ -235,9 +235,26 @@ namespace UnityEngine
 
         public T GetComponentInChildren<T>(bool includeInactive)
         {
-            List<T> list = new List<T>();
-            Collect(list, true, includeInactive);
-            return list.Count > 0 ? list[0] : default;
+            if (!includeInactive && !activeInHierarchy)
+            {
+                return default;
+            }
+            foreach (Component c in m_components)
+            {
+                if (c is T t && !c.m_destroyed)
+                {
+                    return t;
+                }
+            }
+            foreach (Transform child in m_transform.m_children)
+            {
+                T found = child.m_gameObject.GetComponentInChildren<T>(includeInactive);
+                if (found != null)
+                {
+                    return found;
+                }
+            }
+            return default;
         }
 
         public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);

@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.Rect: a 2D rectangle by position and size.
 using System;
+using System.Globalization;
 using Newtonsoft.Json;
 
 namespace UnityEngine
@@ -28,28 +29,12 @@ namespace UnityEngine
         public float xMin => m_XMin;
         public float yMin => m_YMin;
 
-        public Vector2 position
+        public Vector2 size => new Vector2(m_Width, m_Height);
+
+        public override string ToString()
         {
-            get => new Vector2(m_XMin, m_YMin);
-            set
-            {
-                m_XMin = value.x;
-                m_YMin = value.y;
-            }
+            CultureInfo c = CultureInfo.InvariantCulture;
+            return "(x:" + x.ToString("F2", c) + ", y:" + y.ToString("F2", c) + ", width:" + width.ToString("F2", c) + ", height:" + height.ToString("F2", c) + ")";
         }
-
-        public Vector2 size
-        {
-            get => new Vector2(m_Width, m_Height);
-            set
-            {
-                m_Width = value.x;
-                m_Height = value.y;
-            }
-        }
-
-        public Vector2 center => new Vector2(m_XMin + m_Width / 2f, m_YMin + m_Height / 2f);
-
-        public override string ToString() => "(x:" + x.ToString("F2") + ", y:" + y.ToString("F2") + ", width:" + width.ToString("F2") + ", height:" + height.ToString("F2") + ")";
     }
 }

@@ -37,7 +37,7 @@ namespace UnityEngine
 
         public Material[] materials => shared == null ? new Material[0] : new[] { material };
 
-        public MaterialPropertyBlock propertyBlock { get; private set; }
+        private MaterialPropertyBlock propertyBlock;
 
         public void SetPropertyBlock(MaterialPropertyBlock properties) => propertyBlock = properties;
     }
@@ -121,7 +121,7 @@ namespace UnityEngine
         // The URP main colour and main texture.
         public Color color
         {
-            get => GetColor("_BaseColor");
+            get => GetColor(Shader.PropertyToID("_BaseColor"));
             set => SetColor("_BaseColor", value);
         }
 
@@ -137,15 +137,11 @@ namespace UnityEngine
 
         public void SetColor(int nameID, Color value) => values[nameID] = value;
 
-        public Color GetColor(string name) => GetColor(Shader.PropertyToID(name));
-
         public Color GetColor(int nameID) => values.TryGetValue(nameID, out object v) && v is Color c ? c : Color.white;
 
         public void SetFloat(string name, float value) => values[Shader.PropertyToID(name)] = value;
 
         public void SetFloat(int nameID, float value) => values[nameID] = value;
-
-        public float GetFloat(string name) => Get(name, 0f);
 
         public void SetVector(string name, Vector4 value) => values[Shader.PropertyToID(name)] = value;
 

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using Alvario.MyPlanetEarth.Configuration;
-using Alvario.MyPlanetEarth.Interactables.Resources;
 using Alvario.MyPlanetEarth.Interactables.Buildings.ResourceBuildings;
 using Alvario.MyPlanetEarth.Manager;
 using Alvario.MyPlanetEarth.Upgrades;

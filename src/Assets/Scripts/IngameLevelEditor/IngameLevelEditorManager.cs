@@ -6,6 +6,7 @@ using System.Linq;
 using Newtonsoft.Json;
 using Unity.Mathematics;
 using JaldaVex;
+using Alvario.Extensions;
 using Alvario.MyPlanetEarth.API;
 using Alvario.MyPlanetEarth.Configuration.Templates;
 using Alvario.MyPlanetEarth.Environment.World;

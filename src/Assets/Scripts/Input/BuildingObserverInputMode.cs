@@ -3,7 +3,6 @@ using UnityEngine.EventSystems;
 using Alvario.MyPlanetEarth.Interactables;
 using Alvario.MyPlanetEarth.Interface.Popups;
 using Alvario.MyPlanetEarth.Manager;
-using Alvario.MyPlanetEarth.PlayerControl;
 using Alvario.MyPlanetEarth.Utility;
 
 namespace Alvario.MyPlanetEarth.Input

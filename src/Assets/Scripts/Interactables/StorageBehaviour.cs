@@ -1,5 +1,4 @@
 using Alvario.MyPlanetEarth.Configuration.Templates;
-using Alvario.MyPlanetEarth.Global;
 using UnityEngine;
 using UnityEngine.Events;
 using System;

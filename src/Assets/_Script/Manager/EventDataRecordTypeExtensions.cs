@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Alvario.MyPlanetEarth.Data;
 using Alvario.MyPlanetEarth.Parser;
 using Alvario.MyPlanetEarth.Interface;
 

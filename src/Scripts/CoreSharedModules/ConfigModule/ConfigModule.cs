@@ -12,7 +12,6 @@ using Alvario.Cache;
 using Alvario.Extensions;
 using Alvario.Modules.ConfigModule.Server;
 using Alvario.Modules.ConfigModule.StreamMasking;
-using Alvario.Modules.Configurations;
 using Alvario.Modules.Core;
 using UnityEngine;
 using UnityEngine.Networking;

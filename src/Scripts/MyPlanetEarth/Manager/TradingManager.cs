@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using Alvario.MyPlanetEarth.Configuration.Templates;
 using Alvario.MyPlanetEarth.Console;
-using Alvario.MyPlanetEarth.Interactables.Buildings.SpecialBuildings;
 using Alvario.MyPlanetEarth.Utility;
 
 namespace Alvario.MyPlanetEarth.Manager

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Alvario.Modules.ConfigModule;
-using Alvario.Modules.Extensions;
 using Alvario.MyPlanetEarth.Configuration.Templates;
 using Alvario.MyPlanetEarth.Interface.Popups;
 using Alvario.MyPlanetEarth.Manager;

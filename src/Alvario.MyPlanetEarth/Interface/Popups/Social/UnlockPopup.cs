@@ -4,7 +4,6 @@ using JaldaVex;
 using Alvario.MyPlanetEarth.Configuration.Templates;
 using Alvario.MyPlanetEarth.Interactables;
 using Alvario.MyPlanetEarth.Interactables.Buildings.EnergyBuildings;
-using Alvario.MyPlanetEarth.Interactables.Buildings.ScienceBuildings;
 using Alvario.MyPlanetEarth.Interactables.Buildings.SocialBuildings;
 using Alvario.MyPlanetEarth.Manager;
 using Alvario.MyPlanetEarth.Utility;

@@ -6,7 +6,6 @@ using Alvario.MyPlanetEarth.Grids;
 using Alvario.MyPlanetEarth.Interactables;
 using Alvario.MyPlanetEarth.Interactables.Buildings;
 using static Alvario.MyPlanetEarth.Interactables.House;
-using Alvario.MyPlanetEarth.Interactables.Roads;
 using Alvario.MyPlanetEarth.IngameLevelEditor;
 using Alvario.MyPlanetEarth.Parser;
 using Alvario.MyPlanetEarth.Savegame;

@@ -1,5 +1,4 @@
 using Alvario.MyPlanetEarth.Configuration.Templates;
-using Alvario.MyPlanetEarth.Global;
 using Alvario.MyPlanetEarth.Interface;
 using Alvario.MyPlanetEarth.Manager;
 using Alvario.MyPlanetEarth.Savegame;

@@ -3,7 +3,6 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using JaldaVex;
-using Alvario.MyPlanetEarth.Configuration.ScriptableObjects;
 using Alvario.MyPlanetEarth.Configuration.Templates;
 using Alvario.MyPlanetEarth.Interface.Popups.Helper;
 using Alvario.MyPlanetEarth.Manager;

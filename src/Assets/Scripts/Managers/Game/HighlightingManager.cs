@@ -2,7 +2,6 @@ using Alvario.MyPlanetEarth.Interactables;
 using TMPro;
 using Alvario.MyPlanetEarth.Interface.Popups;
 using Alvario.MyPlanetEarth.Interface.Popups.Helper;
-using Alvario.MyPlanetEarth.States;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -2,7 +2,6 @@ using Effects;
 using JaldaVex;
 using Alvario.MyPlanetEarth.Interactables;
 using Alvario.MyPlanetEarth.Interface;
-using Alvario.MyPlanetEarth.UI;
 using UnityEngine;
 using UnityEngine.UI;
 

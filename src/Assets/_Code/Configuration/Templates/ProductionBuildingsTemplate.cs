@@ -2,9 +2,7 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 using Alvario.MyPlanetEarth.DataExport;
-using Alvario.MyPlanetEarth.Interactables.StorableObjects;
 using Alvario.MyPlanetEarth.Manager;
-using Alvario.MyPlanetEarth.Mapping.Graphs;
 
 namespace Alvario.MyPlanetEarth.Configuration.Templates
 {

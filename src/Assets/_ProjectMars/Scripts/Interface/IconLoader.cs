@@ -6,9 +6,7 @@ namespace Alvario.MyPlanetEarth.Interface
     using Configuration.Templates;
     using Manager;
     using DG.Tweening;
-    using TextResource;
     using Utility;
-    using DynamicObjects.Pins;
     using UnityEngine;
     using UnityEngine.UI;
 

@@ -17,7 +17,6 @@ using Alvario.MyPlanetEarth.Interface.Popups.Social;
 using Alvario.MyPlanetEarth.Interface.Popups.Social.Helper;
 using Alvario.MyPlanetEarth.Pins;
 using Alvario.MyPlanetEarth.Tutorial;
-using Alvario.MyPlanetEarth.Tutorial.Listener;
 using UnityEngine;
 using UnityEngine.UI;
 

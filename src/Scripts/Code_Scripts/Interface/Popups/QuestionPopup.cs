@@ -9,7 +9,6 @@ using UnityEngine.UI;
 using JaldaVex;
 using Alvario.MyPlanetEarth.Configuration;
 using Alvario.MyPlanetEarth.Configuration.Templates;
-using Alvario.MyPlanetEarth.Database.Tables;
 using Alvario.MyPlanetEarth.Enums;
 using Alvario.MyPlanetEarth.Interface.Effects;
 using Alvario.MyPlanetEarth.Interface.Popups.Helper;

@@ -1,6 +1,5 @@
 using TMPro;
 
-using Alvario.Infrastructure;
 using Alvario.MyPlanetEarth.Configuration.Templates;
 using Alvario.MyPlanetEarth.Interface.Popups.Helper;
 using Alvario.MyPlanetEarth.Manager;

@@ -7,7 +7,6 @@ using TMPro;
 using JaldaVex;
 using Alvario.MyPlanetEarth.Configuration;
 using Alvario.MyPlanetEarth.Configuration.Templates;
-using Alvario.MyPlanetEarth.Database.Tables;
 using Alvario.MyPlanetEarth.Enums;
 using Alvario.MyPlanetEarth.Interactables.Buildings;
 using Alvario.MyPlanetEarth.Interface.Popups.Helper;

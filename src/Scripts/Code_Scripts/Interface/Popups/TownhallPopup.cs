@@ -1,10 +1,8 @@
 using TMPro;
 
-using Alvario.Infrastructure;
 using JaldaVex;
 using Alvario.MyPlanetEarth.Configuration.Templates;
 using Alvario.MyPlanetEarth.Manager;
-using Alvario.MyPlanetEarth.Database.Tables;
 using Alvario.MyPlanetEarth.Enums;
 using Alvario.MyPlanetEarth.Interface.Popups.Helper;
 

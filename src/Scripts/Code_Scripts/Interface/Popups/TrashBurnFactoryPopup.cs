@@ -2,7 +2,6 @@ using TMPro;
 
 using JaldaVex;
 using Alvario.MyPlanetEarth.Configuration.Templates;
-using Alvario.MyPlanetEarth.Database.Tables;
 using Alvario.MyPlanetEarth.Enums;
 using Alvario.MyPlanetEarth.Interface.Popups.Helper;
 using Alvario.MyPlanetEarth.Manager;

@@ -4,7 +4,6 @@ using DG.Tweening;
 using TMPro;
 using JaldaVex;
 using Alvario.MyPlanetEarth.Configuration.Templates;
-using Alvario.MyPlanetEarth.Interface.Behaviours;
 using Alvario.MyPlanetEarth.Interface.Popups.Helper.Upgrades;
 using Alvario.MyPlanetEarth.Interface.Popups.Social.Helper;
 using Alvario.MyPlanetEarth.Manager;

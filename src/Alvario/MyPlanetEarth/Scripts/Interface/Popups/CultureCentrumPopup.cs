@@ -1,5 +1,4 @@
 using Alvario.MyPlanetEarth.Configuration.Templates;
-using Alvario.MyPlanetEarth.Configuration.Templates.ConfigurationData;
 
 namespace Alvario.MyPlanetEarth.Interface.Popups
 {

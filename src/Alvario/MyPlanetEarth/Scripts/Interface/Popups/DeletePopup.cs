@@ -1,7 +1,6 @@
 using System;
 using TMPro;
 using Alvario.MyPlanetEarth.Configuration.Templates;
-using Alvario.MyPlanetEarth.Configuration.Templates.ConfigurationData;
 using Alvario.MyPlanetEarth.Manager;
 using Alvario.MyPlanetEarth.Savegame;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using Alvario.MyPlanetEarth.Interactables.Buildings.EnergyBuildings;
-using Alvario.MyPlanetEarth.Sounds;
 
 namespace Alvario.MyPlanetEarth.Interactables.ProductionBuildings
 {

@@ -1,6 +1,5 @@
 using DG.Tweening;
 using TMPro;
-using Alvario.MyPlanetEarth.Interface.Helper;
 using Alvario.MyPlanetEarth.Interface.Menu.Menus.Helper;
 using Alvario.MyPlanetEarth.Manager;
 using UnityEngine;

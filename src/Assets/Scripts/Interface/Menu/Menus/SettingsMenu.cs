@@ -8,10 +8,6 @@ using Alvario.MyPlanetEarth.Interface.Menu.Menus.Helper;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
-using Alvario.MyPlanetEarth.Configuration.Rover;
-using Alvario.MyPlanetEarth.Input.Action;
-using Alvario.MyPlanetEarth.Input.Binding;
-using Alvario.MyPlanetEarth.Level.Scenario.EarthAction;
 
 namespace Alvario.MyPlanetEarth.Interface.Menu.Menus
 {

@@ -4,7 +4,6 @@ using DG.Tweening;
 namespace Alvario.MyPlanetEarth.Interface
 {
     using Manager;
-    using TextResource;
     using TMPro;
     using UnityEngine;
     using UnityEngine.Serialization;

@@ -4,7 +4,6 @@ using System.Linq;
 using Alvario.MyPlanetEarth.IngameLevelEditor;
 using Alvario.MyPlanetEarth.Interface.Popups;
 using Alvario.MyPlanetEarth.Manager;
-using Alvario.MyPlanetEarth.Scriptables;
 using Alvario.MyPlanetEarth.Utility;
 using UnityEngine;
 using UnityEngine.EventSystems;

@@ -19,6 +19,7 @@ namespace Alvario.MyPlanetEarth.Interactables.Buildings
         [Flags]
         public enum Neighbors
         {
+            None = 0,
             Top = 1,
             Right = 2,
             Down = 4,

@@ -2,8 +2,6 @@ using System;
 using System.Linq;
 using JaldaVex;
 using Alvario.MyPlanetEarth.Configuration.Templates;
-using Alvario.MyPlanetEarth.Interface.Popups.Helper.Sanctuaries;
-using Alvario.MyPlanetEarth.Interface.Popups.Helper.Social;
 using Alvario.MyPlanetEarth.Manager;
 using Alvario.MyPlanetEarth.Utility;
 using UnityEngine;

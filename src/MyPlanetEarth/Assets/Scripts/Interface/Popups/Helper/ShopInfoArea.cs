@@ -4,7 +4,6 @@ using JaldaVex;
 using Alvario.MyPlanetEarth.Configuration.Templates;
 using Alvario.MyPlanetEarth.Interface.Effects;
 using Alvario.MyPlanetEarth.Manager;
-using Alvario.MyPlanetEarth.Observers;
 using UnityEngine;
 using UnityEngine.UI;
 

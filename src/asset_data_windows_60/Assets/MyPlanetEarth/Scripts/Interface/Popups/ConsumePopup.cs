@@ -1,7 +1,6 @@
 using System;
 using TMPro;
 using Alvario.MyPlanetEarth.Configuration.Templates;
-using Alvario.MyPlanetEarth.Configuration.Templates.ConfigurationData;
 using Alvario.MyPlanetEarth.Interactables;
 using Alvario.MyPlanetEarth.Interface.Effects;
 using Alvario.MyPlanetEarth.Interface.Popups.Helper;

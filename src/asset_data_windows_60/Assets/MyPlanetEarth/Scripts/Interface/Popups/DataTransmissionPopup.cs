@@ -1,5 +1,4 @@
 using TMPro;
-using Alvario.MyPlanetEarth.Configuration.Helper.EnumTypes;
 using Alvario.MyPlanetEarth.Manager;
 
 using UnityEngine;

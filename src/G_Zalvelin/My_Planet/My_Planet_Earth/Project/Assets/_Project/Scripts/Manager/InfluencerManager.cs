@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Alvario.MyPlanetEarth.Configuration;
 using Alvario.MyPlanetEarth.Configuration.Templates;
-using Alvario.MyPlanetEarth.Core;
 using Alvario.MyPlanetEarth.Interface;
 using Alvario.MyPlanetEarth.Interface.GUI;
 using Alvario.MyPlanetEarth.Interface.Popups.Helper;

@@ -5,7 +5,6 @@ using TMPro;
 using UnityEngine;
 using JaldaVex;
 using Alvario.MyPlanetEarth.Configuration.Templates;
-using Alvario.MyPlanetEarth.Exceptions;
 
 namespace Alvario.MyPlanetEarth.Interface.Popups.Social.Helper
 {

@@ -4,7 +4,6 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Alvario.MyPlanetEarth.Configuration;
 using Alvario.MyPlanetEarth.Manager;
-using Alvario.MyPlanetEarth.Manager.Services;
 
 namespace Alvario.MyPlanetEarth.Interface.Menu.Menus.Helper
 {

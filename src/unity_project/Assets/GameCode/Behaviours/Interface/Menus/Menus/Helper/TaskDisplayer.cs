@@ -4,7 +4,6 @@ using UnityEngine.UI;
 using Alvario.MyPlanetEarth.Configuration;
 using Alvario.MyPlanetEarth.Configuration.Templates;
 using Alvario.MyPlanetEarth.Manager;
-using Alvario.MyPlanetEarth.Manager.Services;
 using Alvario.MyPlanetEarth.SoundEnums;
 
 namespace Alvario.MyPlanetEarth.Interface.Menu.Menus.Helper

@@ -1,0 +1,349 @@
+// Stand-in for the Unity player: starts the game from its first scene, runs fixed-step frames and turns device-input lines into input.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Text;
+using MyPlanetEarth.Stubs.ConfigServer;
+using SFB;
+using TMPro;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Object = UnityEngine.Object;
+
+namespace MyPlanetEarth.Player
+{
+    public sealed class GamePlayer : IDisposable
+    {
+        private ConfigServer server;
+
+        public GamePlayer(TextWriter output = null)
+        {
+            Output = output ?? Console.Out;
+        }
+
+        public TextWriter Output { get; }
+
+        // Where the config server stand-in finds the sheets and the translation data (beside the player by default).
+        public string ConfigsDir { get; set; } = Path.Combine(AppContext.BaseDirectory, "Configs");
+
+        public string TranslationDataPath { get; set; } = Path.Combine(AppContext.BaseDirectory, "Resources", "LanguageData", "translationData.txt");
+
+        // True once the game quit or the input said quit.
+        public bool Ended { get; private set; }
+
+        // Starts the config server (unless MPE_OFFLINE=1), then builds and wakes the first scene in the first frame.
+        public void Start()
+        {
+            EngineLoop.Reset();
+            Ended = false;
+            if (Environment.GetEnvironmentVariable("MPE_OFFLINE") == "1")
+            {
+                Environment.SetEnvironmentVariable("MPE_HOSTS", "");
+            }
+            else
+            {
+                server = ConfigServer.Start(ConfigsDir, TranslationDataPath);
+                Environment.SetEnvironmentVariable("MPE_HOSTS", server.HostsSetting);
+            }
+            SceneManager.SceneBuilder = Scenes.Build;
+            SceneManager.LoadScene(Scenes.First);
+            RunFrames(1);
+        }
+
+        public void RunFrames(int frames)
+        {
+            for (int i = 0; i < frames && !Ended; i++)
+            {
+                EngineLoop.Step();
+                Ended = Application.QuitRequested;
+            }
+        }
+
+        // Runs frames for that many game seconds.
+        public void Wait(float seconds)
+        {
+            RunFrames((int)Math.Round(seconds / EngineLoop.FixedDeltaTime));
+        }
+
+        // One line of device input, acted on at the next frame; false once the player has ended.
+        public bool Run(string line)
+        {
+            string[] words = line.Trim().Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length == 0 || Ended)
+            {
+                return !Ended;
+            }
+            string rest = words.Length > 1 ? words[1].Trim() : "";
+            switch (words[0].ToLowerInvariant())
+            {
+                case "key":
+                    Key(rest);
+                    break;
+                case "type":
+                    Type(rest);
+                    break;
+                case "click":
+                    Click(rest);
+                    break;
+                case "mouse":
+                    Mouse(rest);
+                    break;
+                case "file":
+                    StandaloneFileBrowser.NextAnswer = rest;
+                    break;
+                case "wait":
+                    if (float.TryParse(rest, NumberStyles.Float, CultureInfo.InvariantCulture, out float seconds))
+                    {
+                        Wait(seconds);
+                    }
+                    else
+                    {
+                        Say($"wait needs seconds, not '{rest}'");
+                    }
+                    break;
+                case "screen":
+                    Output.Write(Screen());
+                    break;
+                case "quit":
+                    Application.Quit();
+                    Ended = true;
+                    break;
+                default:
+                    Say($"unknown input '{line.Trim()}' (key, type, click, mouse, file, wait, screen, quit)");
+                    break;
+            }
+            return !Ended;
+        }
+
+        public void Key(string name)
+        {
+            if (!Enum.TryParse(name, true, out KeyCode key))
+            {
+                Say($"no key '{name}'");
+                return;
+            }
+            Input.PressKey(key);
+            if (key == KeyCode.Return && TMP_InputField.Focused != null)
+            {
+                TMP_InputField.Focused.Submit();
+            }
+            RunFrames(1);
+        }
+
+        public void Type(string text)
+        {
+            if (TMP_InputField.Focused == null)
+            {
+                Say("no input field has the focus");
+                return;
+            }
+            TMP_InputField.Focused.Type(text);
+            RunFrames(1);
+        }
+
+        // A click on the active object of that name or path: a user-interface object gets the pointer, a world object
+        // with a collider the mouse at its screen point, the left button down and up over two frames.
+        public bool Click(string nameOrPath)
+        {
+            GameObject target = Find(nameOrPath);
+            if (target == null)
+            {
+                Say($"no active object '{nameOrPath}'");
+                return false;
+            }
+            if (IsUserInterface(target))
+            {
+                if (!EventSystem.Click(target))
+                {
+                    Say($"'{Path(target)}' takes no clicks");
+                    return false;
+                }
+                RunFrames(1);
+                return true;
+            }
+            Collider collider = target.GetComponentInChildren<Collider>();
+            Camera camera = Camera.main;
+            if (collider == null || camera == null)
+            {
+                Say($"'{Path(target)}' is neither user interface nor a world object with a collider");
+                return false;
+            }
+            Vector3 point = camera.WorldToScreenPoint(collider.bounds.center);
+            EventSystem.Hover(null);
+            Input.SetMousePosition(new Vector3(point.x, point.y, 0f));
+            Input.SetMouseButton(0, true);
+            RunFrames(1);
+            Input.SetMouseButton(0, false);
+            RunFrames(1);
+            return true;
+        }
+
+        public void Mouse(string args)
+        {
+            string[] parts = args.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            if (parts.Length < 2 || !float.TryParse(parts[0], NumberStyles.Float, CultureInfo.InvariantCulture, out float x)
+                || !float.TryParse(parts[1], NumberStyles.Float, CultureInfo.InvariantCulture, out float y))
+            {
+                Say("mouse needs <x> <y> [down|up]");
+                return;
+            }
+            EventSystem.Hover(null);
+            Input.SetMousePosition(new Vector3(x, y, 0f));
+            if (parts.Length > 2)
+            {
+                Input.SetMouseButton(0, parts[2].Equals("down", StringComparison.OrdinalIgnoreCase));
+            }
+            RunFrames(1);
+        }
+
+        // The renderer's stand-in: the active user interface with texts and values, then the world objects with a collider in view.
+        public string Screen()
+        {
+            StringBuilder text = new StringBuilder();
+            text.AppendLine($"-- screen at {Time.time.ToString("0.00", CultureInfo.InvariantCulture)} s, scene {SceneManager.GetActiveScene().name}");
+            List<GameObject> objects = ActiveObjects();
+            foreach (GameObject go in objects)
+            {
+                string path = Path(go);
+                string hidden = Alpha(go) <= 0f ? " (hidden)" : "";
+                foreach (Component c in go.GetComponents<Component>())
+                {
+                    string shown = Shows(c);
+                    if (shown != null)
+                    {
+                        text.AppendLine(shown.Replace("{path}", path) + hidden);
+                    }
+                }
+            }
+            Camera camera = Camera.main;
+            if (camera != null)
+            {
+                text.AppendLine($"-- world, seen by {Path(camera.gameObject)}");
+                foreach (GameObject go in objects)
+                {
+                    Collider collider = go.GetComponent<Collider>();
+                    if (collider == null || !collider.enabled)
+                    {
+                        continue;
+                    }
+                    Vector3 p = camera.WorldToScreenPoint(collider.bounds.center);
+                    if (p.z > camera.nearClipPlane && p.x >= 0f && p.x <= camera.pixelWidth && p.y >= 0f && p.y <= camera.pixelHeight)
+                    {
+                        text.AppendLine($"{Path(go)} ({Mathf.RoundToInt(p.x)}, {Mathf.RoundToInt(p.y)})");
+                    }
+                }
+            }
+            return text.ToString();
+        }
+
+        private static string Shows(Component c)
+        {
+            switch (c)
+            {
+                case TMP_InputField input:
+                    return $"input {{path}}: \"{input.text}\"" + (TMP_InputField.Focused == input ? " (focused)" : "") + Off(input);
+                case TMP_Dropdown dropdown:
+                    return $"dropdown {{path}}: {(dropdown.value >= 0 && dropdown.value < dropdown.options.Count ? dropdown.options[dropdown.value].text : "")}" + Off(dropdown);
+                case Toggle toggle:
+                    return $"toggle {{path}}: {(toggle.isOn ? "on" : "off")}" + Off(toggle);
+                case Slider slider:
+                    return $"slider {{path}}: {slider.value.ToString("0.###", CultureInfo.InvariantCulture)}" + Off(slider);
+                case Button button:
+                    return "button {path}" + Off(button);
+                case TMP_Text tmp:
+                    return string.IsNullOrEmpty(tmp.text) ? null : $"text {{path}}: \"{tmp.text}\"";
+            }
+            if (c != null && c.GetType().Name == "Text" && c.GetType().GetProperty("text")?.GetValue(c) is string legacy && legacy.Length > 0)
+            {
+                return $"text {{path}}: \"{legacy}\"";
+            }
+            return null;
+        }
+
+        private static string Off(Selectable selectable) => selectable.IsInteractable() ? "" : " (not interactable)";
+
+        private static float Alpha(GameObject go)
+        {
+            float alpha = 1f;
+            for (Transform t = go.transform; t != null; t = t.parent)
+            {
+                CanvasGroup group = t.GetComponent<CanvasGroup>();
+                if (group != null && group.enabled)
+                {
+                    alpha *= group.alpha;
+                    if (group.ignoreParentGroups)
+                    {
+                        break;
+                    }
+                }
+            }
+            return alpha;
+        }
+
+        // Active objects in hierarchy order: the roots as they were made, each followed by its children.
+        private static List<GameObject> ActiveObjects()
+        {
+            List<GameObject> result = new List<GameObject>();
+            foreach (Transform root in Object.FindObjectsOfType<Transform>().Where(t => t.parent == null))
+            {
+                Walk(root, result);
+            }
+            return result;
+        }
+
+        private static void Walk(Transform t, List<GameObject> result)
+        {
+            if (!t.gameObject.activeInHierarchy)
+            {
+                return;
+            }
+            result.Add(t.gameObject);
+            for (int i = 0; i < t.childCount; i++)
+            {
+                Walk(t.GetChild(i), result);
+            }
+        }
+
+        public static string Path(GameObject go)
+        {
+            string path = go.name;
+            for (Transform t = go.transform.parent; t != null; t = t.parent)
+            {
+                path = t.name + "/" + path;
+            }
+            return path;
+        }
+
+        // The active object with that path, else (ending) with that name: the clickable one first.
+        public static GameObject Find(string nameOrPath)
+        {
+            List<GameObject> objects = ActiveObjects();
+            List<GameObject> found = objects.Where(go => Path(go) == nameOrPath).ToList();
+            if (found.Count == 0)
+            {
+                found = objects.Where(go => go.name == nameOrPath || Path(go).EndsWith("/" + nameOrPath)).ToList();
+            }
+            return found.FirstOrDefault(go => IsUserInterface(go) || go.GetComponentInChildren<Collider>() != null) ?? found.FirstOrDefault();
+        }
+
+        private static bool IsUserInterface(GameObject go)
+        {
+            return go.transform is RectTransform || go.GetComponents<Component>().Any(c => c is IEventSystemHandler);
+        }
+
+        private void Say(string message)
+        {
+            Output.WriteLine("[player] " + message);
+        }
+
+        public void Dispose()
+        {
+            server?.Dispose();
+            server = null;
+        }
+    }
+}

@@ -1,0 +1,212 @@
+// Stand-in for the game's Unity scenes (not here): for each scene that the game loads, its root objects and the game's components on them, in wake order.
+using System.Linq;
+using UnityEngine;
+using UnityEngine.EventSystems;
+
+namespace MyPlanetEarth.Player
+{
+    public static class Scenes
+    {
+        // The first scene of the build: Entry, the splash screen and the persistent managers.
+        public const string First = "SplashScreen";
+        public const string PlanetMenu = "PlanetMenu";
+
+        // The player hands this to SceneManager.SceneBuilder; a level's scene is named after its level id.
+        public static void Build(string name)
+        {
+            if (name == First)
+            {
+                SplashScreen();
+            }
+            else if (name == PlanetMenu)
+            {
+                Planet();
+            }
+            else if (int.TryParse(name, out _))
+            {
+                Level(name);
+            }
+            else
+            {
+                Debug.LogError($"Scene '{name}' couldn't be loaded because it has not been added to the build settings.");
+            }
+        }
+
+        private static void SplashScreen()
+        {
+            SceneKit kit = new SceneKit(First);
+            GameObject camera = MainCamera(kit, new Vector3(0f, 1f, -10f), Quaternion.identity);
+            GameObject events = kit.Root("EventSystem");
+            events.AddComponent<EventSystem>();
+
+            // Entry wakes these three, asleep in the scene, unless a GameManager is already there.
+            GameObject manager = kit.Root("Manager");
+            foreach (string type in new[] { "SavegameManager", "GameManager", "LevelManager", "IngameLevelEditorManager", "ProcessManager",
+                         "CopyRightManager", "PopupManager", "ToolTipManager" })
+            {
+                kit.Add(manager, type);
+            }
+            GameObject screenEffects = kit.Root("ScreenEffectsCanvas", true);
+            screenEffects.AddComponent<Canvas>();
+            kit.Add(screenEffects, "ScreenEffectsCanvas");
+            GameObject sound = kit.Root("SoundManager");
+            Component soundManager = kit.Add(sound, "SoundManager");
+            SoundSources(sound, soundManager);
+
+            GameObject entry = kit.Root("Entry");
+            Component entryScript = kit.Add(entry, "Entry");
+            SceneKit.Set(entryScript, "_manager", manager);
+            SceneKit.Set(entryScript, "_screenEffectCanvas", screenEffects);
+            SceneKit.Set(entryScript, "_soundManager", sound);
+
+            GameObject splash = kit.Root("SplashScreen", true);
+            splash.AddComponent<Canvas>();
+            kit.Add(splash, "SplashScreenScene");
+
+            kit.KeepEmpty("GameManager.mainCamera", "PopupManager.popupCanvas", "PopupManager.popupCanvasGroup", "ToolTipManager.canvas");
+            kit.Fill();
+            kit.Wake(camera);
+            kit.Wake(events);
+            kit.Wake(entry);
+            kit.Wake(splash);
+        }
+
+        // The mixer's buses play through pools of sources, each pool an object of its own.
+        private static void SoundSources(GameObject sound, Component soundManager)
+        {
+            foreach ((string pool, string field, int count) in new[] { ("Music", "_musicSources", 1), ("Ambience", "_ambienceSources", 2), ("SFX", "_sfxSources", 4), ("UI", "_uiSources", 2) })
+            {
+                GameObject parent = SceneKit.Child(sound, pool);
+                SceneKit.Set(soundManager, field, Enumerable.Range(0, count).Select(i => SceneKit.Child(parent, pool + "Source" + i).AddComponent<AudioSource>()).ToList());
+            }
+        }
+
+        private static void Planet()
+        {
+            SceneKit kit = new SceneKit(PlanetMenu);
+            MainCamera(kit, new Vector3(0f, 2.25f, -19f), Quaternion.identity);
+            kit.Root("EventSystem").AddComponent<EventSystem>();
+
+            GameObject earthMoon = kit.Root("EarthMoon");
+            Component earthMoonScript = kit.Add(earthMoon, "EarthMoonScript");
+            SceneKit.Set(earthMoonScript, "moonDirection", Vector3.up);
+            SceneKit.Set(earthMoonScript, "moonRadius", 14f);
+            SceneKit.Set(earthMoonScript, "moonRadiusSpeed", 1f);
+            SceneKit.Set(earthMoonScript, "rotationSpeed", 4f);
+            SceneKit.Set(earthMoonScript, "moon", SceneKit.Child(earthMoon, "Moon", new Vector3(14f, 3f, 6f)).transform);
+            GameObject earth = SceneKit.Child(earthMoon, "Earth");
+            earth.AddComponent<SphereCollider>().radius = 5f;
+            Component earthScript = kit.Add(earth, "Earth");
+            SceneKit.Set(earthScript, "normalRotation", new Vector3(0f, -3f, 0f));
+            Island(kit, earth, 1, new Vector3(-0.3f, 0.2f, -1f));
+            Island(kit, earth, 6, new Vector3(0.4f, -0.15f, -1f));
+
+            GameObject atmosphere = kit.Root("Atmosphere");
+            kit.Add(atmosphere, "Atmosphere");
+
+            GameObject canvas = kit.Root("Canvas", true);
+            canvas.AddComponent<Canvas>();
+            kit.Add(canvas, "MenuManager");
+            Component planetMenu = kit.Add(SceneKit.Child(canvas, "PlanetMenu", true), "PlanetMenu");
+            SceneKit.Set(planetMenu, "focusAreaRadius", 3.5f);
+            Component settings = kit.Add(SceneKit.Child(canvas, "PlanetSettingsMenu", true), "PlanetSettingsMenu");
+            SceneKit.Set(settings, "atmosphere", atmosphere);
+
+            kit.Fill();
+            kit.WakeAll();
+        }
+
+        // An island on the earth's surface, facing out: its mesh (the collider that the earth's raycast finds two levels
+        // below the island), the asset parts beside it, the connection points of the scenario button's line.
+        private static void Island(SceneKit kit, GameObject earth, int scenarioId, Vector3 direction)
+        {
+            GameObject island = SceneKit.Child(earth, "Island" + scenarioId, direction.normalized * 5f);
+            island.transform.rotation = Quaternion.FromToRotation(Vector3.up, direction.normalized);
+            Component script = kit.Add(island, "Island");
+            SceneKit.Set(script, "scenarioId", scenarioId);
+            GameObject assets = SceneKit.Child(island, "ScenarioAssets");
+            GameObject mesh = SceneKit.Child(assets, "Mesh", new Vector3(0f, -0.35f, 0f));
+            mesh.AddComponent<BoxCollider>().size = new Vector3(1.6f, 0.5f, 1.6f);
+            SceneKit.Child(assets, "Houses", new Vector3(0.3f, 0f, 0.2f));
+            SceneKit.Child(assets, "Trees", new Vector3(-0.4f, 0f, -0.1f));
+            GameObject points = SceneKit.Child(island, "ConnectionPoints");
+            SceneKit.Child(points, "Point0", new Vector3(-0.6f, 0.2f, 0f));
+            SceneKit.Child(points, "Point1", new Vector3(0.6f, 0.2f, 0f));
+            SceneKit.Set(script, "swimHeight", SceneKit.Child(island, "SwimHeight").transform);
+            SceneKit.Set(script, "mesh", mesh);
+            SceneKit.Set(script, "connectionPointsParent", points);
+            SceneKit.Set(script, "scenarioAssets", assets);
+        }
+
+        private static void Level(string levelId)
+        {
+            SceneKit kit = new SceneKit(levelId);
+            MainCamera(kit, new Vector3(0f, 40f, -40f), Quaternion.Euler(45f, 0f, 0f));
+            GameObject light = kit.Root("Directional Light");
+            light.AddComponent<Light>();
+            kit.Add(light, "DayNightCycle");
+            kit.Root("EventSystem").AddComponent<EventSystem>();
+            Plane(kit, "Ground", 0f);
+            Plane(kit, "Water", -0.2f);
+
+            GameObject pinCanvas = kit.Root("PinCanvas", true);
+            pinCanvas.AddComponent<Canvas>();
+            GameObject circleMenuCanvas = kit.Root("CircleMenuCanvas", true);
+            circleMenuCanvas.AddComponent<Canvas>();
+            circleMenuCanvas.tag = "CircleMenuCanvas";
+
+            GameObject grid = kit.Root("BaseGrid");
+            foreach (string type in new[] { "GridResources", "GridDeepwater", "GridBarren", "BaseGrid" })
+            {
+                kit.Add(grid, type);
+            }
+            kit.Add(kit.Root("InputModule"), "InputModule");
+            kit.Add(kit.Root("InputModeManager"), "InputModeManager");
+            foreach (string type in new[] { "PinManager", "WaypointManager", "BuildingManager", "VehicleManager", "AnimalManager", "GlobalStorage",
+                         "MissionManager", "TradingManager", "InfluencerManager", "GameOverManager", "StatisticsManager", "QuestionManager",
+                         "HighlightingManager", "CircleMenuManager", "TutorialManager", "WeatherManager", "UIEffectManager" })
+            {
+                Component manager = kit.Add(kit.Root(type), type);
+                if (type == "PinManager")
+                {
+                    SceneKit.Set(manager, "PinCanvas", pinCanvas.transform);
+                }
+            }
+
+            GameObject hud = kit.Root("HUD", true);
+            hud.AddComponent<Canvas>();
+            kit.Add(hud, "HUD");
+            SceneKit.Child(hud, "CheatButtons", true);
+            kit.Add(kit.Root("DeveloperManager"), "DeveloperManager");
+
+            GameObject menus = kit.Root("Menus", true);
+            menus.AddComponent<Canvas>();
+            kit.Add(menus, "MenuManager");
+            kit.Add(SceneKit.Child(menus, "ScenarioSettingsMenu", true), "ScenarioSettingsMenu");
+
+            kit.KeepEmpty("InputModeManager.module", "WeatherManager.player", "WeatherManager.currentEffect");
+            kit.Fill();
+            kit.WakeAll();
+        }
+
+        // The level's ground and sea, ±400 units on the layers that the game's cell raycast asks for.
+        private static void Plane(SceneKit kit, string layer, float height)
+        {
+            GameObject plane = kit.Root(layer);
+            plane.layer = LayerMask.NameToLayer(layer);
+            plane.transform.position = new Vector3(0f, height, 0f);
+            BoxCollider box = plane.AddComponent<BoxCollider>();
+            box.center = new Vector3(0f, -0.5f, 0f);
+            box.size = new Vector3(800f, 1f, 800f);
+        }
+
+        private static GameObject MainCamera(SceneKit kit, Vector3 position, Quaternion rotation)
+        {
+            GameObject camera = kit.Root("Main Camera");
+            camera.tag = "MainCamera";
+            camera.transform.SetPositionAndRotation(position, rotation);
+            camera.AddComponent<Camera>();
+            return camera;
+        }
+    }
+}
