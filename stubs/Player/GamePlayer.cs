@@ -38,6 +38,7 @@ namespace MyPlanetEarth.Player
         // Starts the config server (unless MPE_OFFLINE=1), then builds and wakes the first scene in the first frame.
         public void Start()
         {
+            Dispose();
             EngineLoop.Reset();
             Ended = false;
             if (Environment.GetEnvironmentVariable("MPE_OFFLINE") == "1")
@@ -67,6 +68,21 @@ namespace MyPlanetEarth.Player
         public void Wait(float seconds)
         {
             RunFrames((int)Math.Round(seconds / EngineLoop.FixedDeltaTime));
+        }
+
+        // Runs frames until the condition holds, at most for that many game seconds; true when it held.
+        public bool WaitUntil(Func<bool> condition, float maxSeconds)
+        {
+            int frames = (int)Math.Round(maxSeconds / EngineLoop.FixedDeltaTime);
+            for (int i = 0; i < frames && !Ended; i++)
+            {
+                if (condition())
+                {
+                    return true;
+                }
+                RunFrames(1);
+            }
+            return condition();
         }
 
         // One line of device input, acted on at the next frame; false once the player has ended.
@@ -109,14 +125,20 @@ namespace MyPlanetEarth.Player
                     Output.Write(Screen());
                     break;
                 case "quit":
-                    Application.Quit();
-                    Ended = true;
+                    Quit();
                     break;
                 default:
                     Say($"unknown input '{line.Trim()}' (key, type, click, mouse, file, wait, screen, quit)");
                     break;
             }
             return !Ended;
+        }
+
+        // The player window closes: the game gets OnApplicationQuit and no more frames run.
+        public void Quit()
+        {
+            Application.Quit();
+            Ended = true;
         }
 
         public void Key(string name)
@@ -159,7 +181,7 @@ namespace MyPlanetEarth.Player
             {
                 if (!EventSystem.Click(target))
                 {
-                    Say($"'{Path(target)}' takes no clicks");
+                    Say($"'{PathOf(target)}' takes no clicks");
                     return false;
                 }
                 RunFrames(1);
@@ -169,7 +191,7 @@ namespace MyPlanetEarth.Player
             Camera camera = Camera.main;
             if (collider == null || camera == null)
             {
-                Say($"'{Path(target)}' is neither user interface nor a world object with a collider");
+                Say($"'{PathOf(target)}' is neither user interface nor a world object with a collider");
                 return false;
             }
             Vector3 point = camera.WorldToScreenPoint(collider.bounds.center);
@@ -182,25 +204,34 @@ namespace MyPlanetEarth.Player
             return true;
         }
 
+        // "x y [down|up] [left|right]" moves the mouse and presses or releases a button; "scroll d" turns the wheel for a frame.
         public void Mouse(string args)
         {
             string[] parts = args.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            if (parts.Length == 2 && parts[0] == "scroll" && float.TryParse(parts[1], NumberStyles.Float, CultureInfo.InvariantCulture, out float delta))
+            {
+                Input.SetAxis("Mouse ScrollWheel", delta);
+                RunFrames(1);
+                return;
+            }
             if (parts.Length < 2 || !float.TryParse(parts[0], NumberStyles.Float, CultureInfo.InvariantCulture, out float x)
                 || !float.TryParse(parts[1], NumberStyles.Float, CultureInfo.InvariantCulture, out float y))
             {
-                Say("mouse needs <x> <y> [down|up]");
+                Say("mouse needs <x> <y> [down|up] [left|right], or scroll <delta>");
                 return;
             }
             EventSystem.Hover(null);
             Input.SetMousePosition(new Vector3(x, y, 0f));
             if (parts.Length > 2)
             {
-                Input.SetMouseButton(0, parts[2].Equals("down", StringComparison.OrdinalIgnoreCase));
+                int button = parts.Length > 3 && parts[3].Equals("right", StringComparison.OrdinalIgnoreCase) ? 1 : 0;
+                Input.SetMouseButton(button, parts[2].Equals("down", StringComparison.OrdinalIgnoreCase));
             }
             RunFrames(1);
         }
 
         // The renderer's stand-in: the active user interface with texts and values, then the world objects with a collider in view.
+        // (GetComponents, not GetComponent: a prefab stand-in's placeholder object grows any engine component it is asked for.)
         public string Screen()
         {
             StringBuilder text = new StringBuilder();
@@ -208,24 +239,24 @@ namespace MyPlanetEarth.Player
             List<GameObject> objects = ActiveObjects();
             foreach (GameObject go in objects)
             {
-                string path = Path(go);
+                string path = PathOf(go);
                 string hidden = Alpha(go) <= 0f ? " (hidden)" : "";
                 foreach (Component c in go.GetComponents<Component>())
                 {
-                    string shown = Shows(c);
+                    string shown = Shows(c, path);
                     if (shown != null)
                     {
-                        text.AppendLine(shown.Replace("{path}", path) + hidden);
+                        text.AppendLine(shown + hidden);
                     }
                 }
             }
             Camera camera = Camera.main;
             if (camera != null)
             {
-                text.AppendLine($"-- world, seen by {Path(camera.gameObject)}");
+                text.AppendLine($"-- world, seen by {PathOf(camera.gameObject)}");
                 foreach (GameObject go in objects)
                 {
-                    Collider collider = go.GetComponent<Collider>();
+                    Collider collider = go.GetComponents<Collider>().FirstOrDefault();
                     if (collider == null || !collider.enabled)
                     {
                         continue;
@@ -233,36 +264,38 @@ namespace MyPlanetEarth.Player
                     Vector3 p = camera.WorldToScreenPoint(collider.bounds.center);
                     if (p.z > camera.nearClipPlane && p.x >= 0f && p.x <= camera.pixelWidth && p.y >= 0f && p.y <= camera.pixelHeight)
                     {
-                        text.AppendLine($"{Path(go)} ({Mathf.RoundToInt(p.x)}, {Mathf.RoundToInt(p.y)})");
+                        text.AppendLine($"{PathOf(go)} ({Mathf.RoundToInt(p.x)}, {Mathf.RoundToInt(p.y)})");
                     }
                 }
             }
             return text.ToString();
         }
 
-        private static string Shows(Component c)
+        private static string Shows(Component c, string path)
         {
             switch (c)
             {
                 case TMP_InputField input:
-                    return $"input {{path}}: \"{input.text}\"" + (TMP_InputField.Focused == input ? " (focused)" : "") + Off(input);
+                    return $"input {path}: {Quote(input.text)}" + (TMP_InputField.Focused == input ? " (focused)" : "") + Off(input);
                 case TMP_Dropdown dropdown:
-                    return $"dropdown {{path}}: {(dropdown.value >= 0 && dropdown.value < dropdown.options.Count ? dropdown.options[dropdown.value].text : "")}" + Off(dropdown);
+                    return $"dropdown {path}: {Quote(dropdown.value >= 0 && dropdown.value < dropdown.options.Count ? dropdown.options[dropdown.value].text : "")}" + Off(dropdown);
                 case Toggle toggle:
-                    return $"toggle {{path}}: {(toggle.isOn ? "on" : "off")}" + Off(toggle);
+                    return $"toggle {path}: {(toggle.isOn ? "on" : "off")}" + Off(toggle);
                 case Slider slider:
-                    return $"slider {{path}}: {slider.value.ToString("0.###", CultureInfo.InvariantCulture)}" + Off(slider);
+                    return $"slider {path}: {slider.value.ToString("0.###", CultureInfo.InvariantCulture)}" + Off(slider);
                 case Button button:
-                    return "button {path}" + Off(button);
+                    return $"button {path}" + Off(button);
                 case TMP_Text tmp:
-                    return string.IsNullOrEmpty(tmp.text) ? null : $"text {{path}}: \"{tmp.text}\"";
+                    return string.IsNullOrEmpty(tmp.text) ? null : $"text {path}: {Quote(tmp.text)}";
             }
             if (c != null && c.GetType().Name == "Text" && c.GetType().GetProperty("text")?.GetValue(c) is string legacy && legacy.Length > 0)
             {
-                return $"text {{path}}: \"{legacy}\"";
+                return $"text {path}: {Quote(legacy)}";
             }
             return null;
         }
+
+        private static string Quote(string text) => "\"" + (text ?? "").Replace("\n", "\\n") + "\"";
 
         private static string Off(Selectable selectable) => selectable.IsInteractable() ? "" : " (not interactable)";
 
@@ -271,7 +304,7 @@ namespace MyPlanetEarth.Player
             float alpha = 1f;
             for (Transform t = go.transform; t != null; t = t.parent)
             {
-                CanvasGroup group = t.GetComponent<CanvasGroup>();
+                CanvasGroup group = t.GetComponents<CanvasGroup>().FirstOrDefault();
                 if (group != null && group.enabled)
                 {
                     alpha *= group.alpha;
@@ -308,7 +341,7 @@ namespace MyPlanetEarth.Player
             }
         }
 
-        public static string Path(GameObject go)
+        public static string PathOf(GameObject go)
         {
             string path = go.name;
             for (Transform t = go.transform.parent; t != null; t = t.parent)
@@ -322,10 +355,10 @@ namespace MyPlanetEarth.Player
         public static GameObject Find(string nameOrPath)
         {
             List<GameObject> objects = ActiveObjects();
-            List<GameObject> found = objects.Where(go => Path(go) == nameOrPath).ToList();
+            List<GameObject> found = objects.Where(go => PathOf(go) == nameOrPath).ToList();
             if (found.Count == 0)
             {
-                found = objects.Where(go => go.name == nameOrPath || Path(go).EndsWith("/" + nameOrPath)).ToList();
+                found = objects.Where(go => go.name == nameOrPath || PathOf(go).EndsWith("/" + nameOrPath)).ToList();
             }
             return found.FirstOrDefault(go => IsUserInterface(go) || go.GetComponentInChildren<Collider>() != null) ?? found.FirstOrDefault();
         }

@@ -15,6 +15,7 @@ namespace MyPlanetEarth.Player
             {
                 player.Run(line);
             }
+            player.Quit();
             return 0;
         }
     }

@@ -121,7 +121,7 @@ namespace MyPlanetEarth.Player
         private static void Island(SceneKit kit, GameObject earth, int scenarioId, Vector3 direction)
         {
             GameObject island = SceneKit.Child(earth, "Island" + scenarioId, direction.normalized * 5f);
-            island.transform.rotation = Quaternion.FromToRotation(Vector3.up, direction.normalized);
+            island.transform.rotation = Quaternion.LookRotation(Vector3.Cross(Vector3.right, direction).normalized, direction.normalized);
             Component script = kit.Add(island, "Island");
             SceneKit.Set(script, "scenarioId", scenarioId);
             GameObject assets = SceneKit.Child(island, "ScenarioAssets");
@@ -170,6 +170,15 @@ namespace MyPlanetEarth.Player
                 if (type == "PinManager")
                 {
                     SceneKit.Set(manager, "PinCanvas", pinCanvas.transform);
+                }
+                else if (type == "WeatherManager")
+                {
+                    SceneKit.Set(manager, "minTimeBetweenEffects", 60f);
+                    SceneKit.Set(manager, "maxTimeBetweenEffects", 180f);
+                    SceneKit.Set(manager, "weatherEffects", SceneKit.Entries(manager, "WeatherEffect", new (string, object)[]
+                    {
+                        ("name", "Rain"), ("minDuration", 20f), ("maxDuration", 40f), ("effect", SceneKit.Prefab("Prefabs/Rain.prefab")), ("attacheToPlayer", true)
+                    }));
                 }
             }
 

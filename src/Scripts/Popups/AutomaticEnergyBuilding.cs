@@ -68,7 +68,7 @@ namespace Alvario.MyPlanetEarth.Interface.Popups
 
         void SetButton()
         {
-            if ((building as AutomaticEnergyBuilding).PauseState == PauseState.Active)
+            if ((building as AutomaticEnergyBuilding).PauseState == 0)
             {
                 stopButton.gameObject.SetActive(true);
                 startButton.gameObject.SetActive(false);

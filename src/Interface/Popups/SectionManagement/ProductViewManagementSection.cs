@@ -85,7 +85,7 @@ namespace Alvario.MyPlanetEarth.Interface.Popups
             
             _productView.UpdateUI();
             
-            SoundManager.Instance.PlaySound(SoundNames.ButtonBuildingUIEnter);
+            SoundManager.Instance.PlaySound(SoundNames.ButtonBuildingUIEnter, SoundBus.UI);
         }
 
         private void UpdateButton()

@@ -149,7 +149,7 @@ namespace Alvario.MyPlanetEarth.Manager
             foreach (var house in houses)
             {
                 if (house.IsConditionPaused(Interactables.Building.PauseConditions.NoRoad)) continue;
-                population += house.Template.MaxPopulation;
+                population += ((HousesTemplate)house.Template).MaxPopulation;
             }
 
             return population;

@@ -24,7 +24,7 @@ namespace Alvario.MyPlanetEarth.Interface.Popups.Social
         [SerializeField] Button cantBuyButton;
         [SerializeField] TMPro.TextMeshProUGUI buttonText;
         [SerializeField] GameObject priceParent;
-        [SerializeField] Helper.UpgradeDeactivateButton deactivateButton;
+        [SerializeField] Popups.Helper.UpgradeDeactivateButton deactivateButton;
 
         protected override void Setup(params object[] arguments)
         {

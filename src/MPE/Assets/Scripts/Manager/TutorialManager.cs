@@ -835,7 +835,7 @@ namespace Alvario.MyPlanetEarth.Manager {
         /// <returns>yield</returns>
         private IEnumerator CheckForBuildingUnPaused(TutorialElement element) {
             var building = BuildingManager.Instance.GetBuildings().Where(x => x.GetType() == element.BuildingToUnpause).FirstOrDefault();
-            yield return new WaitUntil(() => building.PauseState == Building.PauseStates.none);
+            yield return new WaitUntil(() => building.PauseState == 0);
             CompleteTutorialElement(true);
         }
 

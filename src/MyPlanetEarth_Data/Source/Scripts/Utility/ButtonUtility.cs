@@ -9,13 +9,13 @@ namespace Alvario.MyPlanetEarth.Utility
     /// Utility class for managing button behavior and state in the MyPlanetEarth game.
     /// Handles game over states, button disabling/enabling, and text updates.
     /// </summary>
-    public class ButtonUtility
+    public static class ButtonUtility
     {
         /// <summary>
         /// Configures a button to display appropriate game over message when clicked.
         /// </summary>
         /// <param name="button">The Unity UI button to modify.</param>
-        public static void HandleGameOver(Button button)
+        public static void HandleGameOver(this Button button)
         {
             if (button == null)
             {
@@ -43,7 +43,7 @@ namespace Alvario.MyPlanetEarth.Utility
         /// </summary>
         /// <param name="button">The Unity UI button to disable.</param>
         /// <param name="messageKey">Optional text to display when button is clicked while disabled.</param>
-        public static void DisableButton(Button button, string messageKey = null)
+        public static void DisableButton(this Button button, string messageKey = null)
         {
             if (button == null)
             {
@@ -69,7 +69,7 @@ namespace Alvario.MyPlanetEarth.Utility
         /// Removes the button's click listeners and resets its text to the activated color.
         /// </summary>
         /// <param name="button">The button instance to enable.</param>
-        public static void EnableButton(Button button)
+        public static void EnableButton(this Button button)
         {
             if (button == null)
             {

@@ -77,7 +77,7 @@ namespace Alvario.MyPlanetEarth.Utility
             return Dictionary[key].Any();
         }
 
-        public IEnumerator GetEnumerator()
+        public IEnumerator<KeyValuePair<T, List<U>>> GetEnumerator()
         {
             return Dictionary.GetEnumerator();
         }

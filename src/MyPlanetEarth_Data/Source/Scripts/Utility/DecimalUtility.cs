@@ -4,24 +4,24 @@ namespace Alvario.MyPlanetEarth.Utility
     /// Provides utility methods for handling decimal number formatting and comparison.
     /// Includes methods for value truncation and significance checking with a precision threshold of 0.01.
     /// </summary>
-    public class DecimalUtility
+    public static class DecimalUtility
     {
-        public static float Truncate(float baseValue)
+        public static float Truncate(this float baseValue)
         {
             return (float)System.Math.Round(baseValue, 2);
         }
 
-        public static bool HasSignificance(float value)
+        public static bool HasSignificance(this float value)
         {
             return UnityEngine.Mathf.Abs(value) > 0.01f - 0.000001f;
         }
 
-        public static bool HasPositiveSignificance(float value)
+        public static bool HasPositiveSignificance(this float value)
         {
             return value > 0.01f - 0.000001f;
         }
 
-        public static string Format(float value)
+        public static string Format(this float value)
         {
             return Truncate(value).ToString("0.00");
         }

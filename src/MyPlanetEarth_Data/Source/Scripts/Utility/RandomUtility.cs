@@ -5,9 +5,9 @@ using UnityEngine;
 
 namespace Alvario.MyPlanetEarth.Utility
 {
-    public class RandomUtility
+    public static class RandomUtility
     {
-        public static T GetRandomElement<T>(List<T> list)
+        public static T GetRandomElement<T>(this List<T> list)
         {
             if (list.IsNullOrEmpty())
             {

@@ -6,9 +6,9 @@ namespace Alvario.MyPlanetEarth.Utility
     /// Provides utility methods for applying rich text formatting to strings.
     /// Includes functionality for setting text colors and bold styling using Unity's rich text markup.
     /// </summary>
-    public class RichTextUtility
+    public static class RichTextUtility
     {
-        public static string SetColor(string text, Color color)
+        public static string SetColor(this string text, Color color)
         {
             if (color.a <= 0.0001f)
             {
@@ -23,7 +23,7 @@ namespace Alvario.MyPlanetEarth.Utility
             return SetColor(input.ToString(), color);
         }
 
-        public static string SetBold(string text)
+        public static string SetBold(this string text)
         {
             return "<b>" + text + "</b>";
         }

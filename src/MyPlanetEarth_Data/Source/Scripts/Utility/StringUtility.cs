@@ -12,7 +12,7 @@ namespace Alvario.MyPlanetEarth.Utility
         /// </summary>
         /// <param name="value">The time value in seconds to be formatted.</param>
         /// <returns>A string representing the time in minutes and seconds format (mm:ss).</returns>
-        public static string FormatTimer(float value)
+        public static string FormatTimer(this float value)
         {
             TimeSpan ts = TimeSpan.FromSeconds(value);
             return ts.ToString(@"mm\:ss");

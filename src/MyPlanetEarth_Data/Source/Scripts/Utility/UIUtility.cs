@@ -12,7 +12,7 @@ namespace Alvario.MyPlanetEarth.Utility
     /// Includes functionality for managing toggles, handling UI element positions, clearing content containers,
     /// and managing popup states.
     /// </summary>
-    public class UIUtility
+    public static class UIUtility
     {
         public static List<Toggle> GetToggles(ToggleGroup toggleGroup)
         {
@@ -70,7 +70,7 @@ namespace Alvario.MyPlanetEarth.Utility
             return elementPositionToParent;
         }
 
-        public static void RebuildLayout(GameObject gameObject)
+        public static void RebuildLayout(this GameObject gameObject)
         {
             var gameObjectRect = gameObject.GetComponent<RectTransform>();
             if (gameObjectRect != null)
@@ -79,12 +79,12 @@ namespace Alvario.MyPlanetEarth.Utility
             }
         }
 
-        public static void ClearContent(GameObject content)
+        public static void ClearContent(this GameObject content)
         {
             ClearContent(content.transform);
         }
 
-        public static void ClearContent(Transform content)
+        public static void ClearContent(this Transform content)
         {
             if (content == null)
             {
@@ -152,7 +152,7 @@ namespace Alvario.MyPlanetEarth.Utility
             icon.color = new Color(icon.color.r, icon.color.g, icon.color.b, opacity);
         }
 
-        public static Vector2 GetScrollItemPosition(ScrollRect scrollRect, RectTransform content, RectTransform item)
+        public static Vector2 GetScrollItemPosition(this ScrollRect scrollRect, RectTransform content, RectTransform item)
         {
             Canvas.ForceUpdateCanvases();
 
@@ -162,7 +162,7 @@ namespace Alvario.MyPlanetEarth.Utility
             return contentViewportPosition - childViewportPosition;
         }
 
-        public static void SetBNEText(float value, TMPro.TMP_Text label)
+        public static void SetBNEText(this float value, TMPro.TMP_Text label)
         {
             var text = DecimalUtility.Truncate(value).ToString();
             label.color = Colors.GetDeactivatedColor();

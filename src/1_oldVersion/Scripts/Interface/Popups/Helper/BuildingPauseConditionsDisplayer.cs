@@ -14,7 +14,7 @@ namespace Alvario.MyPlanetEarth.Interface.Popups.Helper
         {
             if((int)pauseConditions >= 0)
             {
-                Core.ResourceManager.Instance.LoadRessource<GameObject>("Interface/Popups/Helper/PauseConditionIcon.prefab").OnDone += (x => 
+                JaldaVex.ResourceManager.Instance.LoadRessource<GameObject>("Interface/Popups/Helper/PauseConditionIcon.prefab").OnDone += (x => 
                 {
                     UIUtility.ClearContent(content.transform);
 
@@ -32,7 +32,7 @@ namespace Alvario.MyPlanetEarth.Interface.Popups.Helper
                         
                         if(activeConditions.HasFlag(value))
                         {
-                            Core.ResourceManager.Instance.LoadRessource<Sprite>($"Interface/Sprites/Icons/PauseConditions/{val}.png").OnDone += (sprite => 
+                            JaldaVex.ResourceManager.Instance.LoadRessource<Sprite>($"Interface/Sprites/Icons/PauseConditions/{val}.png").OnDone += (sprite => 
                             {
                                 Instantiate(x.Asset, content.transform).GetComponent<Image>().overrideSprite = sprite.Asset;
                             });

@@ -15,6 +15,8 @@ namespace Alvario.MyPlanetEarth.Interactables.Buildings.EnergyBuildings
 
         public ProductEnergyBuildingProcess ProductEnergyBuildingProcess => _productEnergyBuildingProcess;
 
+        public int UpgradedProducedEnergy => EnergyBuildingsTemplate.GetUpgradedProducedEnergy(this);
+
         public override void Settle(Grids.Cells.BaseCell originCell)
         {
             base.Settle(originCell);

@@ -83,7 +83,7 @@ namespace Alvario.MyPlanetEarth.Manager
         public void ShowMenu<T>() where T : BaseMenu
         {
             if (this.currentMenu != null) {
-                this.currentMenu.Hide(forceStepBack: false);
+                this.currentMenu.Hide(dontAddToHistory: false);
             }
 
             this.currentMenu = this.menus.Find(x => x.GetType() == typeof(T));
@@ -97,7 +97,7 @@ namespace Alvario.MyPlanetEarth.Manager
 
         public void StepBack()
         {
-            this.currentMenu.Hide(forceStepBack: true);
+            this.currentMenu.Hide(dontAddToHistory: true);
             this.currentMenu = this.menuHistory.Last();
             this.currentMenu.Show();
         }

@@ -6,6 +6,7 @@ using Alvario.MyPlanetEarth.Interactables;
 using Alvario.MyPlanetEarth.Interface.Popups.Helper;
 using Alvario.MyPlanetEarth.Interface.Popups.Helper.Upgrades;
 using Alvario.MyPlanetEarth.Manager;
+using Alvario.MyPlanetEarth.Upgrades;
 
 namespace Alvario.MyPlanetEarth.Interface.Popups.Helper.Upgrades
 {

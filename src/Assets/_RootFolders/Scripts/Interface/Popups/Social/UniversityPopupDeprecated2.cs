@@ -45,7 +45,7 @@ namespace Alvario.MyPlanetEarth.Interface.Popups.Social
                 toggle.onValueChanged.AddListener(x => SoundManager.Instance.PlayUICategorySound(x));
             }
 
-            UIUtility.SetToggleOn(_toggleGroup);
+            UIUtility.SetToggleOn(_toggleGroup, 0);
         }
 
         private void OnToggleValueChanged(bool value, int index)

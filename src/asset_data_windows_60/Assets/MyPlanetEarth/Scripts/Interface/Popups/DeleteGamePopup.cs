@@ -58,7 +58,7 @@ namespace Alvario.MyPlanetEarth.Interface.Popups
 				{
                     var savegameDisplayer = Instantiate(prefab.Asset, savegameDisplayerParent.transform).GetComponent<SavegameDisplayer>();
                     savegameDisplayer.Toggle.group = savegameDisplayerParent;
-					savegameDisplayer.Setup(savegameInfo);
+					savegameDisplayer.Setup(savegameInfo, false);
                     savegameDisplayer.DeleteToggle.onValueChanged.AddListener(toggle => ChangeSaveGameDeleteList(toggle, savegameInfo));
                     i++;
                     if (i == savegameInfos.Count)

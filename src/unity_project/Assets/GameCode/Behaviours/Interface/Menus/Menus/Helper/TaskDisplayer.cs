@@ -32,7 +32,7 @@ namespace Alvario.MyPlanetEarth.Interface.Menu.Menus.Helper
         public void StartNewSavegame()
         {
             SavegameManager.Instance.UnloadSaveGame();
-            LevelManager.Instance.LoadLevel(scenario);
+            LevelManager.Instance.LoadLevel(scenario, true);
 
             SoundManager.Instance.PlaySound(
                 SoundNames.SelectedLevel,
