@@ -24,8 +24,6 @@ namespace UnityEngine
             }
         }
 
-        public int length => m_Keys.Count;
-
         public float Evaluate(float time)
         {
             if (m_Keys.Count == 0)

@@ -13,8 +13,6 @@ namespace UnityEngine
 
         public float nearClipPlane { get; set; } = 0.3f;
 
-        public float farClipPlane { get; set; } = 1000f;
-
         public int pixelWidth => ScreenSize.Width;
 
         public int pixelHeight => ScreenSize.Height;
