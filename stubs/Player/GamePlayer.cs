@@ -60,7 +60,11 @@ namespace MyPlanetEarth.Player
             for (int i = 0; i < frames && !Ended; i++)
             {
                 EngineLoop.Step();
-                Ended = Application.QuitRequested;
+                if (Application.QuitRequested)
+                {
+                    Ended = true;
+                    Say("the game quit");
+                }
             }
         }
 
@@ -168,10 +172,32 @@ namespace MyPlanetEarth.Player
         }
 
         // A click on the active object of that name or path: a user-interface object gets the pointer, a world object
-        // with a collider the mouse at its screen point, the left button down and up over two frames.
+        // with a collider the mouse at its screen point, the left button down and up over two frames. "<slider> <value>"
+        // clicks the slider where it shows that value, "<dropdown> <index>" picks that option of the dropdown.
         public bool Click(string nameOrPath)
         {
             GameObject target = Find(nameOrPath);
+            int space = nameOrPath.LastIndexOf(' ');
+            if (target == null && space > 0 && float.TryParse(nameOrPath.Substring(space + 1), NumberStyles.Float, CultureInfo.InvariantCulture, out float value)
+                && Find(nameOrPath.Substring(0, space)) is GameObject control)
+            {
+                Slider slider = control.GetComponents<Slider>().FirstOrDefault();
+                TMP_Dropdown dropdown = control.GetComponents<TMP_Dropdown>().FirstOrDefault();
+                if (slider != null || dropdown != null)
+                {
+                    EventSystem.Click(control);
+                    if (slider != null && slider.IsInteractable())
+                    {
+                        slider.value = value;
+                    }
+                    else if (dropdown != null && dropdown.IsInteractable())
+                    {
+                        dropdown.value = (int)value;
+                    }
+                    RunFrames(1);
+                    return true;
+                }
+            }
             if (target == null)
             {
                 Say($"no active object '{nameOrPath}'");
@@ -194,7 +220,7 @@ namespace MyPlanetEarth.Player
                 Say($"'{PathOf(target)}' is neither user interface nor a world object with a collider");
                 return false;
             }
-            Vector3 point = camera.WorldToScreenPoint(collider.bounds.center);
+            Vector3 point = ScreenPoint(camera, collider) ?? camera.WorldToScreenPoint(collider.bounds.center);
             EventSystem.Hover(null);
             Input.SetMousePosition(new Vector3(point.x, point.y, 0f));
             Input.SetMouseButton(0, true);
@@ -261,14 +287,26 @@ namespace MyPlanetEarth.Player
                     {
                         continue;
                     }
-                    Vector3 p = camera.WorldToScreenPoint(collider.bounds.center);
-                    if (p.z > camera.nearClipPlane && p.x >= 0f && p.x <= camera.pixelWidth && p.y >= 0f && p.y <= camera.pixelHeight)
+                    Vector3? p = ScreenPoint(camera, collider);
+                    if (p.HasValue)
                     {
-                        text.AppendLine($"{PathOf(go)} ({Mathf.RoundToInt(p.x)}, {Mathf.RoundToInt(p.y)})");
+                        text.AppendLine($"{PathOf(go)} ({Mathf.RoundToInt(p.Value.x)}, {Mathf.RoundToInt(p.Value.y)})");
                     }
                 }
             }
             return text.ToString();
+        }
+
+        // Where the collider shows on the screen: its centre, or (a ground larger than the view) the middle of the screen.
+        private static Vector3? ScreenPoint(Camera camera, Collider collider)
+        {
+            Vector3 p = camera.WorldToScreenPoint(collider.bounds.center);
+            if (p.z > camera.nearClipPlane && p.x >= 0f && p.x <= camera.pixelWidth && p.y >= 0f && p.y <= camera.pixelHeight)
+            {
+                return p;
+            }
+            Vector3 middle = new Vector3(camera.pixelWidth / 2f, camera.pixelHeight / 2f, 0f);
+            return collider.Raycast(camera.ScreenPointToRay(middle), out RaycastHit _, 100000f) ? middle : null;
         }
 
         private static string Shows(Component c, string path)

@@ -113,6 +113,15 @@ namespace MyPlanetEarth.Player
             SceneKit.Set(settings, "atmosphere", atmosphere);
 
             kit.Fill();
+            // The displayers start invisible (their isVisible is false) until the menu shows them.
+            foreach (Component displayer in SceneKit.Of(canvas, "UIAnimationObject"))
+            {
+                if (SceneKit.Get(displayer, "canvasGroup") is CanvasGroup group)
+                {
+                    group.alpha = 0f;
+                    group.interactable = false;
+                }
+            }
             kit.WakeAll();
         }
 
@@ -141,7 +150,7 @@ namespace MyPlanetEarth.Player
         private static void Level(string levelId)
         {
             SceneKit kit = new SceneKit(levelId);
-            MainCamera(kit, new Vector3(0f, 40f, -40f), Quaternion.Euler(45f, 0f, 0f));
+            MainCamera(kit, new Vector3(0f, 140f, -98f), Quaternion.Euler(55f, 0f, 0f));
             GameObject light = kit.Root("Directional Light");
             light.AddComponent<Light>();
             kit.Add(light, "DayNightCycle");
@@ -170,6 +179,11 @@ namespace MyPlanetEarth.Player
                 if (type == "PinManager")
                 {
                     SceneKit.Set(manager, "PinCanvas", pinCanvas.transform);
+                }
+                else if (type == "InfluencerManager")
+                {
+                    SceneKit.Set(manager, "influencerObject", SceneKit.Prefab("Interface/InfluencerUI.prefab"));
+                    SceneKit.Set(manager, "influencerObjectSmall", SceneKit.Prefab("Interface/InfluencerUI.prefab"));
                 }
                 else if (type == "WeatherManager")
                 {

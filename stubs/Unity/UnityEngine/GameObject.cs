@@ -168,7 +168,7 @@ namespace UnityEngine
                 }
                 return m_transform;
             }
-            Component c = (Component)Activator.CreateInstance(componentType, true);
+            Component c = NewComponent(componentType);
             c.m_gameObject = this;
             m_components.Add(c);
             if (c is MonoBehaviour mb)
@@ -176,6 +176,24 @@ namespace UnityEngine
                 mb.Refresh();
             }
             return c;
+        }
+
+        // As Unity, a component class with no parameterless constructor is made without one: the nearest base class's runs.
+        private static Component NewComponent(Type type)
+        {
+            System.Reflection.BindingFlags flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;
+            if (type.GetConstructor(flags, Type.EmptyTypes) != null)
+            {
+                return (Component)Activator.CreateInstance(type, true);
+            }
+            object c = System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type);
+            Type baseType = type.BaseType;
+            while (baseType.GetConstructor(flags, Type.EmptyTypes) == null)
+            {
+                baseType = baseType.BaseType;
+            }
+            baseType.GetConstructor(flags, Type.EmptyTypes).Invoke(c, null);
+            return (Component)c;
         }
 
         internal Component FindComponent(Type type)
