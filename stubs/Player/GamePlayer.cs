@@ -35,8 +35,8 @@ namespace MyPlanetEarth.Player
         // True once the game quit or the input said quit.
         public bool Ended { get; private set; }
 
-        // Starts the config server (unless MPE_OFFLINE=1), then builds and wakes the first scene in the first frame.
-        public void Start()
+        // Starts the config server (unless MPE_OFFLINE=1), then builds and wakes the first scene (or, as the editor opens it, another scene of the table) in the first frame.
+        public void Start(string firstScene = Scenes.First)
         {
             Dispose();
             EngineLoop.Reset();
@@ -51,7 +51,7 @@ namespace MyPlanetEarth.Player
                 Environment.SetEnvironmentVariable("MPE_HOSTS", server.HostsSetting);
             }
             SceneManager.SceneBuilder = Scenes.Build;
-            SceneManager.LoadScene(Scenes.First);
+            SceneManager.LoadScene(firstScene);
             RunFrames(1);
         }
 

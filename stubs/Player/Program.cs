@@ -9,7 +9,7 @@ namespace MyPlanetEarth.Player
         {
             Console.SetError(Console.Out);
             using GamePlayer player = new GamePlayer();
-            player.Start();
+            player.Start(args.Length > 0 ? args[0] : Scenes.First);
             string line;
             while (!player.Ended && (line = Console.ReadLine()) != null)
             {

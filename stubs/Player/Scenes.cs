@@ -2,6 +2,7 @@
 using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.UI;
 
 namespace MyPlanetEarth.Player
 {
@@ -10,6 +11,8 @@ namespace MyPlanetEarth.Player
         // The first scene of the build: Entry, the splash screen and the persistent managers.
         public const string First = "SplashScreen";
         public const string PlanetMenu = "PlanetMenu";
+        // The config module's own example scene (Modules/Config/Scripts/Example), opened on its own: the player's argument names it.
+        public const string ConfigExample = "ConfigExample";
 
         // The player hands this to SceneManager.SceneBuilder; a level's scene is named after its level id.
         public static void Build(string name)
@@ -21,6 +24,12 @@ namespace MyPlanetEarth.Player
             else if (name == PlanetMenu)
             {
                 Planet();
+            }
+            else if (name == ConfigExample)
+            {
+                SceneKit kit = new SceneKit(ConfigExample);
+                kit.Add(kit.Root("Example"), "Example");
+                kit.WakeAll();
             }
             else if (int.TryParse(name, out _))
             {
@@ -44,7 +53,12 @@ namespace MyPlanetEarth.Player
             foreach (string type in new[] { "SavegameManager", "GameManager", "LevelManager", "IngameLevelEditorManager", "ProcessManager",
                          "CopyRightManager", "PopupManager", "ToolTipManager" })
             {
-                kit.Add(manager, type);
+                Component added = kit.Add(manager, type);
+                if (type == "IngameLevelEditorManager")
+                {
+                    SceneKit.Set(added, "forestPrefab", SceneKit.Prefab("Buildings/Forest.prefab"));
+                    SceneKit.Set(added, "stonePrefab", SceneKit.Prefab("Buildings/Stone.prefab"));
+                }
             }
             GameObject screenEffects = kit.Root("ScreenEffectsCanvas", true);
             screenEffects.AddComponent<Canvas>();
@@ -74,7 +88,7 @@ namespace MyPlanetEarth.Player
         // The mixer's buses play through pools of sources, each pool an object of its own.
         private static void SoundSources(GameObject sound, Component soundManager)
         {
-            foreach ((string pool, string field, int count) in new[] { ("Music", "_musicSources", 1), ("Ambience", "_ambienceSources", 2), ("SFX", "_sfxSources", 4), ("UI", "_uiSources", 2) })
+            foreach ((string pool, string field, int count) in new[] { ("Music", "_musicSources", 1), ("Ambience", "_ambienceSources", 5), ("SFX", "_sfxSources", 4), ("UI", "_uiSources", 2) })
             {
                 GameObject parent = SceneKit.Child(sound, pool);
                 SceneKit.Set(soundManager, field, Enumerable.Range(0, count).Select(i => SceneKit.Child(parent, pool + "Source" + i).AddComponent<AudioSource>()).ToList());
@@ -111,8 +125,15 @@ namespace MyPlanetEarth.Player
             SceneKit.Set(planetMenu, "focusAreaRadius", 3.5f);
             Component settings = kit.Add(SceneKit.Child(canvas, "PlanetSettingsMenu", true), "PlanetSettingsMenu");
             SceneKit.Set(settings, "atmosphere", atmosphere);
+            // The older scenario list (its back button returns to the planet menu), with the named new game.
+            kit.Add(SceneKit.Child(canvas, "ScenarioMenu", true), "ScenarioMenu");
 
             kit.Fill();
+            SettingsTabs(settings);
+            // The editor button's persistent listener (set in the scene): the level editor manager's LoadSceneSelection.
+            ((UnityEngine.UI.Button)SceneKit.Get(planetMenu, "ingameEditorButton"))?.onClick.AddListener(() =>
+                SceneKit.GameType("IngameLevelEditorManager").GetMethod("LoadSceneSelection")
+                    .Invoke(Object.FindObjectOfType(SceneKit.GameType("IngameLevelEditorManager")), null));
             // The displayers start invisible (their isVisible is false) until the menu shows them.
             foreach (Component displayer in SceneKit.Of(canvas, "UIAnimationObject"))
             {
@@ -123,6 +144,32 @@ namespace MyPlanetEarth.Player
                 }
             }
             kit.WakeAll();
+        }
+
+        // A settings menu's category tabs are one toggle group, the settings tab on and the other pages hidden; the
+        // data-transmission answers (allow / don't allow) are another, "don't allow" on until the player agrees.
+        private static void SettingsTabs(Component menu)
+        {
+            if (menu == null)
+            {
+                return;
+            }
+            ToggleGroup tabs = menu.gameObject.AddComponent<ToggleGroup>();
+            foreach (string tab in new[] { "settingsToggle", "questionsToggle", "learningVideosToggle", "creditsToggle" })
+            {
+                ((Toggle)SceneKit.Get(menu, tab)).group = tabs;
+            }
+            ((Toggle)SceneKit.Get(menu, "settingsToggle")).isOn = true;
+            foreach (string page in new[] { "questionsDisplayer", "learningVideosDisplayer", "creditsDisplayer" })
+            {
+                ((GameObject)SceneKit.Get(menu, page)).SetActive(false);
+            }
+            Component displayer = (Component)SceneKit.Get(menu, "settingsDisplayer");
+            ToggleGroup answers = displayer.gameObject.AddComponent<ToggleGroup>();
+            ((Toggle)SceneKit.Get(displayer, "allowDataTransferToggle")).group = answers;
+            Toggle dontAllow = (Toggle)SceneKit.Get(displayer, "dontAllowDataTransferToggle");
+            dontAllow.group = answers;
+            dontAllow.isOn = true;
         }
 
         // An island on the earth's surface, facing out: its mesh (the collider that the earth's raycast finds two levels
@@ -194,21 +241,56 @@ namespace MyPlanetEarth.Player
                         ("name", "Rain"), ("minDuration", 20f), ("maxDuration", 40f), ("effect", SceneKit.Prefab("Prefabs/Rain.prefab")), ("attacheToPlayer", true)
                     }));
                 }
+                else if (type == "VehicleManager")
+                {
+                    SceneKit.Set(manager, "carMaterials", new[] { new Material((Shader)null) { name = "Car" } }.ToList());
+                    SceneKit.Set(manager, "truckMaterials", new[] { new Material((Shader)null) { name = "Truck" } }.ToList());
+                }
+                else if (type == "AnimalManager")
+                {
+                    SceneKit.Set(manager, "environmentAnimals", SceneKit.Entries(manager, "EnvironmentAnimalKeyValue", new (string, object)[]
+                    {
+                        ("animal", SceneKit.Prefab("Prefabs/Bird.prefab").GetComponent(SceneKit.GameType("Bird"))), ("count", 6)
+                    }));
+                }
             }
 
             GameObject hud = kit.Root("HUD", true);
             hud.AddComponent<Canvas>();
-            kit.Add(hud, "HUD");
+            Component hudScript = kit.Add(hud, "HUD");
             SceneKit.Child(hud, "CheatButtons", true);
+            // The BNE ticker with its three trend arrows.
+            Component ticker = kit.Add(SceneKit.Child(hud, "bneTicker", true), "BNETicker");
+            SceneKit.Set(hudScript, "bneTicker", ticker);
+            foreach (string trend in new[] { "_ecologyTrendDisplay", "_economyTrendDisplay", "_socialTrendDisplay" })
+            {
+                SceneKit.Set(ticker, trend, kit.Add(SceneKit.Child(ticker.gameObject, trend, true), "BNETrendDisplay"));
+            }
             kit.Add(kit.Root("DeveloperManager"), "DeveloperManager");
 
             GameObject menus = kit.Root("Menus", true);
             menus.AddComponent<Canvas>();
             kit.Add(menus, "MenuManager");
-            kit.Add(SceneKit.Child(menus, "ScenarioSettingsMenu", true), "ScenarioSettingsMenu");
+            Component scenarioSettings = kit.Add(SceneKit.Child(menus, "ScenarioSettingsMenu", true), "ScenarioSettingsMenu");
 
-            kit.KeepEmpty("InputModeManager.module", "WeatherManager.player", "WeatherManager.currentEffect");
+            kit.KeepEmpty("InputModeManager.module", "WeatherManager.player", "WeatherManager.currentEffect", "BNETicker._detailedTicker", "CircleMenuManager.currentDisplayedMenu");
             kit.Fill();
+            SettingsTabs(scenarioSettings);
+            // The HUD's deeper parts: the task bar's slider, the dialogue's participants (each text in its speech bubble).
+            foreach (Component part in SceneKit.Of(hud, "WinConditionSlider").Concat(SceneKit.Of(hud, "DialogueParticipantUI")))
+            {
+                UnityEngine.AddressableAssets.PrefabStandIn.FillSerializedFields(part);
+                if (SceneKit.Get(part, "_text") is Component text)
+                {
+                    text.transform.SetParent(((GameObject)SceneKit.Get(part, "_speechBubble")).transform, false);
+                }
+            }
+            // The dialogue waits hidden; its canvas group stays usable while the HUD is masked.
+            foreach (Component dialogue in SceneKit.Of(hud, "DialogueUI"))
+            {
+                ((CanvasGroup)SceneKit.Get(dialogue, "_canvasGroup")).ignoreParentGroups = true;
+                dialogue.gameObject.SetActive(false);
+            }
             kit.WakeAll();
         }
 

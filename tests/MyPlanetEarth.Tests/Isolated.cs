@@ -11,17 +11,19 @@ using Xunit;
 namespace MyPlanetEarth.Tests
 {
     // Runs a test body as a fresh start of the game: the game, the engine stand-in, the player and this assembly are
-    // loaded anew, so no static state survives from another test; each run has its own MPE_DATA folder.
+    // loaded anew, so no static state survives from another test; each run has its own MPE_DATA folder, unless it is
+    // given one to keep (a later run of the game finds what an earlier one left there).
     public static class Isolated
     {
         private static readonly string[] Fresh = { "MyPlanetEarth.Tests", "Assembly-CSharp", "UnityEngine", "MyPlanetEarth.Player", "MyPlanetEarth.ConfigServer" };
 
-        public static void Run(Action body)
+        public static void Run(Action body, string keptData = null)
         {
             MethodInfo method = body.Method;
             var context = new GameContext(Path.GetDirectoryName(typeof(Isolated).Assembly.Location));
-            string data = Path.Combine(Path.GetTempPath(), "mpe-test-" + Guid.NewGuid().ToString("N"));
+            string data = keptData ?? Path.Combine(Path.GetTempPath(), "mpe-test-" + Guid.NewGuid().ToString("N"));
             Environment.SetEnvironmentVariable("MPE_DATA", data);
+            TextWriter output = Console.Out, error = Console.Error;
             try
             {
                 Type type = context.LoadFromAssemblyPath(typeof(Isolated).Assembly.Location).GetType(method.DeclaringType.FullName);
@@ -35,10 +37,15 @@ namespace MyPlanetEarth.Tests
             }
             finally
             {
+                Console.SetOut(output);
+                Console.SetError(error);
                 context.Unload();
                 try
                 {
-                    Directory.Delete(data, true);
+                    if (keptData == null)
+                    {
+                        Directory.Delete(data, true);
+                    }
                 }
                 catch (IOException)
                 {

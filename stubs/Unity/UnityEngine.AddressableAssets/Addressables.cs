@@ -66,7 +66,8 @@ namespace UnityEngine.AddressableAssets
         {
             var operation = new Operation<SceneInstance>();
             AsyncOperation loading = SceneManager.LoadSceneAsync(key.ToString(), loadMode);
-            loading.completed += _ => operation.Finish(() => new SceneInstance { Scene = SceneManager.GetActiveScene() });
+            // The scene wakes at this frame's start; Addressables sees it done a frame later, after its objects had their Start.
+            loading.completed += _ => DueOperations.Due.Add(() => operation.FinishNextFrame(() => new SceneInstance { Scene = SceneManager.GetActiveScene() }));
             return new AsyncOperationHandle<SceneInstance>(operation);
         }
 

@@ -1,5 +1,7 @@
+using System;
 using System.Collections;
 using System.Collections.Generic;
+using Alvario.Modules.ConfigModule;
 using Alvario.Modules.Core;
 using Newtonsoft.Json;
 
@@ -23,8 +25,18 @@ namespace Alvario.MyPlanetEarth.API
         public static IEnumerator PostConfig<T>(List<T> configs, string tableName)
         {
             var configModule = ModuleManager.GetModule<Alvario.Modules.ConfigModule.ConfigModule>();
+            bool done = false;
+            EventHandler<ConfigServerHandlerArgs> finished = (sender, args) => done = true;
+            configModule.ConfigUploadHandler += finished;
+            configModule.ConfigDownloadHandler += finished;
             configModule.Upload(tableName, JsonConvert.SerializeObject(configs));
-            yield break;
+            while (!done)
+            {
+                yield return null;
+            }
+
+            configModule.ConfigUploadHandler -= finished;
+            configModule.ConfigDownloadHandler -= finished;
         }
     }
 }

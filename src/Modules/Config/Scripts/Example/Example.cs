@@ -8,7 +8,7 @@ namespace Alvario.Modules.ConfigModule.Example
         private IConfigModule _configModule;
         void Awake()
         {
-            _configModule = ModuleManager.RegisterModule<IConfigModule>();
+            _configModule = ModuleManager.RegisterModule<ConfigModule>();
             _configModule.ApiToken = "You get this from backend guys";
             _configModule.DevelopMode = true;
             _configModule.ShowDebugLogs = true;

@@ -1,0 +1,192 @@
+using System.Globalization;
+using System.Linq;
+using Alvario.MyPlanetEarth.Configuration;
+using Alvario.MyPlanetEarth.Configuration.Templates;
+using Alvario.MyPlanetEarth.Enums;
+using Alvario.MyPlanetEarth.Grids;
+using Alvario.MyPlanetEarth.Input;
+using Alvario.MyPlanetEarth.Interactables;
+using Alvario.MyPlanetEarth.Interactables.Buildings;
+using Alvario.MyPlanetEarth.Interactables.Buildings.ResourceBuildings;
+using Alvario.MyPlanetEarth.Interface.Popups.Helper;
+using Alvario.MyPlanetEarth.Manager;
+using Alvario.MyPlanetEarth.Vehicles;
+using MyPlanetEarth.Player;
+using Unity.Mathematics;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using Xunit;
+using Object = UnityEngine.Object;
+
+namespace MyPlanetEarth.Tests
+{
+    public class BuildTests
+    {
+        private static string At(Vector3 p) => p.x.ToString(CultureInfo.InvariantCulture) + " " + p.y.ToString(CultureInfo.InvariantCulture);
+
+        // A left click on a grid cell, where the camera shows it.
+        private static void ClickCell(GamePlayer player, int x, int y)
+        {
+            string at = At(Camera.main.WorldToScreenPoint(BaseGrid.Instance.ToWorldPosition(new int2(x, y))));
+            player.Run("mouse " + at + " down");
+            player.Run("mouse " + at + " up");
+        }
+
+        // Shop: the category's tab, the building's item, its buy button; the building then waits for its cell.
+        private static void Buy(GamePlayer player, string category, string name)
+        {
+            Assert.True(player.Click("HUD/shopButton"));
+            player.Wait(1f);
+            Assert.True(player.Click("ShopPopup(Clone)/itemCategories/" + category));
+            player.Wait(0.5f);
+            Assert.True(EventSystem.Click(Object.FindObjectsOfType<ShopItem>().First(i => i.Template.Name == name).DefaultBackground.gameObject));
+            player.Wait(0.5f);
+            Assert.True(player.Click("ShopPopup(Clone)/_shopInfoView/_button"));
+            player.Wait(1f);
+        }
+
+        private static void Place(GamePlayer player, int x, int y)
+        {
+            ClickCell(player, x, y);
+            Assert.True(player.Click("HUD/navigationMenu/placeButton"));
+            player.Wait(0.5f);
+        }
+
+        private static T At<T>(int x, int y) where T : Placeable => BaseGrid.Instance.GetCell(new int2(x, y)).GetPlaceable<T>();
+
+        [Fact]
+        public void MouseDragPansWheelZoomsAndRightDragRotatesTheCamera() => Isolated.Run(() =>
+        {
+            using GamePlayer player = TestGame.StartNewGame();
+            player.Wait(1f);
+            Transform camera = Camera.main.transform;
+            Vector3 position = camera.position;
+            float yaw = camera.eulerAngles.y;
+
+            player.Run("mouse 960 540 down");
+            player.Run("mouse 1060 540 down");
+            player.Run("mouse 1160 540 down");
+            player.Run("mouse 1160 540 up");
+            Assert.True(camera.position.x < position.x - 1f);
+            Assert.Equal(DefaultInputMode.CAMERA_HEIGHT, camera.position.y, 3);
+
+            player.Run("mouse scroll 0.3");
+            Assert.True(Camera.main.fieldOfView < 60f);
+
+            player.Run("mouse 960 540 down right");
+            player.Run("mouse 1060 540 down right");
+            player.Run("mouse 1060 540 up right");
+            Assert.True(System.Math.Abs((camera.eulerAngles.y - yaw + 540f) % 360f - 180f) > 5f);
+        });
+
+        [Fact]
+        public void ShopSellsALumberjackThatIsPlacedRotatedOnTheClickedCells() => Isolated.Run(() =>
+        {
+            using GamePlayer player = TestGame.StartNewGame();
+            int money = GameManager.Instance.Money;
+
+            Buy(player, "Resource", "Lumberjack");
+            ClickCell(player, 5, 0);
+            Assert.True(player.Click("HUD/navigationMenu/rotateButton"));
+            Assert.True(player.Click("HUD/navigationMenu/placeButton"));
+            player.Wait(1f);
+
+            Lumberjack lumberjack = Object.FindObjectOfType<Lumberjack>();
+            Assert.Equal(money - lumberjack.Template.BuildPrice, GameManager.Instance.Money);
+            Assert.Equal(PlaceableRotation.WEST, lumberjack.Rotation);
+            Assert.Equal(new int2(5, 0), lumberjack.OriginCell.GridPosition);
+            Assert.All(new[] { (4, -1), (4, 0), (5, -1), (5, 0) }, c => Assert.Same(lumberjack, At<Lumberjack>(c.Item1, c.Item2)));
+            Assert.Contains(lumberjack, BuildingManager.Instance.GetBuildings());
+        });
+
+        [Fact]
+        public void PlacementRefusesWaterAndOccupiedCells() => Isolated.Run(() =>
+        {
+            using GamePlayer player = TestGame.StartNewGame();
+            Buy(player, "Resource", "Lumberjack");
+            Place(player, 5, 0);
+            int money = GameManager.Instance.Money;
+
+            Buy(player, "Resource", "Lumberjack");
+            Lumberjack second = Object.FindObjectsOfType<Lumberjack>().Single(l => l.OriginCell == null);
+            Place(player, -16, 0);
+            Assert.Null(second.OriginCell);
+            Place(player, 6, 1);
+            Assert.Null(second.OriginCell);
+            Assert.Equal(money, GameManager.Instance.Money);
+
+            Place(player, 8, 0);
+            Assert.Equal(new int2(8, 0), second.OriginCell.GridPosition);
+            Assert.Equal(money - second.Template.BuildPrice, GameManager.Instance.Money);
+        });
+
+        [Fact]
+        public void EditModeRotatesAPlacedBuildingAndDeletesItForItsPrice() => Isolated.Run(() =>
+        {
+            using GamePlayer player = TestGame.StartNewGame();
+            Buy(player, "Resource", "Lumberjack");
+            Place(player, 5, 0);
+            Lumberjack lumberjack = Object.FindObjectOfType<Lumberjack>();
+
+            Assert.True(player.Click("HUD/navigationMenuButton"));
+            player.Wait(1f);
+            ClickCell(player, 4, -1);
+            Assert.True(player.Click("HUD/navigationMenu/rotateButton"));
+            Assert.True(player.Click("HUD/navigationMenu/placeButton"));
+            Assert.Equal(PlaceableRotation.WEST, lumberjack.Rotation);
+            Assert.Same(lumberjack, At<Lumberjack>(5, 0));
+
+            int money = GameManager.Instance.Money;
+            ClickCell(player, 5, 0);
+            Assert.True(player.Click("HUD/navigationMenu/deleteButton"));
+            player.Wait(1f);
+            Assert.True(player.Click("BuildingDeletePopup(Clone)/_infoButton/_button"));
+            player.Wait(0.5f);
+
+            Assert.True(lumberjack == null);
+            Assert.True(BaseGrid.Instance.GetCell(new int2(5, 0)).IsCellFree());
+            Assert.Equal(money - lumberjack.Template.DestroyPrice, GameManager.Instance.Money);
+        });
+
+        [Fact]
+        public void ARunOfRoadsOrientsToItsNeighboursConnectsABuildingAndCarriesCars() => Isolated.Run(() =>
+        {
+            using GamePlayer player = TestGame.StartNewGame();
+            Buy(player, "Resource", "Lumberjack");
+            Place(player, 5, 0);
+            Lumberjack lumberjack = Object.FindObjectOfType<Lumberjack>();
+            Assert.True(lumberjack.IsConditionPaused(Building.PauseConditions.NoRoad));
+
+            Buy(player, "Social", "Road");
+            foreach ((int x, int y) in new[] { (1, 0), (2, 0), (3, 0), (3, 1) })
+            {
+                Place(player, x, y);
+            }
+            Assert.True(player.Click("HUD/navigationMenu/quitButton"));
+            player.Wait(1f);
+
+            Assert.Equal(4, Object.FindObjectsOfType<Road>().Length);
+            Assert.Equal(Road.RoadTypes.Straight, At<Road>(2, 0).RoadType);
+            Assert.Equal(90f, At<Road>(2, 0).transform.GetChild(0).localEulerAngles.y, 1);
+            Assert.Equal(Road.RoadTypes.Curve, At<Road>(3, 0).RoadType);
+            Assert.Equal(Road.RoadTypes.Straight, At<Road>(3, 1).RoadType);
+            Assert.Equal(0f, At<Road>(3, 1).transform.GetChild(0).localEulerAngles.y, 1);
+            Assert.Equal(16, WaypointManager.Instance.Waypoints.Count);
+            Assert.False(lumberjack.IsConditionPaused(Building.PauseConditions.NoRoad));
+
+            // Two houses with energy beside the road bring a car onto it, and it drives.
+            GameManager.Instance.TechnologyUpgrades.UnlockTechnology(Config.Instance.GetConfigs<TechnologiesTemplate>((int)ESubconfigID.Technologies).Find(t => t.Name == "RenewableEnergy"));
+            Buy(player, "Energy", "WindPowerPlant");
+            Place(player, 2, 1);
+            Buy(player, "Houses", "House");
+            Place(player, 1, -1);
+            Place(player, 2, -1);
+            Assert.True(player.Click("HUD/navigationMenu/quitButton"));
+            Vehicle car = null;
+            Assert.True(player.WaitUntil(() => (car = Object.FindObjectOfType<Vehicle>()) != null, 5f));
+            Vector3 start = car.transform.position;
+            player.Wait(2f);
+            Assert.True(Vector3.Distance(start, car.transform.position) > 1f);
+        });
+    }
+}

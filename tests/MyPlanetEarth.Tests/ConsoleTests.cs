@@ -1,0 +1,105 @@
+using System.IO;
+using Alvario.MyPlanetEarth;
+using Alvario.MyPlanetEarth.Configuration;
+using Alvario.MyPlanetEarth.Configuration.Templates;
+using Alvario.MyPlanetEarth.Console;
+using Alvario.MyPlanetEarth.Interface.Menu;
+using Alvario.MyPlanetEarth.Manager;
+using MyPlanetEarth.Player;
+using UnityEngine;
+using Xunit;
+using Object = UnityEngine.Object;
+
+namespace MyPlanetEarth.Tests
+{
+    public class ConsoleTests
+    {
+        private const string Input = "ConsoleUI(Clone)/_contentRef/_inputRef";
+
+        [Fact]
+        public void F3OpensTheConsoleWhichAnswersCommandsAndWrongInput() => Isolated.Run(() =>
+        {
+            using var player = new GamePlayer(TextWriter.Null);
+            player.Start();
+            Assert.True(player.WaitUntil(() => Object.FindObjectOfType<Earth>() != null && Config.Instance.IsLoaded, 20f));
+            player.Wait(1f);
+            Assert.DoesNotContain(Input, player.Screen());
+
+            player.Key("F3");
+            Assert.Contains("input " + Input + ": \"\" (focused)", player.Screen());
+            Command(player, "help");
+            Assert.Contains("* targetfps", DeveloperConsole.Instance.Log);
+            Command(player, "list 7");
+            Assert.Contains("* ID = 1, Name = Wood", DeveloperConsole.Instance.Log);
+            Command(player, "timescale 2");
+            Assert.Equal(2f, Time.timeScale);
+            Command(player, "targetfps 60");
+            Assert.Equal(60, Application.targetFrameRate);
+            Command(player, "fly");
+            Assert.Contains("<color=\"red\">Unknown command: fly</color>", DeveloperConsole.Instance.Log);
+            Command(player, "give 1 10");
+            Assert.Contains("<color=\"red\">Unable to execute give: Requires a running scenario.</color>", DeveloperConsole.Instance.Log);
+            Command(player, "clear");
+            Assert.DoesNotContain("fly", DeveloperConsole.Instance.Log);
+
+            player.Key("F3");
+            Assert.DoesNotContain(Input, player.Screen());
+        });
+
+        // The commands on a running level: items, values, debug modes, scripts and missions.
+        [Fact]
+        public void ConsoleCommandsChangeTheRunningLevel() => Isolated.Run(() =>
+        {
+            using GamePlayer player = TestGame.StartNewGame();
+            StorableTemplate wood = StorableTemplate.GetTemplateById(1);
+            int woodBefore = GlobalStorage.Instance.GetItemCountInStorage(wood);
+            int moneyBefore = GameManager.Instance.Money;
+            player.Key("F3");
+
+            Command(player, "give 1 10");
+            Assert.Equal(woodBefore + 10, GlobalStorage.Instance.GetItemCountInStorage(wood));
+            Command(player, "add MONEY 100");
+            Assert.Equal(moneyBefore + 100, GameManager.Instance.Money);
+            Command(player, "debug GODMODE");
+            Assert.True(DeveloperConsole.Instance.DebugFlags.HasFlag(ConsoleDebugFlags.DEBUG_GODMODE));
+            Command(player, "execute $money");
+            Assert.Contains("</color> " + GameManager.Instance.Money + "\n", DeveloperConsole.Instance.Log);
+            Command(player, "mission remove");
+            Assert.Contains("Removed all character missions.", DeveloperConsole.Instance.Log);
+            Command(player, "debug FLY");
+            Assert.Contains("Unknown mode: FLY", DeveloperConsole.Instance.Log);
+        });
+
+        [Fact]
+        public void DeveloperStatisticsShowRuntimeGridAndScenarioTabs() => Isolated.Run(() =>
+        {
+            using GamePlayer player = TestGame.StartNewGame();
+            const string Tab = "text DeveloperStatisticsUI(Clone)/_contentRef/_tabContentRef/DeveloperStatisticsEntry(Clone): ";
+            Assert.DoesNotContain(Tab, player.Screen());
+
+            player.Key("F10");
+            player.Wait(0.5f);
+            Assert.Contains(Tab + "\"FPS: ", player.Screen());
+            Assert.True(player.Click("_gridButtonRef"));
+            player.Run("mouse 960 540");
+            player.Wait(0.5f);
+            Assert.Contains(Tab + "\"Dimensions: " + BaseGridSize(), player.Screen());
+            Assert.Contains("* Cell Layer: ", player.Screen());
+            Assert.True(player.Click("_scenarioButtonRef"));
+            player.Wait(0.5f);
+            Assert.Contains(Tab + "\"Name: " + GameManager.Instance.CurrentScenario.Name + "\"", player.Screen());
+        });
+
+        private static string BaseGridSize()
+        {
+            var size = Alvario.MyPlanetEarth.Grids.BaseGrid.Instance.GridSize;
+            return size.x + "x" + size.y;
+        }
+
+        private static void Command(GamePlayer player, string text)
+        {
+            player.Type(text);
+            player.Key("Return");
+        }
+    }
+}

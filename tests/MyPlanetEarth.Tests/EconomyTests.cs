@@ -1,0 +1,228 @@
+using System.Linq;
+using Alvario.MyPlanetEarth;
+using Alvario.MyPlanetEarth.Configuration.Templates;
+using Alvario.MyPlanetEarth.Console;
+using Alvario.MyPlanetEarth.Environment.World;
+using Alvario.MyPlanetEarth.Grids;
+using Alvario.MyPlanetEarth.Interactables;
+using Alvario.MyPlanetEarth.Interactables.Buildings.EnergyBuildings;
+using Alvario.MyPlanetEarth.Interactables.Buildings.ProductionBuildings;
+using Alvario.MyPlanetEarth.Interactables.Buildings.ResourceBuildings;
+using Alvario.MyPlanetEarth.Interface;
+using Alvario.MyPlanetEarth.Interface.Popups;
+using Alvario.MyPlanetEarth.Manager;
+using MyPlanetEarth.Player;
+using Unity.Mathematics;
+using UnityEngine;
+using Xunit;
+using Object = UnityEngine.Object;
+
+namespace MyPlanetEarth.Tests
+{
+    public class EconomyTests
+    {
+        [Fact]
+        public void LumberjackNextToForestProducesWoodAndItsPinCollectsIntoGlobalStorage() => Isolated.Run(() =>
+        {
+            using GamePlayer player = TestGame.StartNewGame();
+            Town(player);
+            MapResource forest = Place<MapResource>(player, "Forest", 5, 5);
+            Lumberjack lumberjack = Place<Lumberjack>(player, "Lumberjack", 2, 2);
+            ResourceTemplate wood = ResourceTemplate.GetConfig(1);
+            int stored = GlobalStorage.Instance.GetItemCountInStorage(wood);
+
+            Assert.True(player.Click(GamePlayer.PathOf(lumberjack.gameObject)));
+            Assert.True(player.WaitUntil(() => Object.FindObjectOfType<ResourceBuildingPopup>() != null, 2f));
+            player.Wait(0.5f);
+            Assert.Contains("ProductViewEntry(Clone)/_productName: \"Wood\"", player.Screen());
+            Assert.True(player.Click("ProductViewEntry(Clone)/_productViewManagementSection/_productionButton"));
+            Assert.Same(wood, lumberjack.ResourceTemplate);
+            Assert.True(player.Click("ResourceBuildingPopup(Clone)/closeButton"));
+            Pin pin = null;
+            Assert.True(player.WaitUntil(() => (pin = Object.FindObjectOfType<Pin>()) != null, 15f));
+            Assert.Equal(1, lumberjack.Storage.GetItemCountInStorage(wood));
+            Assert.Equal(19, forest.CurrentResourceAmount);
+
+            Assert.True(player.Click(GamePlayer.PathOf(pin.Button.gameObject)));
+            Assert.Equal(stored + 1, GlobalStorage.Instance.GetItemCountInStorage(wood));
+            Assert.Equal(0, lumberjack.Storage.GetItemCountInStorage(wood));
+        });
+
+        [Fact]
+        public void SawMillTurnsWoodIntoPlanksAndStoppingRefundsTheRunningCycle() => Isolated.Run(() =>
+        {
+            using GamePlayer player = TestGame.StartNewGame();
+            Town(player);
+            SawMill sawMill = Place<SawMill>(player, "SawMill", -4, -1);
+            ResourceTemplate wood = ResourceTemplate.GetConfig(1);
+            ProductsTemplate planks = ProductsTemplate.GetConfig(20);
+            int stored = GlobalStorage.Instance.GetItemCountInStorage(wood);
+
+            Assert.True(player.Click(GamePlayer.PathOf(sawMill.gameObject)));
+            Assert.True(player.WaitUntil(() => Object.FindObjectOfType<ProductionBuildingPopup>() != null, 2f));
+            player.Wait(0.5f);
+            Assert.True(player.Click("ProductViewEntry(Clone)/_productViewManagementSection/_productionButton"));
+            Assert.Same(planks, sawMill.ProductTemplate);
+            player.Wait(1f);
+            Assert.True(sawMill.IsProducing());
+            Assert.Equal(stored - 2, GlobalStorage.Instance.GetItemCountInStorage(wood));
+            Assert.True(player.WaitUntil(() => sawMill.Storage.GetItemCountInStorage(planks) == 1, 12f));
+
+            // The next cycle took its wood; stopping it gives the wood back and the mill sleeps.
+            player.Wait(1f);
+            Assert.True(sawMill.IsProducing());
+            Assert.Equal(stored - 4, GlobalStorage.Instance.GetItemCountInStorage(wood));
+            Assert.Contains("_productionButtonText: \"Cancel\"", player.Screen());
+            Assert.True(player.Click("ProductViewEntry(Clone)/_productViewManagementSection/_productionButton"));
+            Assert.False(sawMill.IsProducing());
+            Assert.True(sawMill.IsUserPaused());
+            Assert.Equal(stored - 2, GlobalStorage.Instance.GetItemCountInStorage(wood));
+        });
+
+        [Fact]
+        public void EnergyPlantsRaiseTheEnergyValueAndTheFuelledOneBurnsItsResource() => Isolated.Run(() =>
+        {
+            using GamePlayer player = TestGame.StartNewGame();
+            Town(player);
+            GameValues values = GameManager.Instance.GameValues;
+            Assert.Equal(20, values.Energy.GetValue());
+
+            ResourceTemplate wood = ResourceTemplate.GetConfig(1);
+            int stored = GlobalStorage.Instance.GetItemCountInStorage(wood);
+            Place<ProductEnergyBuilding>(player, "WoodPowerPlant", -4, -1);
+            player.Wait(2f);
+            Assert.Equal(45, values.Energy.GetValue());
+            int burning = GlobalStorage.Instance.GetItemCountInStorage(wood);
+            Assert.True(burning < stored);
+            player.Wait(20f);
+            Assert.Equal(burning - 1, GlobalStorage.Instance.GetItemCountInStorage(wood));
+        });
+
+        [Fact]
+        public void NuclearPlantRunsOnlyWithAtomicDeponySpaceAndFillsItWithNuclearTrash() => Isolated.Run(() =>
+        {
+            using GamePlayer player = TestGame.StartNewGame();
+            Town(player);
+            Place<House>(player, "House", -5, 1);
+            ResourceTemplate uranium = ResourceTemplate.GetConfig(8);
+            GlobalStorage.Instance.AddToStorage(uranium, 2);
+            AtomPowerPlant plant = Place<AtomPowerPlant>(player, "AtomPowerPlant", -4, -1);
+            player.Wait(1f);
+            Assert.True(plant.IsConditionPaused(Building.PauseConditions.NoAtomicTrashSpace));
+            Assert.Equal(20, GameManager.Instance.GameValues.Energy.GetValue());
+
+            Place<Building>(player, "AtomicTrashDepony", 0, -1);
+            player.Wait(3f);
+            Assert.False(plant.IsPaused());
+            Assert.Equal(120, GameManager.Instance.GameValues.Energy.GetValue());
+            Assert.True(GlobalStorage.Instance.GetItemCountInStorage(uranium) < 2);
+            float trash = GameManager.Instance.GameValues.NuclearTrash.Value;
+            player.Wait(4f);
+            Assert.Equal(trash + 2f, GameManager.Instance.GameValues.NuclearTrash.Value, 0.01f);
+        });
+
+        [Fact]
+        public void HouseConsumerRequestSolvedFromStoragePaysAndCountsAsSolved() => Isolated.Run(() =>
+        {
+            using GamePlayer player = TestGame.StartNewGame();
+            DeveloperConsole.Instance.Execute("debug CONSUMER_REQUESTS");
+            Town(player);
+            House house = BuildingManager.Instance.GetHouses().Single();
+            Assert.Equal(10, GameManager.Instance.GameValues.Population.GetValue());
+            Assert.True(player.WaitUntil(() => house.PopulationNeedPin != null, 5f));
+            House.PopulationNeed need = house.CurrentNeed;
+            GlobalStorage.Instance.AddToStorage(need.itemTemplate, need.ItemCount);
+            int money = GameManager.Instance.Money;
+
+            int stored = GlobalStorage.Instance.GetItemCountInStorage(need.itemTemplate);
+
+            Assert.True(player.Click(GamePlayer.PathOf(house.PopulationNeedPin.SolvableButton.gameObject)));
+            Assert.True(player.WaitUntil(() => Object.FindObjectOfType<ConsumePopup>() != null, 2f));
+            player.Wait(0.5f);
+            Assert.True(player.Click("ConsumePopup(Clone)/acceptButton/_button"));
+            Assert.Equal(money + need.ItemCount * need.Template.RewardMoney, GameManager.Instance.Money);
+            Assert.Equal(stored - need.ItemCount, GlobalStorage.Instance.GetItemCountInStorage(need.itemTemplate));
+            Assert.Same(need, GameManager.Instance.PopulationNeeds.SolvedPopulationNeeds.Single());
+            Assert.Null(house.CurrentNeed);
+            Assert.NotNull(house.PopulationIdleProcess);
+        });
+
+        [Fact]
+        public void Scratch() => Isolated.Run(() =>
+        {
+            using GamePlayer player = TestGame.StartNewGame();
+            var dbg = new System.IO.StreamWriter("/tmp/economy-dbg.txt") { AutoFlush = true }; System.Console.SetOut(dbg); System.Console.SetError(dbg);
+            Town(player);
+            Place<House>(player, "House", -5, 1);
+            Place<House>(player, "House", -6, 1);
+            GlobalStorage.Instance.AddToStorage(ResourceTemplate.GetConfig(4), 10);
+            GlobalStorage.Instance.AddToStorage(ResourceTemplate.GetConfig(8), 10);
+            var farm = Place<AnimalFarm>(player, "AnimalFarm", -4, -1);
+            var oil = Place<OilPlatform>(player, "OilPlatform", -13, -13);
+            var stone = Place<MapResource>(player, "Stone", 8, 8);
+            var mine = Place<IronMine>(player, "IronMine", 2, 2);
+            var plant = Place<Plantfarm>(player, "Plantfarm", 5, 2);
+            var atom = Place<AtomPowerPlant>(player, "AtomPowerPlant", -1, -1);
+            var depony = Place<Building>(player, "AtomicTrashDepony", 2, -1);
+            var solar = Place<Building>(player, "SolarPowerPlant", 5, -1);
+            player.Wait(1f);
+            farm.SetItem(ProductsTemplate.GetConfig(23));
+            oil.SetItem(ResourceTemplate.GetConfig(3));
+            mine.SetItem(ResourceTemplate.GetConfig(2));
+            plant.SetItem(ResourceTemplate.GetConfig(4));
+            foreach (Building b in new Building[] { farm, oil, mine, plant, atom, depony, solar, BuildingManager.Instance.GetHouses()[0] })
+            {
+                dbg.WriteLine("=== " + b.name + " " + b.PauseState + " " + b.PauseCondition);
+                b.Interact();
+                player.Wait(1f);
+                dbg.WriteLine(string.Join("\n", player.Screen().Split('\n').Where(l => l.Contains("Popup"))));
+                foreach (var pp in Object.FindObjectsOfType<BasePopup>()) pp.Hide();
+                player.Wait(1f);
+            }
+            plant.BuyField();
+            player.Wait(1f);
+            player.Run("click HUD/navigationMenu/placeButton");
+            player.Wait(1f);
+            dbg.WriteLine("fields " + plant.Fields.Count + " " + string.Join(",", plant.Fields.Select(f => f.OriginCell?.GridPosition.ToString())));
+            player.Wait(25f);
+            dbg.WriteLine("storage: " + string.Join(",", GlobalStorage.Instance.Slots.Select(x => x.item?.Name + "=" + x.count)));
+            foreach (Building b in BuildingManager.Instance.GetBuildings().Where(x => !(x.GetType().Name == "Road")))
+            {
+                dbg.WriteLine("B " + b.name + " " + b.PauseState + " " + b.PauseCondition + " " + ((b as Alvario.MyPlanetEarth.Interactables.Buildings.ProcessBuilding)?.Storage.Slots.Select(x => x.item?.Name + "=" + x.count).FirstOrDefault()));
+            }
+            dbg.WriteLine("farm " + farm.ProductionProcess.CurrentValue + "/" + farm.ProductionProcess.StartValue + " paused " + farm.ProductionProcess.Paused + " prod " + farm.IsProducing() + " started " + farm.ProductionProcess.Started + " local " + string.Join(",", farm.Storage.Slots.Select(x => x.item?.Name + "=" + x.count)) + " tmpl " + farm.ProductTemplate?.Name);
+            dbg.WriteLine("nuclear " + GameManager.Instance.GameValues.NuclearTrash.Value + " energy " + GameManager.Instance.GameValues.Energy.GetValue());
+        });
+
+        // A road with a house and a wind power plant beside it: people to work and energy to run what the test places next.
+        private static void Town(GamePlayer player)
+        {
+            for (int x = -6; x <= 6; x++)
+            {
+                Place<Placeable>(player, "Road", x, 0);
+            }
+            Place<House>(player, "House", -3, 1);
+            Place<WindPowerPlant>(player, "WindPowerPlant", -1, 1);
+        }
+
+        // Places a building on a cell as the shop's placement does once the player confirms it.
+        private static T Place<T>(GamePlayer player, string name, int x, int y) where T : Placeable
+        {
+            GameObject prefab = null;
+            JaldaVex.ResourceManager.Instance.LoadRessource<GameObject>("Buildings/" + name + ".prefab").OnDone += a => prefab = a.Asset;
+            Assert.True(player.WaitUntil(() => prefab != null, 2f));
+            Placeable placeable = BuildingManager.InstantiatePlaceable(prefab);
+            var cell = BaseGrid.Instance.GetCell(new int2(x, y));
+            if (placeable is Building building)
+            {
+                building.SettleFromShop(cell);
+            }
+            else
+            {
+                placeable.Settle(cell);
+            }
+            player.RunFrames(1);
+            return (T)placeable;
+        }
+    }
+}

@@ -1,0 +1,164 @@
+using System.IO;
+using System.Linq;
+using Alvario.MyPlanetEarth;
+using Alvario.MyPlanetEarth.Configuration.Templates;
+using Alvario.MyPlanetEarth.Environment.World;
+using Alvario.MyPlanetEarth.Grids;
+using Alvario.MyPlanetEarth.Interface.Menu.Menus;
+using Alvario.MyPlanetEarth.Interface.Menu.Menus.Helper;
+using Alvario.MyPlanetEarth.Manager;
+using MyPlanetEarth.Player;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+using Object = UnityEngine.Object;
+
+namespace MyPlanetEarth.Tests
+{
+    public class SavegameTests
+    {
+        [Fact]
+        public void NewGameFromThePlanetMenuRunsTheScenariosLevel() => Isolated.Run(() =>
+        {
+            using GamePlayer player = TestGame.StartNewGame();
+
+            Assert.Equal("6", SceneManager.GetActiveScene().name);
+            Assert.Equal(1, GameManager.Instance.CurrentScenario.Id);
+            player.Wait(2f);
+            Assert.Contains($"text HUD/moneyDisplayer/valueText: \"{GameManager.Instance.Money}\"", player.Screen());
+        });
+
+        [Fact]
+        public void NamedNewGameRefusesABlankNameThenStarts() => Isolated.Run(() =>
+        {
+            using GamePlayer player = TestGame.ShowScenario();
+            MenuManager.Instance.ShowMenu<ScenarioMenu>();
+            player.Wait(0.5f);
+            player.Click("ScenarioMenu/newGameButton");
+            player.Wait(0.5f);
+
+            player.Click("NewGamePopup(Clone)/button");
+            player.Wait(0.5f);
+            Assert.Contains("FadeOutTextUI(Clone)/text: \"Please enter a valid name.\"", player.Screen());
+            Assert.Equal("PlanetMenu", SceneManager.GetActiveScene().name);
+
+            player.Click("NewGamePopup(Clone)/inputField");
+            player.Type("My Town");
+            player.Click("NewGamePopup(Clone)/button");
+            TestGame.WaitForLevel(player);
+            Assert.Equal("6", SceneManager.GetActiveScene().name);
+            LeaveToPlanetMenu(player);
+            Assert.Equal("My Town", Assert.Single(SavegameManager.Instance.SavegameInfos).Name);
+        });
+
+        [Fact]
+        public void AutosaveWritesWhilePlayingAndLeavingSavesToTheScenariosList() => Isolated.Run(() =>
+        {
+            using GamePlayer player = TestGame.StartNewGame();
+            PlaceTownhall(player);
+            Assert.Empty(Directory.GetFiles(SavegameManager.SavePath, "*.save"));
+
+            player.Wait(121f);
+            string save = Assert.Single(Directory.GetFiles(SavegameManager.SavePath, "*.save"));
+            Assert.Contains("\"AssetName\":\"Townhall\"", File.ReadAllText(save));
+
+            LeaveToPlanetMenu(player);
+            TestGame.ShowScenario(player);
+            Assert.Single(Directory.GetFiles(SavegameManager.SavePath, "*.save"));
+            Assert.Single(Object.FindObjectsOfType<SaveFileButton>());
+            Assert.Equal(1, Assert.Single(SavegameManager.Instance.SavegameInfos).ScenarioId);
+        });
+
+        [Fact]
+        public void LoadingASaveRestoresBuildingsStorageMapAndValues() => Isolated.Run(() =>
+        {
+            using GamePlayer player = TestGame.StartNewGame();
+            Vector3 townhall = PlaceTownhall(player);
+            BaseGrid.Instance.GridResources.PlaceTree();
+            GlobalStorage.Instance.AddToStorage(ResourceTemplate.GetConfig(1), 7);
+            player.Wait(60f);
+            Vector3 tree = Object.FindObjectOfType<MapResource>().transform.position;
+            Assert.NotEmpty(BaseGrid.Instance.WorldTrash.ContainerList);
+            Vector3 trash = BaseGrid.Instance.WorldTrash.ContainerList[0].transform.position;
+            LeaveToPlanetMenu(player);
+            var saved = SavegameManager.Instance.CurrentSavegame.GameStatsSaveData;
+            int wood = SavegameManager.Instance.CurrentSavegame.GlobalStorageSaveData.Items[1];
+
+            TestGame.ShowScenario(player);
+            player.Click("saveFileDisplayer/saveFilesParent/SaveFileButton(Clone)/button");
+            float ecology = 0f;
+            int money = 0;
+            SavegameManager.Instance.CurrentSavegame.OnLoadingFinished += () => (ecology, money) = (GameManager.Instance.Ecology, GameManager.Instance.Money);
+            TestGame.WaitForLevel(player);
+
+            Assert.Equal(townhall, Assert.Single(BuildingManager.Instance.GetBuildings()).transform.position);
+            Assert.Equal(tree, Assert.Single(Object.FindObjectsOfType<MapResource>()).transform.position);
+            Assert.Equal(trash, Assert.Single(BaseGrid.Instance.WorldTrash.ContainerList).transform.position);
+            Assert.Equal(wood, GlobalStorage.Instance.GetItemCountInStorage(ResourceTemplate.GetConfig(1)));
+            Assert.Equal(saved.Ecology, ecology);
+            Assert.Equal(saved.Money, money);
+        });
+
+        [Fact]
+        public void DeletesOneSeveralAndAllSaves() => Isolated.Run(() =>
+        {
+            using GamePlayer player = TestGame.StartNewGame();
+            LeaveToPlanetMenu(player);
+            for (int i = 0; i < 3; i++)
+            {
+                TestGame.ShowScenario(player);
+                player.Click("Canvas/PlanetMenu/taskDisplayer/button");
+                TestGame.WaitForLevel(player);
+                LeaveToPlanetMenu(player);
+            }
+            TestGame.ShowScenario(player);
+            Assert.Equal(4, Object.FindObjectsOfType<SaveFileButton>().Length);
+
+            player.Click("saveFileDisplayer/saveFilesParent/SaveFileButton(Clone)/deleteButton");
+            player.Wait(0.5f);
+            player.Click("ConfirmationPopup(Clone)/_confirmButton");
+            player.Wait(0.5f);
+            Assert.Equal(3, Object.FindObjectsOfType<SaveFileButton>().Length);
+            Assert.Equal(3, Directory.GetFiles(SavegameManager.SavePath, "*.save").Length);
+
+            MenuManager.Instance.ShowMenu<ScenarioMenu>();
+            player.Wait(0.5f);
+            player.Click("ScenarioMenu/deleteButton");
+            player.Wait(0.5f);
+            foreach (Toggle toggle in Object.FindObjectsOfType<Toggle>().Where(t => t.name == "deleteToggle").Take(2).ToList())
+            {
+                Assert.True(EventSystem.Click(toggle.gameObject));
+            }
+            player.Click("DeleteGamePopup(Clone)/deleteGameButton");
+            player.Wait(0.5f);
+            player.Click("DeletePopup(Clone)/acceptButton");
+            player.Wait(0.5f);
+            Assert.Single(Directory.GetFiles(SavegameManager.SavePath, "*.save"));
+            Assert.Single(SavegameManager.Instance.SavegameInfos);
+
+            SavegameManager.Instance.RemoveAllSavegames();
+            Assert.Empty(Directory.GetFiles(SavegameManager.SavePath));
+            Assert.Empty(SavegameManager.Instance.SavegameInfos);
+        });
+
+        // Buys the townhall as the shop does and places it where navigation mode proposes; returns its position.
+        private static Vector3 PlaceTownhall(GamePlayer player)
+        {
+            BuildingManager.BuyBuilding(SocialBuildingsTemplate.GetConfig("Townhall"));
+            player.Wait(1f);
+            Assert.True(player.Click("HUD/navigationMenu/placeButton"));
+            player.Wait(0.5f);
+            return Assert.Single(BuildingManager.Instance.GetBuildings()).transform.position;
+        }
+
+        private static void LeaveToPlanetMenu(GamePlayer player)
+        {
+            Assert.True(player.Click("HUD/settingsButton"));
+            Assert.True(player.Click("Menus/ScenarioSettingsMenu/leftButton"));
+            Assert.True(player.WaitUntil(() => SceneManager.GetActiveScene().name == "PlanetMenu" && Object.FindObjectOfType<PlanetMenu>() != null, 10f));
+            player.Wait(1f);
+        }
+    }
+}

@@ -1,0 +1,158 @@
+using System.Linq;
+using Alvario.MyPlanetEarth;
+using Alvario.MyPlanetEarth.Configuration.Templates;
+using Alvario.MyPlanetEarth.Grids;
+using Alvario.MyPlanetEarth.Interactables;
+using Alvario.MyPlanetEarth.Interface;
+using Alvario.MyPlanetEarth.Interface.Popups;
+using Alvario.MyPlanetEarth.Interface.Popups.Helper;
+using Alvario.MyPlanetEarth.Interface.Popups.Helper.Upgrades;
+using Alvario.MyPlanetEarth.Manager;
+using Alvario.MyPlanetEarth.Utility;
+using JaldaVex;
+using MyPlanetEarth.Player;
+using TMPro;
+using Unity.Mathematics;
+using UnityEngine;
+using Xunit;
+using Object = UnityEngine.Object;
+
+namespace MyPlanetEarth.Tests
+{
+    public class SimulationTests
+    {
+        // The shop's placement: the building's prefab, set up and settled from the shop on a grid cell (price taken).
+        private static Building Place(GamePlayer player, string name, int x, int y)
+        {
+            GameObject prefab = null;
+            ResourceManager.Instance.LoadRessource<GameObject>("Buildings/" + name + ".prefab").OnDone += a => prefab = a.Asset;
+            Assert.True(player.WaitUntil(() => prefab != null, 2f));
+            Building building = BuildingManager.InstantiatePlaceable(prefab) as Building;
+            building.SettleFromShop(BaseGrid.Instance.GetCell(new int2(x, y)));
+            player.RunFrames(1);
+            return building;
+        }
+
+        private static string Text(GameObject popup, string path) => popup.transform.Find(path).GetComponent<TMP_Text>().text;
+
+        [Fact]
+        public void ImportOfferBoughtInTheMarketHallTakesMoneyAndAddsTheItemWithItsImpact() => Isolated.Run(() =>
+        {
+            using GamePlayer player = TestGame.StartNewGame();
+            Place(player, "TradingHall", -2, 5);
+            Assert.True(player.Click("HUD/importExportButton"));
+            MarketHallTradeDisplayer offer = null;
+            Assert.True(player.WaitUntil(() => (offer = Object.FindObjectsOfType<MarketHallTradeDisplayer>().FirstOrDefault()) != null, 2f));
+            Trade trade = TradingManager.Instance.Trades.GetValues(TradeType.IMPORT)[0];
+            Assert.Contains(trade.GetPrice(TradeType.IMPORT) + " ", offer.transform.Find("priceText").GetComponent<TMP_Text>().text);
+
+            Assert.True(player.Click(GamePlayer.PathOf(offer.gameObject) + "/button"));
+            Assert.True(player.WaitUntil(() => Object.FindObjectOfType<TradePopup>() != null, 2f));
+            int money = GameManager.Instance.Money;
+            int price = trade.GetPrice(TradeType.IMPORT);
+            int stock = GlobalStorage.Instance.GetItemCountInStorage(trade.item);
+            Assert.True(player.Click("TradePopup(Clone)/acceptButton/_button"));
+
+            Assert.Equal(money - price, GameManager.Instance.Money);
+            Assert.Equal(stock + trade.itemAmount, GlobalStorage.Instance.GetItemCountInStorage(trade.item));
+            Assert.True(trade.GetPrice(TradeType.IMPORT) > price);
+            Cabinet<int, EventDataRecord> records = GameManager.Instance.DataRecorder.DataRecords.EventRecords;
+            Assert.Contains(records.GetKeys().SelectMany(records.GetValues),
+                r => r.Type == EventDataRecordType.IMPORT_TRADE_ACCEPTED && r.Impact.ecology < 0f && r.Impact.economy < 0f);
+        });
+
+        [Fact]
+        public void WorldTrashPilesUpInContainersUntilAWorkingDeponyTakesIt() => Isolated.Run(() =>
+        {
+            using GamePlayer player = TestGame.StartNewGame();
+            for (int x = -3; x <= 3; x++)
+            {
+                Place(player, "Road", x, 7);
+            }
+            Place(player, "Townhall", -2, 5);
+            GameValues values = GameManager.Instance.GameValues;
+            Assert.True(player.WaitUntil(() => values.WorldTrash.GetValue() > 0.15f, 5f));
+            Assert.NotEmpty(BaseGrid.Instance.WorldTrash.ContainerList);
+
+            Place(player, "House", 1, 6);
+            Place(player, "TrashDepony", -2, 8);
+            Assert.True(player.WaitUntil(() => values.DisposedTrash.Value > 0.15f, 3f));
+            Assert.Equal(0f, values.WorldTrash.GetValue());
+            Assert.Empty(BaseGrid.Instance.WorldTrash.ContainerList);
+            Assert.Equal(200f, values.DisposedTrashCapacity.GetValue());
+        });
+
+        private static bool ShopShowsLocked(GamePlayer player, string building)
+        {
+            Assert.True(player.Click("HUD/shopButton"));
+            Assert.True(player.WaitUntil(() => Object.FindObjectOfType<ShopPopup>() != null, 2f));
+            Assert.True(player.Click("ShopPopup(Clone)/itemCategories/Social"));
+            player.Wait(0.5f);
+            bool locked = Object.FindObjectsOfType<ShopItem>().Single(i => i.Template.Name == building).Locked;
+            Assert.True(player.Click("ShopPopup(Clone)/closeButton"));
+            player.Wait(0.5f);
+            return locked;
+        }
+
+        [Fact]
+        public void TechnologyResearchedAtTheUniversityUnlocksItsBuildingInTheShop() => Isolated.Run(() =>
+        {
+            using GamePlayer player = TestGame.StartNewGame();
+            Place(player, "University", -2, 5);
+            player.Wait(1f);
+            for (int i = 0; i < 5 && GameManager.Instance.SequenceManager.InSequence(); i++)
+            {
+                player.Click("HUD/dialogueUI/_continueButton");
+                player.Wait(1f);
+            }
+            Assert.True(ShopShowsLocked(player, "TradingHall"));
+
+            Assert.True(player.Click("HUD/technologyButton"));
+            Assert.True(player.WaitUntil(() => Object.FindObjectOfType<UniversityPopup>() != null, 2f));
+            Assert.True(player.Click("UniversityPopup(Clone)/_pageTabGroup/Industry/_button"));
+            UpgradeElement technology = Object.FindObjectsOfType<UpgradeElement>().Single(e => e.Data.Id == 5);
+            Assert.True(UnityEngine.EventSystems.EventSystem.Click(technology.transform.Find("_icon/_button").gameObject));
+            Assert.True(player.WaitUntil(() => Object.FindObjectOfType<UpgradeUnlockPopup>() != null, 2f));
+            int money = GameManager.Instance.Money;
+            Assert.True(player.Click("UpgradeUnlockPopup(Clone)/_infoButton/_button"));
+
+            Assert.Equal(money - TechnologiesTemplate.GetConfig(5).Price, GameManager.Instance.Money);
+            Assert.True(GameManager.Instance.TechnologyUpgrades.IsTechnologyUnlocked(5));
+            Assert.True(player.Click("UniversityPopup(Clone)/closeButton"));
+            player.Wait(0.5f);
+            Assert.False(ShopShowsLocked(player, "TradingHall"));
+        });
+
+        [Fact]
+        public void ImpactLoopMovesTheValuesEachTickAndTheHudAndTickerShowThem() => Isolated.Run(() =>
+        {
+            using GamePlayer player = TestGame.StartNewGame();
+            GameManager game = GameManager.Instance;
+            int time = game.TotalGameTime;
+            float ecology = game.Ecology;
+            float freeSpace = game.GameValues.FreeSpace.GetValue();
+            Assert.True(player.WaitUntil(() => game.TotalGameTime == time + 1, 2f));
+
+            Assert.Equal(ecology + freeSpace * EnvironmentImpactsTemplate.GetConfig(1).ImpactEcology, game.Ecology, 2);
+            Place(player, "Townhall", -2, 5);
+            player.Wait(3f);
+            Assert.Equal(game.Money.ToString(), GamePlayer.Find("HUD/moneyDisplayer/valueText").GetComponent<TMP_Text>().text);
+            Assert.Equal(Colors.GetPositiveColor(), GamePlayer.Find("HUD/bneTicker/_ecologyTrendDisplay/_image").GetComponent<UnityEngine.UI.Image>().color);
+        });
+
+        [Fact]
+        public void TownhallPopupShowsTheRecordedStatistics() => Isolated.Run(() =>
+        {
+            using GamePlayer player = TestGame.StartNewGame();
+            Place(player, "Townhall", -2, 5);
+            player.Wait(11f);
+            Assert.NotEmpty(GameManager.Instance.DataRecorder.DataRecords.IntervalImpactRecords);
+
+            Assert.True(player.Click("HUD/statisticButton"));
+            Assert.True(player.WaitUntil(() => Object.FindObjectOfType<TownhallStatisticsView>() != null, 2f));
+            GameObject view = Object.FindObjectOfType<TownhallStatisticsView>().gameObject;
+            Assert.Equal($"{(BNEType.ECOLOGY.GetPercentage() * 100f).Format()}%", Text(view, "_statisticsBNEDisplay/_ecologyDisplay/_percentage"));
+            Assert.Contains(GameManager.Instance.GameValues.WorldTrash.GetValue().ToString("0.00"), Text(view, "_statisticsDisplay/Trash/_label"));
+        });
+    }
+}

@@ -1,0 +1,192 @@
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using Alvario.MyPlanetEarth.Configuration.Templates;
+using Alvario.MyPlanetEarth.Grids;
+using Alvario.MyPlanetEarth.Interactables;
+using Alvario.MyPlanetEarth.Interface.Menu;
+using Alvario.MyPlanetEarth.Interface.Menu.Menus.Helper;
+using Alvario.MyPlanetEarth.Interface.Popups;
+using Alvario.MyPlanetEarth.Manager;
+using Alvario.MyPlanetEarth.Parser;
+using MyPlanetEarth.Player;
+using Unity.Mathematics;
+using UnityEngine;
+using Xunit;
+using Object = UnityEngine.Object;
+
+namespace MyPlanetEarth.Tests
+{
+    public class StoryTests
+    {
+        [Fact]
+        public void WinStatsReachedCompleteTheTaskBarsMissionsOneByOneAndWinTheGame() => Isolated.Run(() =>
+        {
+            using GamePlayer player = TestGame.StartNewGame();
+            List<Alvario.MyPlanetEarth.Interface.Popups.Helper.VictoryMission> missions = MissionManager.Instance.VictoryMissionList;
+            Assert.True(player.WaitUntil(() => player.Screen().Contains("text HUD/taskBar/_description: \"Reach 60% ecology.\""), 3f));
+
+            Town(player, 5);
+            Assert.True(player.WaitUntil(() => missions[3].Completed, 3f));
+            GameManager.Instance.Ecology = 700f;
+            Assert.True(player.WaitUntil(() => missions[0].Completed, 3f));
+            Assert.False(GameOverManager.Instance.IsGameOver());
+            Assert.True(player.WaitUntil(() => player.Screen().Contains("text HUD/taskBar/_description: \"Reach 60% economy.\""), 5f));
+
+            GameManager.Instance.Economy = 700f;
+            GameManager.Instance.Social = 700f;
+            Assert.True(player.WaitUntil(() => Object.FindObjectOfType<GameOverPopup>() != null, 3f));
+            player.Wait(1f);
+            Assert.Equal(GameOverManager.GameState.GameWon, GameOverManager.Instance.StateOfGame);
+            Assert.Contains("GameOverPopup(Clone)/_headerText: \"Victory!\"", player.Screen());
+            Assert.True(ProcessManager.Instance.Paused);
+            Assert.False(SavegameManager.Instance.AllowSave);
+        });
+
+        [Fact]
+        public void SocialDroppingToZeroLosesTheGame() => Isolated.Run(() =>
+        {
+            using GamePlayer player = TestGame.StartNewGame();
+            player.Wait(1f);
+            GameManager.Instance.Social = 0f;
+            Assert.True(player.WaitUntil(() => Object.FindObjectOfType<GameOverPopup>() != null, 3f));
+            player.Wait(1f);
+            Assert.Equal(GameOverManager.GameOverConditions.NoSocial, GameOverManager.Instance.GameOverCondition);
+            Assert.True(GameOverManager.Instance.IsGameLost());
+            Assert.Contains("GameOverPopup(Clone)/_headerText: \"Game over!\"", player.Screen());
+            Assert.Equal(Color.grey, Alvario.MyPlanetEarth.Interface.GUI.HUD.Instance.ShopButton.GetComponent<UnityEngine.UI.Image>().color);
+        });
+
+        [Fact]
+        public void TutorialScenarioGuidesTheFirstStepsWithTheInfluencerAndHighlights() => Isolated.Run(() =>
+        {
+            using GamePlayer player = new GamePlayer(System.IO.TextWriter.Null);
+            player.Start();
+            Assert.True(player.WaitUntil(() => Object.FindObjectOfType<Earth>() != null && Alvario.MyPlanetEarth.Configuration.Config.Instance.IsLoaded, 20f));
+            player.Wait(1f);
+            Vector3 earth = Camera.main.WorldToScreenPoint(Object.FindObjectOfType<Earth>().transform.position);
+            player.Run(string.Format(CultureInfo.InvariantCulture, "mouse {0} {1} down", earth.x, earth.y));
+            player.Run(string.Format(CultureInfo.InvariantCulture, "mouse {0} {1} down", earth.x + 5f, earth.y));
+            player.Run(string.Format(CultureInfo.InvariantCulture, "mouse {0} {1} up", earth.x, earth.y));
+            ScenarioButton tutorial = null;
+            Assert.True(player.WaitUntil(() => (tutorial = Object.FindObjectsOfType<ScenarioButton>().FirstOrDefault(b => b.Island.Scenario.Id == 6)) != null, 5f));
+            player.Wait(0.5f);
+            Assert.True(player.Click(GamePlayer.PathOf(tutorial.gameObject) + "/selectButton"));
+            player.Wait(1.5f);
+            Assert.True(player.Click("Canvas/PlanetMenu/taskDisplayer/button"));
+            TestGame.WaitForLevel(player);
+
+            const string bubble = "HUD/influencerUIPosition/InfluencerUI(Clone)/button";
+            Assert.True(player.WaitUntil(() => player.Screen().Contains("speechBubbleText: \"Welcome to My Planet Earth! I will show you around.\""), 3f));
+            Assert.True(TutorialManager.Instance.CurrentTutorialButtonObject != null);
+            Assert.True(MissionManager.Instance == null);
+            player.Wait(1f);
+            Assert.True(player.Click(bubble));
+            Assert.True(player.WaitUntil(() => TutorialManager.Instance.CurrentElement.TranslationKey == "tutorialText4", 2f));
+            Transform energy = Alvario.MyPlanetEarth.Interface.GUI.HUD.Instance.EnergyDisplayer.transform.parent;
+            Assert.Contains(HighlightingManager.Instance.HighlighterList, h => h != null && h.transform.parent == energy);
+            player.Wait(1f);
+            Assert.True(player.Click(bubble));
+            player.Wait(1f);
+            Assert.True(player.Click(bubble));
+            player.Wait(1f);
+            Assert.True(player.Click(bubble));
+            Assert.True(player.WaitUntil(() => GamePlayer.Find("HUD/roadButton/GlowHighlighting(Clone)") != null, 2f));
+            Assert.DoesNotContain(HighlightingManager.Instance.HighlighterList, h => h != null && h.transform.parent == energy);
+
+            Assert.True(player.Click("HUD/roadButton"));
+            player.Wait(0.5f);
+            Assert.Equal(2, TutorialManager.Instance.SequenceIterator);
+            Assert.Equal(3, TutorialManager.Instance.ElementIterator);
+            Assert.Null(GamePlayer.Find("HUD/roadButton/GlowHighlighting(Clone)"));
+        });
+
+        [Fact]
+        public void LowEcologyEventPlaysItsDialogueAndHousesWithoutJobsCallAnInfluencer() => Isolated.Run(() =>
+        {
+            using GamePlayer player = TestGame.StartNewGame();
+            player.Wait(1f);
+            GameManager.Instance.Ecology = 250f;
+            Assert.True(player.WaitUntil(() => player.Screen().Contains("_text: \"Nature is suffering. Build cleaner and plant forests!\""), 5f));
+            Assert.True(GameManager.Instance.SequenceManager.InSequence());
+            Assert.True(ProcessManager.Instance.Paused);
+            Assert.Contains("button HUD/shopButton (not interactable)", player.Screen());
+
+            Assert.True(player.Click("HUD/dialogueUI/_continueButton"));
+            Assert.True(player.WaitUntil(() => !GameManager.Instance.SequenceManager.InSequence(), 2f));
+            Assert.True(GameManager.Instance.SequenceManager.IsSequenceFinished(2));
+            Assert.True(GameManager.Instance.EventManager.IsEventFinished(2));
+            Assert.False(GameManager.Instance.EventManager.IsEventFinished(1));
+            Assert.DoesNotContain("HUD/dialogueUI/", player.Screen());
+            Assert.Contains("button HUD/shopButton\n", player.Screen().Replace("\r", ""));
+
+            Town(player, 1);
+            Assert.True(player.WaitUntil(() => player.Screen().Contains("speechBubbleText: \"More people live here than there are jobs. Build workplaces!\""), 3f));
+            player.Wait(1f);
+            Assert.True(player.Click("HUD/influencerUIPosition/InfluencerUI(Clone)/button"));
+            player.Wait(1f);
+            Assert.DoesNotContain("InfluencerUI(Clone)", player.Screen());
+        });
+
+        [Fact]
+        public void ScriptConditionsOfTheDataRunLeftToRightAndBadScriptsAreRefused() => Isolated.Run(() =>
+        {
+            using GamePlayer player = TestGame.StartNewGame();
+            float Run(string script) => ScriptParser.Parse(script).Execute();
+
+            foreach (GameEventsTemplate gameEvent in GameEventsTemplate.GetConfigsByScenario(1))
+            {
+                HashSet<EventObserverType> types = new HashSet<EventObserverType>();
+                ScriptParser.Parse(gameEvent.Condition).GetEventObserverTypes(types);
+                Assert.Contains(gameEvent.Id == 1 ? EventObserverType.BUILDING : EventObserverType.ECOLOGY, types);
+            }
+            Assert.Equal(0f, Run("building_count(29) > 0"));
+            Town(player, 1);
+            Assert.Equal(1f, Run("building_count(29) > 0 && $money < 100000"));
+            Assert.Equal(GameManager.Instance.Ecology < 300f ? 1f : 0f, Run("$ecology < 300"));
+
+            Assert.Equal(0f, Run("1 || 0 && 0"));
+            Assert.Equal(1f, Run("1 || (0 && 0)"));
+            Assert.Equal(1f, Run("2 == 2.005"));
+            Assert.Equal(0f, Run("3 != 3"));
+            Assert.Equal(1f, Run("game_value('money') >= " + GameManager.Instance.Money));
+            Assert.Equal(0f, Run("sequence_finished(1) || event_finished(1)"));
+
+            Assert.Contains("invalid function", Assert.Throws<ParserException>(() => ScriptParser.Parse("unknown_count(1) > 0")).Message);
+            Assert.Throws<ParserException>(() => ScriptParser.Parse("$happiness > 1"));
+            Assert.Throws<ParserException>(() => ScriptParser.Parse("building_count('House')"));
+            Assert.Throws<ParserException>(() => ScriptParser.Parse("1 >"));
+        });
+
+        // A street of roads with houses on its north side, placed as the shop's placement does once confirmed.
+        private static void Town(GamePlayer player, int houses)
+        {
+            for (int x = -6; x <= 6; x++)
+            {
+                Place(player, "Road", x, 0);
+            }
+            for (int i = 0; i < houses; i++)
+            {
+                Place(player, "House", -4 + 2 * i, 1);
+            }
+        }
+
+        private static void Place(GamePlayer player, string name, int x, int y)
+        {
+            GameObject prefab = null;
+            JaldaVex.ResourceManager.Instance.LoadRessource<GameObject>("Buildings/" + name + ".prefab").OnDone += a => prefab = a.Asset;
+            Assert.True(player.WaitUntil(() => prefab != null, 2f));
+            Placeable placeable = BuildingManager.InstantiatePlaceable(prefab);
+            var cell = BaseGrid.Instance.GetCell(new int2(x, y));
+            if (placeable is Building building)
+            {
+                building.SettleFromShop(cell);
+            }
+            else
+            {
+                placeable.Settle(cell);
+            }
+            player.RunFrames(1);
+        }
+    }
+}
