@@ -157,7 +157,8 @@ namespace MyPlanetEarth.Tests
             Lumberjack lumberjack = Object.FindObjectOfType<Lumberjack>();
             Assert.True(lumberjack.IsConditionPaused(Building.PauseConditions.NoRoad));
 
-            Buy(player, "Social", "Road");
+            Assert.True(player.Click("HUD/roadButton"));
+            player.Wait(1f);
             foreach ((int x, int y) in new[] { (1, 0), (2, 0), (3, 0), (3, 1) })
             {
                 Place(player, x, y);

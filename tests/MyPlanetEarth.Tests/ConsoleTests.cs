@@ -64,6 +64,8 @@ namespace MyPlanetEarth.Tests
             Assert.True(DeveloperConsole.Instance.DebugFlags.HasFlag(ConsoleDebugFlags.DEBUG_GODMODE));
             Command(player, "execute $money");
             Assert.Contains("</color> " + GameManager.Instance.Money + "\n", DeveloperConsole.Instance.Log);
+            Command(player, "execute game_value(money)");
+            Assert.Contains("<color=\"red\">Invalid function argument type, expected: String</color>", DeveloperConsole.Instance.Log);
             Command(player, "mission remove");
             Assert.Contains("Removed all character missions.", DeveloperConsole.Instance.Log);
             Command(player, "debug FLY");
@@ -87,7 +89,7 @@ namespace MyPlanetEarth.Tests
             Assert.Contains("* Cell Layer: ", player.Screen());
             Assert.True(player.Click("_scenarioButtonRef"));
             player.Wait(0.5f);
-            Assert.Contains(Tab + "\"Name: " + GameManager.Instance.CurrentScenario.Name + "\"", player.Screen());
+            Assert.Contains(Tab + "\"Name: " + GameManager.Instance.CurrentScenario.ScenarioName + "\"", player.Screen());
         });
 
         private static string BaseGridSize()

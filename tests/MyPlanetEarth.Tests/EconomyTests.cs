@@ -1,19 +1,25 @@
+using System;
 using System.Linq;
 using Alvario.MyPlanetEarth;
+using Alvario.MyPlanetEarth.Configuration;
 using Alvario.MyPlanetEarth.Configuration.Templates;
+using Alvario.MyPlanetEarth.Enums;
 using Alvario.MyPlanetEarth.Console;
 using Alvario.MyPlanetEarth.Environment.World;
 using Alvario.MyPlanetEarth.Grids;
+using Alvario.MyPlanetEarth.Grids.Cells;
 using Alvario.MyPlanetEarth.Interactables;
 using Alvario.MyPlanetEarth.Interactables.Buildings.EnergyBuildings;
 using Alvario.MyPlanetEarth.Interactables.Buildings.ProductionBuildings;
 using Alvario.MyPlanetEarth.Interactables.Buildings.ResourceBuildings;
 using Alvario.MyPlanetEarth.Interface;
 using Alvario.MyPlanetEarth.Interface.Popups;
+using Alvario.MyPlanetEarth.Interface.Popups.Helper;
 using Alvario.MyPlanetEarth.Manager;
 using MyPlanetEarth.Player;
 using Unity.Mathematics;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using Xunit;
 using Object = UnityEngine.Object;
 
@@ -27,7 +33,7 @@ namespace MyPlanetEarth.Tests
             using GamePlayer player = TestGame.StartNewGame();
             Town(player);
             MapResource forest = Place<MapResource>(player, "Forest", 5, 5);
-            Lumberjack lumberjack = Place<Lumberjack>(player, "Lumberjack", 2, 2);
+            Lumberjack lumberjack = Buy<Lumberjack>(player, "Resource", "Lumberjack", 2, 2);
             ResourceTemplate wood = ResourceTemplate.GetConfig(1);
             int stored = GlobalStorage.Instance.GetItemCountInStorage(wood);
 
@@ -46,6 +52,9 @@ namespace MyPlanetEarth.Tests
             Assert.True(player.Click(GamePlayer.PathOf(pin.Button.gameObject)));
             Assert.Equal(stored + 1, GlobalStorage.Instance.GetItemCountInStorage(wood));
             Assert.Equal(0, lumberjack.Storage.GetItemCountInStorage(wood));
+            Assert.True(player.Click("HUD/globalStorageButton"));
+            player.Wait(0.5f);
+            Assert.Contains("GlobalStorageViewEntry(Clone)/_itemCountText: \"" + (stored + 1) + "\"", player.Screen());
         });
 
         [Fact]
@@ -53,7 +62,7 @@ namespace MyPlanetEarth.Tests
         {
             using GamePlayer player = TestGame.StartNewGame();
             Town(player);
-            SawMill sawMill = Place<SawMill>(player, "SawMill", -4, -1);
+            SawMill sawMill = Buy<SawMill>(player, "Production", "SawMill", -4, -1);
             ResourceTemplate wood = ResourceTemplate.GetConfig(1);
             ProductsTemplate planks = ProductsTemplate.GetConfig(20);
             int stored = GlobalStorage.Instance.GetItemCountInStorage(wood);
@@ -80,7 +89,7 @@ namespace MyPlanetEarth.Tests
         });
 
         [Fact]
-        public void EnergyPlantsRaiseTheEnergyValueAndTheFuelledOneBurnsItsResource() => Isolated.Run(() =>
+        public void EnergyPlantsRaiseTheEnergyValueAndTheFuelledOneBurnsItsResourceUntilStopped() => Isolated.Run(() =>
         {
             using GamePlayer player = TestGame.StartNewGame();
             Town(player);
@@ -89,13 +98,21 @@ namespace MyPlanetEarth.Tests
 
             ResourceTemplate wood = ResourceTemplate.GetConfig(1);
             int stored = GlobalStorage.Instance.GetItemCountInStorage(wood);
-            Place<ProductEnergyBuilding>(player, "WoodPowerPlant", -4, -1);
+            ProductEnergyBuilding plant = Buy<ProductEnergyBuilding>(player, "Energy", "WoodPowerPlant", -4, -1);
             player.Wait(2f);
             Assert.Equal(45, values.Energy.GetValue());
             int burning = GlobalStorage.Instance.GetItemCountInStorage(wood);
             Assert.True(burning < stored);
             player.Wait(20f);
             Assert.Equal(burning - 1, GlobalStorage.Instance.GetItemCountInStorage(wood));
+
+            // Stopped in its popup, the plant gives no energy.
+            Assert.True(player.Click(GamePlayer.PathOf(plant.gameObject)));
+            Assert.True(player.WaitUntil(() => Object.FindObjectOfType<ProductEnergyBuildingPopup>() != null, 2f));
+            player.Wait(0.5f);
+            Assert.True(player.Click("EnergyProductViewEntry(Clone)/_energyResourceManagementSection/_productionButton"));
+            Assert.True(plant.IsUserPaused());
+            Assert.Equal(20, values.Energy.GetValue());
         });
 
         [Fact]
@@ -104,14 +121,18 @@ namespace MyPlanetEarth.Tests
             using GamePlayer player = TestGame.StartNewGame();
             Town(player);
             Place<House>(player, "House", -5, 1);
+            foreach (TechnologiesTemplate technology in Config.Instance.GetConfigs<TechnologiesTemplate>((int)ESubconfigID.Technologies).Where(t => t.Id <= 2))
+            {
+                GameManager.Instance.TechnologyUpgrades.UnlockTechnology(technology);
+            }
             ResourceTemplate uranium = ResourceTemplate.GetConfig(8);
             GlobalStorage.Instance.AddToStorage(uranium, 2);
-            AtomPowerPlant plant = Place<AtomPowerPlant>(player, "AtomPowerPlant", -4, -1);
+            AtomPowerPlant plant = Buy<AtomPowerPlant>(player, "Energy", "AtomPowerPlant", -4, -1);
             player.Wait(1f);
             Assert.True(plant.IsConditionPaused(Building.PauseConditions.NoAtomicTrashSpace));
             Assert.Equal(20, GameManager.Instance.GameValues.Energy.GetValue());
 
-            Place<Building>(player, "AtomicTrashDepony", 0, -1);
+            Assert.NotNull(Buy<Building>(player, "Recycling", "AtomicTrashDepony", 0, -1));
             player.Wait(3f);
             Assert.False(plant.IsPaused());
             Assert.Equal(120, GameManager.Instance.GameValues.Energy.GetValue());
@@ -133,7 +154,6 @@ namespace MyPlanetEarth.Tests
             House.PopulationNeed need = house.CurrentNeed;
             GlobalStorage.Instance.AddToStorage(need.itemTemplate, need.ItemCount);
             int money = GameManager.Instance.Money;
-
             int stored = GlobalStorage.Instance.GetItemCountInStorage(need.itemTemplate);
 
             Assert.True(player.Click(GamePlayer.PathOf(house.PopulationNeedPin.SolvableButton.gameObject)));
@@ -145,53 +165,11 @@ namespace MyPlanetEarth.Tests
             Assert.Same(need, GameManager.Instance.PopulationNeeds.SolvedPopulationNeeds.Single());
             Assert.Null(house.CurrentNeed);
             Assert.NotNull(house.PopulationIdleProcess);
-        });
 
-        [Fact]
-        public void Scratch() => Isolated.Run(() =>
-        {
-            using GamePlayer player = TestGame.StartNewGame();
-            var dbg = new System.IO.StreamWriter("/tmp/economy-dbg.txt") { AutoFlush = true }; System.Console.SetOut(dbg); System.Console.SetError(dbg);
-            Town(player);
-            Place<House>(player, "House", -5, 1);
-            Place<House>(player, "House", -6, 1);
-            GlobalStorage.Instance.AddToStorage(ResourceTemplate.GetConfig(4), 10);
-            GlobalStorage.Instance.AddToStorage(ResourceTemplate.GetConfig(8), 10);
-            var farm = Place<AnimalFarm>(player, "AnimalFarm", -4, -1);
-            var oil = Place<OilPlatform>(player, "OilPlatform", -13, -13);
-            var stone = Place<MapResource>(player, "Stone", 8, 8);
-            var mine = Place<IronMine>(player, "IronMine", 2, 2);
-            var plant = Place<Plantfarm>(player, "Plantfarm", 5, 2);
-            var atom = Place<AtomPowerPlant>(player, "AtomPowerPlant", -1, -1);
-            var depony = Place<Building>(player, "AtomicTrashDepony", 2, -1);
-            var solar = Place<Building>(player, "SolarPowerPlant", 5, -1);
-            player.Wait(1f);
-            farm.SetItem(ProductsTemplate.GetConfig(23));
-            oil.SetItem(ResourceTemplate.GetConfig(3));
-            mine.SetItem(ResourceTemplate.GetConfig(2));
-            plant.SetItem(ResourceTemplate.GetConfig(4));
-            foreach (Building b in new Building[] { farm, oil, mine, plant, atom, depony, solar, BuildingManager.Instance.GetHouses()[0] })
-            {
-                dbg.WriteLine("=== " + b.name + " " + b.PauseState + " " + b.PauseCondition);
-                b.Interact();
-                player.Wait(1f);
-                dbg.WriteLine(string.Join("\n", player.Screen().Split('\n').Where(l => l.Contains("Popup"))));
-                foreach (var pp in Object.FindObjectsOfType<BasePopup>()) pp.Hide();
-                player.Wait(1f);
-            }
-            plant.BuyField();
-            player.Wait(1f);
-            player.Run("click HUD/navigationMenu/placeButton");
-            player.Wait(1f);
-            dbg.WriteLine("fields " + plant.Fields.Count + " " + string.Join(",", plant.Fields.Select(f => f.OriginCell?.GridPosition.ToString())));
-            player.Wait(25f);
-            dbg.WriteLine("storage: " + string.Join(",", GlobalStorage.Instance.Slots.Select(x => x.item?.Name + "=" + x.count)));
-            foreach (Building b in BuildingManager.Instance.GetBuildings().Where(x => !(x.GetType().Name == "Road")))
-            {
-                dbg.WriteLine("B " + b.name + " " + b.PauseState + " " + b.PauseCondition + " " + ((b as Alvario.MyPlanetEarth.Interactables.Buildings.ProcessBuilding)?.Storage.Slots.Select(x => x.item?.Name + "=" + x.count).FirstOrDefault()));
-            }
-            dbg.WriteLine("farm " + farm.ProductionProcess.CurrentValue + "/" + farm.ProductionProcess.StartValue + " paused " + farm.ProductionProcess.Paused + " prod " + farm.IsProducing() + " started " + farm.ProductionProcess.Started + " local " + string.Join(",", farm.Storage.Slots.Select(x => x.item?.Name + "=" + x.count)) + " tmpl " + farm.ProductTemplate?.Name);
-            dbg.WriteLine("nuclear " + GameManager.Instance.GameValues.NuclearTrash.Value + " energy " + GameManager.Instance.GameValues.Energy.GetValue());
+            Assert.True(player.Click(GamePlayer.PathOf(house.gameObject)));
+            Assert.True(player.WaitUntil(() => Object.FindObjectOfType<HousePopup>() != null, 2f));
+            player.Wait(0.5f);
+            Assert.Contains("HousePopup(Clone)/_pageTabGroup/_content/HouseContentPage(Clone)/_satisfactionText: ", player.Screen());
         });
 
         // A road with a house and a wind power plant beside it: people to work and energy to run what the test places next.
@@ -205,6 +183,25 @@ namespace MyPlanetEarth.Tests
             Place<WindPowerPlant>(player, "WindPowerPlant", -1, 1);
         }
 
+        // Shop: the category's tab, the building's item, its buy button; then a click on the cell where the camera shows it and Place.
+        private static T Buy<T>(GamePlayer player, string category, string name, int x, int y) where T : Building
+        {
+            Assert.True(player.Click("HUD/shopButton"));
+            player.Wait(1f);
+            Assert.True(player.Click("ShopPopup(Clone)/itemCategories/" + category));
+            player.Wait(0.5f);
+            Assert.True(EventSystem.Click(Object.FindObjectsOfType<ShopItem>().First(i => i.Template.Name == name).DefaultBackground.gameObject));
+            player.Wait(0.5f);
+            Assert.True(player.Click("ShopPopup(Clone)/_shopInfoView/_button"));
+            player.Wait(1f);
+            Vector3 cell = Camera.main.WorldToScreenPoint(BaseGrid.Instance.ToWorldPosition(new int2(x, y)));
+            player.Run(FormattableString.Invariant($"mouse {cell.x} {cell.y} down"));
+            player.Run(FormattableString.Invariant($"mouse {cell.x} {cell.y} up"));
+            Assert.True(player.Click("HUD/navigationMenu/placeButton"));
+            player.Wait(0.5f);
+            return BaseGrid.Instance.GetCell(new int2(x, y)).GetPlaceable<T>();
+        }
+
         // Places a building on a cell as the shop's placement does once the player confirms it.
         private static T Place<T>(GamePlayer player, string name, int x, int y) where T : Placeable
         {
@@ -212,7 +209,7 @@ namespace MyPlanetEarth.Tests
             JaldaVex.ResourceManager.Instance.LoadRessource<GameObject>("Buildings/" + name + ".prefab").OnDone += a => prefab = a.Asset;
             Assert.True(player.WaitUntil(() => prefab != null, 2f));
             Placeable placeable = BuildingManager.InstantiatePlaceable(prefab);
-            var cell = BaseGrid.Instance.GetCell(new int2(x, y));
+            BaseCell cell = BaseGrid.Instance.GetCell(new int2(x, y));
             if (placeable is Building building)
             {
                 building.SettleFromShop(cell);

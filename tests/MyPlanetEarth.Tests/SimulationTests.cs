@@ -3,11 +3,13 @@ using Alvario.MyPlanetEarth;
 using Alvario.MyPlanetEarth.Configuration.Templates;
 using Alvario.MyPlanetEarth.Grids;
 using Alvario.MyPlanetEarth.Interactables;
+using Alvario.MyPlanetEarth.Interactables.Buildings.RecyclingBuildings;
 using Alvario.MyPlanetEarth.Interface;
 using Alvario.MyPlanetEarth.Interface.Popups;
 using Alvario.MyPlanetEarth.Interface.Popups.Helper;
 using Alvario.MyPlanetEarth.Interface.Popups.Helper.Upgrades;
 using Alvario.MyPlanetEarth.Manager;
+using Alvario.MyPlanetEarth.Upgrades;
 using Alvario.MyPlanetEarth.Utility;
 using JaldaVex;
 using MyPlanetEarth.Player;
@@ -80,6 +82,48 @@ namespace MyPlanetEarth.Tests
             Assert.Equal(0f, values.WorldTrash.GetValue());
             Assert.Empty(BaseGrid.Instance.WorldTrash.ContainerList);
             Assert.Equal(200f, values.DisposedTrashCapacity.GetValue());
+        });
+
+        [Fact]
+        public void RecyclingFactoryAutoCollectNeedsItsTechnologyThenSendsRecycledItemsToGlobalStorage() => Isolated.Run(() =>
+        {
+            using GamePlayer player = TestGame.StartNewGame();
+            for (int x = -6; x <= 9; x++)
+            {
+                Place(player, "Road", x, 7);
+            }
+            for (int x = 4; x <= 7; x++)
+            {
+                Place(player, "House", x, 8);
+            }
+            Place(player, "WindPowerPlant", 8, 8);
+            Place(player, "TrashDepony", -5, 8);
+            RecyclingFactory factory = (RecyclingFactory)Place(player, "RecyclingFactory", 1, 8);
+            Assert.True(player.WaitUntil(() => factory.Storage.CurrentStorage == 1, 12f));
+
+            factory.ShowUI();
+            Assert.True(player.WaitUntil(() => Object.FindObjectOfType<RecyclingFactoryPopup>() != null, 2f));
+            Assert.True(player.Click("RecyclingFactoryPopup(Clone)/_pageTabGroup/Upgrades/_button"));
+            GameObject autoCollect = Object.FindObjectsOfType<UpgradeElement>().Single(e => e.Data.Id == 12).transform.Find("_icon/_button").gameObject;
+            int money = GameManager.Instance.Money;
+            Assert.True(UnityEngine.EventSystems.EventSystem.Click(autoCollect));
+            Assert.True(player.WaitUntil(() => Object.FindObjectOfType<UpgradeUnlockPopup>() != null, 2f));
+            player.Click("UpgradeUnlockPopup(Clone)/_infoButton/_button");
+            Assert.Equal(money, GameManager.Instance.Money);
+            Assert.False(factory.UpgradeState.IsFeatureUnlocked(UpgradeConfigToken.UpgradeTargetToken.AUTO_COLLECT));
+            Assert.True(player.Click("UpgradeUnlockPopup(Clone)/closeButton"));
+            player.Wait(0.5f);
+
+            GameManager.Instance.TechnologyUpgrades.UnlockTechnology(TechnologiesTemplate.GetConfig(3));
+            Assert.True(UnityEngine.EventSystems.EventSystem.Click(autoCollect));
+            Assert.True(player.WaitUntil(() => Object.FindObjectOfType<UpgradeUnlockPopup>() != null, 2f));
+            Assert.True(player.Click("UpgradeUnlockPopup(Clone)/_infoButton/_button"));
+            Assert.Equal(money - UpgradesTemplate.GetConfig(12).Price, GameManager.Instance.Money);
+            Assert.True(factory.UpgradeState.IsFeatureUnlocked(UpgradeConfigToken.UpgradeTargetToken.AUTO_COLLECT));
+
+            int claimed = factory.TotalClaimed;
+            Assert.True(player.WaitUntil(() => factory.TotalClaimed > claimed, 12f));
+            Assert.Equal(0, factory.Storage.CurrentStorage);
         });
 
         private static bool ShopShowsLocked(GamePlayer player, string building)

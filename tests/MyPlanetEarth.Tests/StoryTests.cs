@@ -55,6 +55,9 @@ namespace MyPlanetEarth.Tests
             Assert.True(GameOverManager.Instance.IsGameLost());
             Assert.Contains("GameOverPopup(Clone)/_headerText: \"Game over!\"", player.Screen());
             Assert.Equal(Color.grey, Alvario.MyPlanetEarth.Interface.GUI.HUD.Instance.ShopButton.GetComponent<UnityEngine.UI.Image>().color);
+
+            Assert.True(player.Click("GameOverPopup(Clone)/_backButton"));
+            Assert.True(player.WaitUntil(() => Object.FindObjectOfType<Earth>() != null, 5f));
         });
 
         [Fact]

@@ -142,6 +142,9 @@ namespace Alvario.MyPlanetEarth.Savegame
             TradingManager.Instance.Load(TradingSavedata);
             GlobalStorage.Instance.Load(GlobalStorageSaveData);
             MissionManager.Instance.Load(MissionSavedata);
+            StatisticsManager.Instance.StatisticsIntervals = StatisticsIntervals;
+            StatisticsManager.Instance.GameSessionLogs = GameSessionLogDatas;
+            StatisticsManager.Instance.QuestionAnswers = QuestionAnswers;
             GameManager.Instance.StartCoroutine(Load());
         }
 

@@ -87,12 +87,14 @@ namespace Alvario.MyPlanetEarth.Manager
             {
                 instance = this;
                 questionAnswers = new Dictionary<string, Dictionary<string, int>>();
+                SavegameManager.Instance.OnSave += Instance_OnSave;
             }
         }
 
         void OnDestroy()
         {
             instance = null;
+            SavegameManager.Instance.OnSave -= Instance_OnSave;
         }
 
         /*

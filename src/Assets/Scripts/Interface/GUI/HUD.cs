@@ -98,6 +98,7 @@ namespace Alvario.MyPlanetEarth.Interface.GUI
             statisticButton.onClick.AddListener(ShowTownHallPopup);
             importExportButton.onClick.AddListener(() => ShowPopup<TradingHall>());
             technologyButton.onClick.AddListener(() => ShowPopup<University>());
+            roadButton.onClick.AddListener(() => BuildingManager.BuyBuilding(BuildingsTemplate.GetBuildingsTemplateByName("Road")));
             navigationMenuButton.onClick.AddListener(()
                 => InputModeManager.Instance.StartNavigationMode(null));
             gameOverButton.onClick.AddListener(ShowGameOverPopup);

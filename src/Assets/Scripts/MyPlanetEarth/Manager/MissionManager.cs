@@ -775,6 +775,8 @@ namespace Alvario.MyPlanetEarth.Manager
             {
                 SetupMissionWatcher(mission);
             }
+
+            InfluencerManager.Instance.Load(saveManager.CurrentSavegame.InfluencerWatcherSavedata);
         }
     }
 }

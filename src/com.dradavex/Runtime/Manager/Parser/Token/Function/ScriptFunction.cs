@@ -37,6 +37,10 @@ namespace Alvario.MyPlanetEarth.Parser
                 {
                     ParseString(arguments, ref index);
                 }
+                else
+                {
+                    index++;
+                }
 
                 ScriptParser.SkipWhitespace(arguments, ref index);
             }
