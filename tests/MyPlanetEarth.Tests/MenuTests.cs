@@ -6,7 +6,6 @@ using Alvario.Modules.ConfigModule.Example;
 using Alvario.Modules.Core;
 using Alvario.MyPlanetEarth.Configuration;
 using Alvario.MyPlanetEarth.Interface.Menu;
-using Alvario.MyPlanetEarth.Interface.Menu.Menus.Helper;
 using Alvario.MyPlanetEarth.Interface.Popups;
 using Alvario.MyPlanetEarth.Manager;
 using MyPlanetEarth.Player;

@@ -85,6 +85,7 @@ namespace MyPlanetEarth.Tests
             LeaveToPlanetMenu(player);
             var saved = SavegameManager.Instance.CurrentSavegame.GameStatsSaveData;
             int wood = SavegameManager.Instance.CurrentSavegame.GlobalStorageSaveData.Items[1];
+            var before = SavegameManager.Instance.CurrentSavegame;
 
             TestGame.ShowScenario(player);
             player.Click("saveFileDisplayer/saveFilesParent/SaveFileButton(Clone)/button");
@@ -99,6 +100,8 @@ namespace MyPlanetEarth.Tests
             Assert.Equal(wood, GlobalStorage.Instance.GetItemCountInStorage(ResourceTemplate.GetConfig(1)));
             Assert.Equal(saved.Ecology, ecology);
             Assert.Equal(saved.Money, money);
+            Assert.Equal(Assert.Single(before.StatisticsIntervals).Ecology, Assert.Single(StatisticsManager.Instance.StatisticsIntervals).Ecology);
+            Assert.True(player.WaitUntil(() => InfluencerManager.Instance.ActiveInfluencerWatchers.Count == before.InfluencerWatcherSavedata.activeInfluencerWatcher.Count, 2f) && InfluencerManager.Instance.ActiveInfluencerWatchers.Any());
         });
 
         [Fact]

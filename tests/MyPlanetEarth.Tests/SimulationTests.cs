@@ -197,6 +197,10 @@ namespace MyPlanetEarth.Tests
             GameObject view = Object.FindObjectOfType<TownhallStatisticsView>().gameObject;
             Assert.Equal($"{(BNEType.ECOLOGY.GetPercentage() * 100f).Format()}%", Text(view, "_statisticsBNEDisplay/_ecologyDisplay/_percentage"));
             Assert.Contains(GameManager.Instance.GameValues.WorldTrash.GetValue().ToString("0.00"), Text(view, "_statisticsDisplay/Trash/_label"));
+
+            int intervals = StatisticsManager.Instance.StatisticsIntervals.Count;
+            player.Wait(StatisticsManager.StatisticsIntervalTime);
+            Assert.Equal(intervals + 1, StatisticsManager.Instance.StatisticsIntervals.Count);
         });
     }
 }

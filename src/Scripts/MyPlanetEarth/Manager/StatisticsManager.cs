@@ -88,6 +88,7 @@ namespace Alvario.MyPlanetEarth.Manager
                 instance = this;
                 questionAnswers = new Dictionary<string, Dictionary<string, int>>();
                 SavegameManager.Instance.OnSave += Instance_OnSave;
+                GameManager.Instance.OnTotalGameTimeChanged += Instance_OnTotalGameTimeChanged;
             }
         }
 
@@ -95,6 +96,7 @@ namespace Alvario.MyPlanetEarth.Manager
         {
             instance = null;
             SavegameManager.Instance.OnSave -= Instance_OnSave;
+            GameManager.Instance.OnTotalGameTimeChanged -= Instance_OnTotalGameTimeChanged;
         }
 
         /*

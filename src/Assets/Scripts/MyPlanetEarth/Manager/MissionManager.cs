@@ -776,7 +776,7 @@ namespace Alvario.MyPlanetEarth.Manager
                 SetupMissionWatcher(mission);
             }
 
-            InfluencerManager.Instance.Load(saveManager.CurrentSavegame.InfluencerWatcherSavedata);
+            InfluencerManager.Instance.Load(saveManager.CurrentSavegame?.InfluencerWatcherSavedata);
         }
     }
 }
