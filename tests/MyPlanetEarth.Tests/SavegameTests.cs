@@ -100,7 +100,7 @@ namespace MyPlanetEarth.Tests
             Assert.Equal(wood, GlobalStorage.Instance.GetItemCountInStorage(ResourceTemplate.GetConfig(1)));
             Assert.Equal(saved.Ecology, ecology);
             Assert.Equal(saved.Money, money);
-            Assert.Equal(Assert.Single(before.StatisticsIntervals).Ecology, Assert.Single(StatisticsManager.Instance.StatisticsIntervals).Ecology);
+            Assert.Equal(before.StatisticsIntervals.Select(i => i.Ecology), StatisticsManager.Instance.StatisticsIntervals.Select(i => i.Ecology));
             Assert.True(player.WaitUntil(() => InfluencerManager.Instance.ActiveInfluencerWatchers.Count == before.InfluencerWatcherSavedata.activeInfluencerWatcher.Count, 2f) && InfluencerManager.Instance.ActiveInfluencerWatchers.Any());
         });
 
