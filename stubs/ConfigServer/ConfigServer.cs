@@ -49,7 +49,7 @@ namespace MyPlanetEarth.Stubs.ConfigServer
             return new ConfigServer(configsDir, translationDataPath);
         }
 
-        public int Port { get; }
+        private int Port { get; }
 
         public string HostsSetting => $"{ConfigHost}=http://127.0.0.1:{Port};{TranslationHost}=http://127.0.0.1:{Port}";
 
@@ -253,7 +253,7 @@ namespace MyPlanetEarth.Stubs.ConfigServer
                 if (segments.Length == 6 && segments[3] == "config" && segments[5] == "structured")
                 {
                     var version = segments[4];
-                    if (!Versions().Any(v => (string)v["version"] == version))
+                    if (!Known(version))
                         return (404, Error("Version " + version + " does not exist", 1));
                     return (200, Structured(version));
                 }
@@ -268,7 +268,7 @@ namespace MyPlanetEarth.Stubs.ConfigServer
                 if (segments.Length == 5 && segments[2] == "all")
                 {
                     var version = segments[4];
-                    if (!Versions().Any(v => (string)v["version"] == version))
+                    if (!Known(version))
                         return (404, Error("Version " + version + " does not exist", 1));
                     return (200, File.ReadAllText(translationDataPath));
                 }
@@ -287,7 +287,7 @@ namespace MyPlanetEarth.Stubs.ConfigServer
                 || string.Equals(name, Path.GetFileNameWithoutExtension(VersionsFile), StringComparison.OrdinalIgnoreCase))
                 return (400, Error("Missing or invalid configName or data", 1));
             form.TryGetValue("versionNumber", out var version);
-            if (!Versions().Any(v => (string)v["version"] == version))
+            if (!Known(version))
                 return (404, Error("Version " + version + " does not exist", 1));
             try
             {
@@ -304,6 +304,8 @@ namespace MyPlanetEarth.Stubs.ConfigServer
                 File.WriteAllText(file, data);
             return (200, new JsonObject { ["configName"] = Path.GetFileNameWithoutExtension(file), ["versionNumber"] = version }.ToJsonString(JsonOptions));
         }
+
+        private bool Known(string version) => Versions().Any(v => (string)v["version"] == version);
 
         private JsonArray Versions()
         {

@@ -27,10 +27,10 @@ namespace MyPlanetEarth.Player
 
         public TextWriter Output { get; }
 
-        // Where the config server stand-in finds the sheets and the translation data (beside the player by default).
+        // Where the config server stand-in finds the sheets (beside the player by default); the translation data is beside it.
         public string ConfigsDir { get; set; } = Path.Combine(AppContext.BaseDirectory, "Configs");
 
-        public string TranslationDataPath { get; set; } = Path.Combine(AppContext.BaseDirectory, "Resources", "LanguageData", "translationData.txt");
+        private static readonly string TranslationDataPath = Path.Combine(AppContext.BaseDirectory, "Resources", "LanguageData", "translationData.txt");
 
         // True once the game quit or the input said quit.
         public bool Ended { get; private set; }

@@ -1,4 +1,3 @@
-using System.Globalization;
 using System.Linq;
 using Alvario.MyPlanetEarth.Configuration;
 using Alvario.MyPlanetEarth.Configuration.Templates;
@@ -8,52 +7,19 @@ using Alvario.MyPlanetEarth.Input;
 using Alvario.MyPlanetEarth.Interactables;
 using Alvario.MyPlanetEarth.Interactables.Buildings;
 using Alvario.MyPlanetEarth.Interactables.Buildings.ResourceBuildings;
-using Alvario.MyPlanetEarth.Interface.Popups.Helper;
 using Alvario.MyPlanetEarth.Manager;
 using Alvario.MyPlanetEarth.Vehicles;
 using MyPlanetEarth.Player;
 using Unity.Mathematics;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using Xunit;
+using static MyPlanetEarth.Tests.TestGame;
 using Object = UnityEngine.Object;
 
 namespace MyPlanetEarth.Tests
 {
     public class BuildTests
     {
-        private static string At(Vector3 p) => p.x.ToString(CultureInfo.InvariantCulture) + " " + p.y.ToString(CultureInfo.InvariantCulture);
-
-        // A left click on a grid cell, where the camera shows it.
-        private static void ClickCell(GamePlayer player, int x, int y)
-        {
-            string at = At(Camera.main.WorldToScreenPoint(BaseGrid.Instance.ToWorldPosition(new int2(x, y))));
-            player.Run("mouse " + at + " down");
-            player.Run("mouse " + at + " up");
-        }
-
-        // Shop: the category's tab, the building's item, its buy button; the building then waits for its cell.
-        private static void Buy(GamePlayer player, string category, string name)
-        {
-            Assert.True(player.Click("HUD/shopButton"));
-            player.Wait(1f);
-            Assert.True(player.Click("ShopPopup(Clone)/itemCategories/" + category));
-            player.Wait(0.5f);
-            Assert.True(EventSystem.Click(Object.FindObjectsOfType<ShopItem>().First(i => i.Template.Name == name).DefaultBackground.gameObject));
-            player.Wait(0.5f);
-            Assert.True(player.Click("ShopPopup(Clone)/_shopInfoView/_button"));
-            player.Wait(1f);
-        }
-
-        private static void Place(GamePlayer player, int x, int y)
-        {
-            ClickCell(player, x, y);
-            Assert.True(player.Click("HUD/navigationMenu/placeButton"));
-            player.Wait(0.5f);
-        }
-
-        private static T At<T>(int x, int y) where T : Placeable => BaseGrid.Instance.GetCell(new int2(x, y)).GetPlaceable<T>();
-
         [Fact]
         public void MouseDragPansWheelZoomsAndRightDragRotatesTheCamera() => Isolated.Run(() =>
         {

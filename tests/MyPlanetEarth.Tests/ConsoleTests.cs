@@ -1,9 +1,6 @@
-using System.IO;
 using Alvario.MyPlanetEarth;
-using Alvario.MyPlanetEarth.Configuration;
 using Alvario.MyPlanetEarth.Configuration.Templates;
 using Alvario.MyPlanetEarth.Console;
-using Alvario.MyPlanetEarth.Interface.Menu;
 using Alvario.MyPlanetEarth.Manager;
 using MyPlanetEarth.Player;
 using UnityEngine;
@@ -19,10 +16,7 @@ namespace MyPlanetEarth.Tests
         [Fact]
         public void F3OpensTheConsoleWhichAnswersCommandsAndWrongInput() => Isolated.Run(() =>
         {
-            using var player = new GamePlayer(TextWriter.Null);
-            player.Start();
-            Assert.True(player.WaitUntil(() => Object.FindObjectOfType<Earth>() != null && Config.Instance.IsLoaded, 20f));
-            player.Wait(1f);
+            using GamePlayer player = TestGame.Start();
             Assert.DoesNotContain(Input, player.Screen());
 
             player.Key("F3");

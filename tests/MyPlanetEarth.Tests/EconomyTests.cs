@@ -1,4 +1,3 @@
-using System;
 using System.Linq;
 using Alvario.MyPlanetEarth;
 using Alvario.MyPlanetEarth.Configuration;
@@ -6,21 +5,17 @@ using Alvario.MyPlanetEarth.Configuration.Templates;
 using Alvario.MyPlanetEarth.Enums;
 using Alvario.MyPlanetEarth.Console;
 using Alvario.MyPlanetEarth.Environment.World;
-using Alvario.MyPlanetEarth.Grids;
-using Alvario.MyPlanetEarth.Grids.Cells;
 using Alvario.MyPlanetEarth.Interactables;
 using Alvario.MyPlanetEarth.Interactables.Buildings.EnergyBuildings;
 using Alvario.MyPlanetEarth.Interactables.Buildings.ProductionBuildings;
 using Alvario.MyPlanetEarth.Interactables.Buildings.ResourceBuildings;
 using Alvario.MyPlanetEarth.Interface;
 using Alvario.MyPlanetEarth.Interface.Popups;
-using Alvario.MyPlanetEarth.Interface.Popups.Helper;
 using Alvario.MyPlanetEarth.Manager;
 using MyPlanetEarth.Player;
-using Unity.Mathematics;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using Xunit;
+using static MyPlanetEarth.Tests.TestGame;
 using Object = UnityEngine.Object;
 
 namespace MyPlanetEarth.Tests
@@ -183,43 +178,12 @@ namespace MyPlanetEarth.Tests
             Place<WindPowerPlant>(player, "WindPowerPlant", -1, 1);
         }
 
-        // Shop: the category's tab, the building's item, its buy button; then a click on the cell where the camera shows it and Place.
+        // Shop: the category's tab, the building's item, its buy button, then its cell clicked and placed.
         private static T Buy<T>(GamePlayer player, string category, string name, int x, int y) where T : Building
         {
-            Assert.True(player.Click("HUD/shopButton"));
-            player.Wait(1f);
-            Assert.True(player.Click("ShopPopup(Clone)/itemCategories/" + category));
-            player.Wait(0.5f);
-            Assert.True(EventSystem.Click(Object.FindObjectsOfType<ShopItem>().First(i => i.Template.Name == name).DefaultBackground.gameObject));
-            player.Wait(0.5f);
-            Assert.True(player.Click("ShopPopup(Clone)/_shopInfoView/_button"));
-            player.Wait(1f);
-            Vector3 cell = Camera.main.WorldToScreenPoint(BaseGrid.Instance.ToWorldPosition(new int2(x, y)));
-            player.Run(FormattableString.Invariant($"mouse {cell.x} {cell.y} down"));
-            player.Run(FormattableString.Invariant($"mouse {cell.x} {cell.y} up"));
-            Assert.True(player.Click("HUD/navigationMenu/placeButton"));
-            player.Wait(0.5f);
-            return BaseGrid.Instance.GetCell(new int2(x, y)).GetPlaceable<T>();
-        }
-
-        // Places a building on a cell as the shop's placement does once the player confirms it.
-        private static T Place<T>(GamePlayer player, string name, int x, int y) where T : Placeable
-        {
-            GameObject prefab = null;
-            JaldaVex.ResourceManager.Instance.LoadRessource<GameObject>("Buildings/" + name + ".prefab").OnDone += a => prefab = a.Asset;
-            Assert.True(player.WaitUntil(() => prefab != null, 2f));
-            Placeable placeable = BuildingManager.InstantiatePlaceable(prefab);
-            BaseCell cell = BaseGrid.Instance.GetCell(new int2(x, y));
-            if (placeable is Building building)
-            {
-                building.SettleFromShop(cell);
-            }
-            else
-            {
-                placeable.Settle(cell);
-            }
-            player.RunFrames(1);
-            return (T)placeable;
+            TestGame.Buy(player, category, name);
+            Place(player, x, y);
+            return At<T>(x, y);
         }
     }
 }

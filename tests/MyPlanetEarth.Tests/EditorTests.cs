@@ -7,7 +7,6 @@ using Alvario.MyPlanetEarth.Grids.Cells;
 using Alvario.MyPlanetEarth.IngameLevelEditor;
 using Alvario.MyPlanetEarth.Interactables;
 using Alvario.MyPlanetEarth.Interface.GUI;
-using Alvario.MyPlanetEarth.Interface.Menu;
 using Alvario.MyPlanetEarth.Interface.Popups;
 using Alvario.MyPlanetEarth.Manager;
 using MyPlanetEarth.Player;
@@ -96,10 +95,7 @@ namespace MyPlanetEarth.Tests
 
         private static GamePlayer OpenEditor(GamePlayer player = null)
         {
-            player ??= new GamePlayer(TextWriter.Null);
-            player.Start();
-            Assert.True(player.WaitUntil(() => Object.FindObjectOfType<Earth>() != null && Config.Instance.IsLoaded, 20f));
-            player.Wait(1f);
+            player = TestGame.Start(player);
             Assert.True(player.Click("ingameEditorButton"));
             Assert.True(player.WaitUntil(() => IngameLevelEditorHUD.Instance != null && LevelManager.Instance.LoadingFinished, 30f));
             player.Wait(1f);

@@ -5,7 +5,6 @@ using Alvario.Modules.ConfigModule;
 using Alvario.Modules.ConfigModule.Example;
 using Alvario.Modules.Core;
 using Alvario.MyPlanetEarth.Configuration;
-using Alvario.MyPlanetEarth.Interface.Menu;
 using Alvario.MyPlanetEarth.Interface.Popups;
 using Alvario.MyPlanetEarth.Manager;
 using MyPlanetEarth.Player;
@@ -99,10 +98,7 @@ namespace MyPlanetEarth.Tests
 
         private static GamePlayer OpenSettings()
         {
-            var player = new GamePlayer(TextWriter.Null);
-            player.Start();
-            Assert.True(player.WaitUntil(() => Object.FindObjectOfType<Earth>() != null && Config.Instance.IsLoaded, 20f));
-            player.Wait(1f);
+            GamePlayer player = TestGame.Start();
             Assert.True(player.Click("Canvas/PlanetMenu/settingsButton"));
             player.Wait(0.5f);
             return player;
@@ -122,10 +118,7 @@ namespace MyPlanetEarth.Tests
         [Fact]
         public void SettingsMenuLinksCreditsAndExit() => Isolated.Run(() =>
         {
-            using var player = new GamePlayer(TextWriter.Null);
-            player.Start();
-            Assert.True(player.WaitUntil(() => Object.FindObjectOfType<Earth>() != null && Config.Instance.IsLoaded, 20f));
-            player.Wait(1f);
+            using GamePlayer player = TestGame.Start();
             Assert.True(player.Click("Canvas/PlanetMenu/settingsButton"));
 
             Assert.True(player.Click("Canvas/PlanetSettingsMenu/imprintButton"));

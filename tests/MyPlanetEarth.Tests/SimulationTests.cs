@@ -11,37 +11,24 @@ using Alvario.MyPlanetEarth.Interface.Popups.Helper.Upgrades;
 using Alvario.MyPlanetEarth.Manager;
 using Alvario.MyPlanetEarth.Upgrades;
 using Alvario.MyPlanetEarth.Utility;
-using JaldaVex;
 using MyPlanetEarth.Player;
 using TMPro;
-using Unity.Mathematics;
 using UnityEngine;
 using Xunit;
+using static MyPlanetEarth.Tests.TestGame;
 using Object = UnityEngine.Object;
 
 namespace MyPlanetEarth.Tests
 {
     public class SimulationTests
     {
-        // The shop's placement: the building's prefab, set up and settled from the shop on a grid cell (price taken).
-        private static Building Place(GamePlayer player, string name, int x, int y)
-        {
-            GameObject prefab = null;
-            ResourceManager.Instance.LoadRessource<GameObject>("Buildings/" + name + ".prefab").OnDone += a => prefab = a.Asset;
-            Assert.True(player.WaitUntil(() => prefab != null, 2f));
-            Building building = BuildingManager.InstantiatePlaceable(prefab) as Building;
-            building.SettleFromShop(BaseGrid.Instance.GetCell(new int2(x, y)));
-            player.RunFrames(1);
-            return building;
-        }
-
         private static string Text(GameObject popup, string path) => popup.transform.Find(path).GetComponent<TMP_Text>().text;
 
         [Fact]
         public void ImportOfferBoughtInTheMarketHallTakesMoneyAndAddsTheItemWithItsImpact() => Isolated.Run(() =>
         {
             using GamePlayer player = TestGame.StartNewGame();
-            Place(player, "TradingHall", -2, 5);
+            Place<Building>(player, "TradingHall", -2, 5);
             Assert.True(player.Click("HUD/importExportButton"));
             MarketHallTradeDisplayer offer = null;
             Assert.True(player.WaitUntil(() => (offer = Object.FindObjectsOfType<MarketHallTradeDisplayer>().FirstOrDefault()) != null, 2f));
@@ -69,15 +56,15 @@ namespace MyPlanetEarth.Tests
             using GamePlayer player = TestGame.StartNewGame();
             for (int x = -3; x <= 3; x++)
             {
-                Place(player, "Road", x, 7);
+                Place<Building>(player, "Road", x, 7);
             }
-            Place(player, "Townhall", -2, 5);
+            Place<Building>(player, "Townhall", -2, 5);
             GameValues values = GameManager.Instance.GameValues;
             Assert.True(player.WaitUntil(() => values.WorldTrash.GetValue() > 0.15f, 5f));
             Assert.NotEmpty(BaseGrid.Instance.WorldTrash.ContainerList);
 
-            Place(player, "House", 1, 6);
-            Place(player, "TrashDepony", -2, 8);
+            Place<Building>(player, "House", 1, 6);
+            Place<Building>(player, "TrashDepony", -2, 8);
             Assert.True(player.WaitUntil(() => values.DisposedTrash.Value > 0.15f, 3f));
             Assert.Equal(0f, values.WorldTrash.GetValue());
             Assert.Empty(BaseGrid.Instance.WorldTrash.ContainerList);
@@ -90,15 +77,15 @@ namespace MyPlanetEarth.Tests
             using GamePlayer player = TestGame.StartNewGame();
             for (int x = -6; x <= 9; x++)
             {
-                Place(player, "Road", x, 7);
+                Place<Building>(player, "Road", x, 7);
             }
             for (int x = 4; x <= 7; x++)
             {
-                Place(player, "House", x, 8);
+                Place<Building>(player, "House", x, 8);
             }
-            Place(player, "WindPowerPlant", 8, 8);
-            Place(player, "TrashDepony", -5, 8);
-            RecyclingFactory factory = (RecyclingFactory)Place(player, "RecyclingFactory", 1, 8);
+            Place<Building>(player, "WindPowerPlant", 8, 8);
+            Place<Building>(player, "TrashDepony", -5, 8);
+            RecyclingFactory factory = Place<RecyclingFactory>(player, "RecyclingFactory", 1, 8);
             Assert.True(player.WaitUntil(() => factory.Storage.CurrentStorage == 1, 12f));
 
             factory.ShowUI();
@@ -142,7 +129,7 @@ namespace MyPlanetEarth.Tests
         public void TechnologyResearchedAtTheUniversityUnlocksItsBuildingInTheShop() => Isolated.Run(() =>
         {
             using GamePlayer player = TestGame.StartNewGame();
-            Place(player, "University", -2, 5);
+            Place<Building>(player, "University", -2, 5);
             player.Wait(1f);
             for (int i = 0; i < 5 && GameManager.Instance.SequenceManager.InSequence(); i++)
             {
@@ -178,7 +165,7 @@ namespace MyPlanetEarth.Tests
             Assert.True(player.WaitUntil(() => game.TotalGameTime == time + 1, 2f));
 
             Assert.Equal(ecology + freeSpace * EnvironmentImpactsTemplate.GetConfig(1).ImpactEcology, game.Ecology, 2);
-            Place(player, "Townhall", -2, 5);
+            Place<Building>(player, "Townhall", -2, 5);
             player.Wait(3f);
             Assert.Equal(game.Money.ToString(), GamePlayer.Find("HUD/moneyDisplayer/valueText").GetComponent<TMP_Text>().text);
             Assert.Equal(Colors.GetPositiveColor(), GamePlayer.Find("HUD/bneTicker/_ecologyTrendDisplay/_image").GetComponent<UnityEngine.UI.Image>().color);
@@ -188,7 +175,7 @@ namespace MyPlanetEarth.Tests
         public void TownhallPopupShowsTheRecordedStatistics() => Isolated.Run(() =>
         {
             using GamePlayer player = TestGame.StartNewGame();
-            Place(player, "Townhall", -2, 5);
+            Place<Building>(player, "Townhall", -2, 5);
             player.Wait(11f);
             Assert.NotEmpty(GameManager.Instance.DataRecorder.DataRecords.IntervalImpactRecords);
 

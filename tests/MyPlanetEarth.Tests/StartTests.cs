@@ -14,11 +14,8 @@ namespace MyPlanetEarth.Tests
         [Fact]
         public void SplashLoadsConfigsAndShowsTheScenariosOnThePlanetMenu() => Isolated.Run(() =>
         {
-            using var player = new GamePlayer(System.IO.TextWriter.Null);
-            player.Start();
-
-            Assert.True(player.WaitUntil(() => Object.FindObjectOfType<Earth>() != null && Config.Instance.IsLoaded, 20f));
-            player.Wait(2f);
+            using GamePlayer player = TestGame.Start();
+            player.Wait(1f);
 
             Island[] islands = Object.FindObjectOfType<Earth>().Islands.Where(i => i != null).ToArray();
             Assert.Contains(islands, i => i.Scenario != null && i.Scenario.Published);

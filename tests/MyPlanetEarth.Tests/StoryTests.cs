@@ -1,18 +1,15 @@
 using System.Collections.Generic;
-using System.Globalization;
 using System.Linq;
 using Alvario.MyPlanetEarth.Configuration.Templates;
-using Alvario.MyPlanetEarth.Grids;
 using Alvario.MyPlanetEarth.Interactables;
 using Alvario.MyPlanetEarth.Interface.Menu;
-using Alvario.MyPlanetEarth.Interface.Menu.Menus.Helper;
 using Alvario.MyPlanetEarth.Interface.Popups;
 using Alvario.MyPlanetEarth.Manager;
 using Alvario.MyPlanetEarth.Parser;
 using MyPlanetEarth.Player;
-using Unity.Mathematics;
 using UnityEngine;
 using Xunit;
+using static MyPlanetEarth.Tests.TestGame;
 using Object = UnityEngine.Object;
 
 namespace MyPlanetEarth.Tests
@@ -63,21 +60,7 @@ namespace MyPlanetEarth.Tests
         [Fact]
         public void TutorialScenarioGuidesTheFirstStepsWithTheInfluencerAndHighlights() => Isolated.Run(() =>
         {
-            using GamePlayer player = new GamePlayer(System.IO.TextWriter.Null);
-            player.Start();
-            Assert.True(player.WaitUntil(() => Object.FindObjectOfType<Earth>() != null && Alvario.MyPlanetEarth.Configuration.Config.Instance.IsLoaded, 20f));
-            player.Wait(1f);
-            Vector3 earth = Camera.main.WorldToScreenPoint(Object.FindObjectOfType<Earth>().transform.position);
-            player.Run(string.Format(CultureInfo.InvariantCulture, "mouse {0} {1} down", earth.x, earth.y));
-            player.Run(string.Format(CultureInfo.InvariantCulture, "mouse {0} {1} down", earth.x + 5f, earth.y));
-            player.Run(string.Format(CultureInfo.InvariantCulture, "mouse {0} {1} up", earth.x, earth.y));
-            ScenarioButton tutorial = null;
-            Assert.True(player.WaitUntil(() => (tutorial = Object.FindObjectsOfType<ScenarioButton>().FirstOrDefault(b => b.Island.Scenario.Id == 6)) != null, 5f));
-            player.Wait(0.5f);
-            Assert.True(player.Click(GamePlayer.PathOf(tutorial.gameObject) + "/selectButton"));
-            player.Wait(1.5f);
-            Assert.True(player.Click("Canvas/PlanetMenu/taskDisplayer/button"));
-            TestGame.WaitForLevel(player);
+            using GamePlayer player = TestGame.StartNewGame(6);
 
             const string bubble = "HUD/influencerUIPosition/InfluencerUI(Clone)/button";
             Assert.True(player.WaitUntil(() => player.Screen().Contains("speechBubbleText: \"Welcome to My Planet Earth! I will show you around.\""), 3f));
@@ -166,30 +149,12 @@ namespace MyPlanetEarth.Tests
         {
             for (int x = -6; x <= 6; x++)
             {
-                Place(player, "Road", x, 0);
+                Place<Placeable>(player, "Road", x, 0);
             }
             for (int i = 0; i < houses; i++)
             {
-                Place(player, "House", -4 + 2 * i, 1);
+                Place<Placeable>(player, "House", -4 + 2 * i, 1);
             }
-        }
-
-        private static void Place(GamePlayer player, string name, int x, int y)
-        {
-            GameObject prefab = null;
-            JaldaVex.ResourceManager.Instance.LoadRessource<GameObject>("Buildings/" + name + ".prefab").OnDone += a => prefab = a.Asset;
-            Assert.True(player.WaitUntil(() => prefab != null, 2f));
-            Placeable placeable = BuildingManager.InstantiatePlaceable(prefab);
-            var cell = BaseGrid.Instance.GetCell(new int2(x, y));
-            if (placeable is Building building)
-            {
-                building.SettleFromShop(cell);
-            }
-            else
-            {
-                placeable.Settle(cell);
-            }
-            player.RunFrames(1);
         }
     }
 }

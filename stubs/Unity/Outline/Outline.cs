@@ -6,10 +6,7 @@ public class Outline : MonoBehaviour
     public enum Mode
     {
         OutlineAll,
-        OutlineVisible,
-        OutlineHidden,
-        OutlineAndSilhouette,
-        SilhouetteOnly
+        OutlineVisible
     }
 
     [SerializeField] private Mode outlineMode;

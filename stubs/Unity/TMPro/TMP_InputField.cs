@@ -1,4 +1,4 @@
-// Stand-in for TMPro.TMP_InputField: text, caret and focus (a click focuses it) with onValueChanged/onSubmit/onEndEdit; the player types into the focused field.
+// Stand-in for TMPro.TMP_InputField: text, caret and focus (a click focuses it) with onValueChanged/onSubmit; the player types into the focused field.
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -14,7 +14,6 @@ namespace TMPro
         private int m_CaretPosition;
 
         public UnityEvent<string> onValueChanged = new UnityEvent<string>();
-        public UnityEvent<string> onEndEdit = new UnityEvent<string>();
         public UnityEvent<string> onSubmit = new UnityEvent<string>();
 
         // Player hook: the field that has the keyboard focus (null if none).
@@ -54,10 +53,7 @@ namespace TMPro
 
         public virtual void OnPointerDown(PointerEventData eventData)
         {
-            if (eventData.button == PointerEventData.InputButton.Left)
-            {
-                ActivateInputField();
-            }
+            ActivateInputField();
         }
 
         // Player hook: typed text goes in at the caret, firing onValueChanged.
@@ -68,7 +64,7 @@ namespace TMPro
             caretPosition = caret + typed.Length;
         }
 
-        // Player hook: Return in a single-line field: onSubmit, then the field loses focus with onEndEdit.
+        // Player hook: Return in a single-line field: onSubmit, then the field loses focus.
         public void Submit()
         {
             onSubmit.Invoke(m_Text);
@@ -76,7 +72,6 @@ namespace TMPro
             {
                 s_Focused = null;
             }
-            onEndEdit.Invoke(m_Text);
         }
 
         protected override void OnDisable()

@@ -8,8 +8,6 @@ namespace UnityEngine.EventSystems
         private static EventSystem s_Current;
         private static GameObject s_PointerOver;
 
-        private GameObject m_CurrentSelected;
-
         public static EventSystem current
         {
             get
@@ -23,8 +21,6 @@ namespace UnityEngine.EventSystems
                 return s_Current;
             }
         }
-
-        public GameObject currentSelectedGameObject => m_CurrentSelected;
 
         protected override void OnEnable()
         {
@@ -42,11 +38,6 @@ namespace UnityEngine.EventSystems
                 s_Current = null;
             }
             base.OnDisable();
-        }
-
-        public void SetSelectedGameObject(GameObject selected)
-        {
-            m_CurrentSelected = selected;
         }
 
         public bool IsPointerOverGameObject()
@@ -106,7 +97,6 @@ namespace UnityEngine.EventSystems
             {
                 Execute<IPointerDownHandler>(downHandler, h => h.OnPointerDown(data));
             }
-            Execute<IPointerUpHandler>(press, h => h.OnPointerUp(data));
             if (clickHandler == press)
             {
                 Execute<IPointerClickHandler>(clickHandler, h => h.OnPointerClick(data));

@@ -76,11 +76,6 @@ namespace UnityEngine.SceneManagement
                 {
                     continue;
                 }
-                if (!load.Operation.allowSceneActivation)
-                {
-                    load.Operation.m_progress = 0.9f;
-                    continue;
-                }
                 s_pending.Remove(load);
                 Build(load.Name, load.Mode);
                 load.Operation.Complete();

@@ -16,7 +16,7 @@ namespace UnityEngine.UI
 
         public virtual void OnPointerClick(PointerEventData eventData)
         {
-            if (eventData.button != PointerEventData.InputButton.Left || !IsActive() || !IsInteractable())
+            if (!IsActive() || !IsInteractable())
             {
                 return;
             }

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.UI.Selectable: interactable state (own flag and parent CanvasGroups), target graphic, selection.
+// Stand-in for UnityEngine.UI.Selectable: interactable state (own flag and parent CanvasGroups), target graphic.
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
@@ -37,9 +37,9 @@ namespace UnityEngine.UI
             return m_Interactable && GroupsAllowInteraction();
         }
 
+        // Nothing reads the selection headless (no keyboard navigation), so selecting keeps no state.
         public virtual void Select()
         {
-            EventSystem.current.SetSelectedGameObject(gameObject);
         }
 
         private bool GroupsAllowInteraction()

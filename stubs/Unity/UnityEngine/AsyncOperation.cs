@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.AsyncOperation: progress, isDone and completed of work that finishes on a later frame.
+// Stand-in for UnityEngine.AsyncOperation: isDone and completed of work that finishes on a later frame.
 using System;
 
 namespace UnityEngine
@@ -7,15 +7,8 @@ namespace UnityEngine
     {
         private Action<AsyncOperation> m_completed;
         internal bool m_done;
-        internal float m_progress;
 
         public bool isDone => m_done;
-
-        public float progress => m_progress;
-
-        public bool allowSceneActivation { get; set; } = true;
-
-        public int priority { get; set; }
 
         public event Action<AsyncOperation> completed
         {
@@ -40,7 +33,6 @@ namespace UnityEngine
                 return;
             }
             m_done = true;
-            m_progress = 1f;
             try
             {
                 m_completed?.Invoke(this);

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Camera: perspective and orthographic projection onto the fixed screen (ScreenSize), no rendering.
+// Stand-in for UnityEngine.Camera: perspective projection onto the fixed screen (ScreenSize), no rendering.
 using System;
 
 namespace UnityEngine
@@ -6,8 +6,6 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public float fieldOfView { get; set; } = 60f;
-
-        public bool orthographic { get; set; }
 
         public float orthographicSize { get; set; } = 5f;
 
@@ -19,29 +17,23 @@ namespace UnityEngine
 
         public float aspect => (float)pixelWidth / pixelHeight;
 
-        // The first enabled camera tagged MainCamera, else the first enabled camera.
+        // The first enabled camera tagged MainCamera (null if none, as in Unity).
         public static Camera main
         {
             get
             {
-                Camera first = null;
                 foreach (Camera camera in FindObjectsOfType<Camera>())
                 {
-                    if (!camera.isActiveAndEnabled)
-                    {
-                        continue;
-                    }
-                    if (camera.CompareTag("MainCamera"))
+                    if (camera.isActiveAndEnabled && camera.CompareTag("MainCamera"))
                     {
                         return camera;
                     }
-                    first ??= camera;
                 }
-                return first;
+                return null;
             }
         }
 
-        private float HalfHeightAt(float depth) => orthographic ? orthographicSize : (float)Math.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad) * depth;
+        private float HalfHeightAt(float depth) => (float)Math.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad) * depth;
 
         // Screen pixel (x, y) at depth z in front of the camera, in the camera's own axes.
         private Vector3 ScreenToCamera(Vector3 p)
@@ -67,12 +59,11 @@ namespace UnityEngine
             return new Vector3(position.x / pixelWidth, position.y / pixelHeight, position.z);
         }
 
-        // The ray starts on the near plane; perspective rays spread from the camera's position.
+        // The ray starts on the near plane and spreads from the camera's position.
         public Ray ScreenPointToRay(Vector3 position)
         {
             Vector3 origin = ScreenToWorldPoint(new Vector3(position.x, position.y, nearClipPlane));
-            Vector3 direction = orthographic ? transform.rotation * Vector3.forward : origin - transform.position;
-            return new Ray(origin, direction);
+            return new Ray(origin, origin - transform.position);
         }
     }
 }

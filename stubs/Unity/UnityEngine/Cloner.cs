@@ -123,11 +123,11 @@ namespace UnityEngine
                 bool engine = t.Assembly == s_engine;
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if ((f.Attributes & FieldAttributes.NotSerialized) != 0 || !Serializable(f.FieldType, engine))
+                    if (!Serializable(f.FieldType, engine))
                     {
                         continue;
                     }
-                    if (engine || (!f.IsInitOnly && (f.IsPublic || f.IsDefined(typeof(SerializeField), false))))
+                    if (engine ? (f.Attributes & FieldAttributes.NotSerialized) == 0 : JsonUtility.IsSerializedField(f))
                     {
                         list.Add(f);
                     }

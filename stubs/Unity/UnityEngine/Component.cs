@@ -1,6 +1,4 @@
 // Stand-in for UnityEngine.Component: the link to its GameObject and the component lookups through it.
-using System;
-
 namespace UnityEngine
 {
     public class Component : Object
@@ -23,19 +21,13 @@ namespace UnityEngine
 
         public T GetComponent<T>() => m_gameObject.GetComponent<T>();
 
-        public Component GetComponent(Type type) => m_gameObject.GetComponent(type);
-
         public T GetComponentInChildren<T>() => m_gameObject.GetComponentInChildren<T>(false);
-
-        public T GetComponentInChildren<T>(bool includeInactive) => m_gameObject.GetComponentInChildren<T>(includeInactive);
 
         public T[] GetComponentsInChildren<T>() => m_gameObject.GetComponentsInChildren<T>(false);
 
         public T[] GetComponentsInChildren<T>(bool includeInactive) => m_gameObject.GetComponentsInChildren<T>(includeInactive);
 
         public T GetComponentInParent<T>() => m_gameObject.GetComponentInParent<T>(false);
-
-        public T GetComponentInParent<T>(bool includeInactive) => m_gameObject.GetComponentInParent<T>(includeInactive);
 
         public void SendMessage(string methodName) => m_gameObject.SendMessage(methodName);
     }

@@ -17,7 +17,6 @@ namespace UnityEngine
         }
 
         internal readonly MonoBehaviour m_owner;
-        internal readonly IEnumerator m_root;
         private readonly Stack<IEnumerator> m_stack = new Stack<IEnumerator>();
         internal bool m_done;
         internal Wait m_wait;
@@ -30,7 +29,6 @@ namespace UnityEngine
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
             m_owner = owner;
-            m_root = routine;
             m_stack.Push(routine);
         }
 

@@ -9,11 +9,7 @@ namespace UnityEngine
 
         public static void Log(object message) => Console.Out.WriteLine(message);
 
-        public static void Log(object message, Object context) => Console.Out.WriteLine(message);
-
         public static void LogWarning(object message) => Console.Out.WriteLine("Warning: " + message);
-
-        public static void LogWarning(object message, Object context) => Console.Out.WriteLine("Warning: " + message);
 
         public static void LogError(object message) => Console.Error.WriteLine("Error: " + message);
 

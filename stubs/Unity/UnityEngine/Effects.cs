@@ -22,8 +22,6 @@ namespace UnityEngine
 
         public void Play() => isPlaying = true;
 
-        public void Stop() => isPlaying = false;
-
         public struct MainModule
         {
             private readonly ParticleSystem system;

@@ -59,22 +59,8 @@ namespace UnityEngine
             s_coroutines.RemoveAll(c => c.m_done);
         }
 
-        // The player and tests use it: runs frames until the condition holds or maxFrames ran; true when it held.
-        public static bool RunUntil(Func<bool> condition, int maxFrames)
-        {
-            for (int i = 0; i < maxFrames; i++)
-            {
-                if (condition())
-                {
-                    return true;
-                }
-                Step();
-            }
-            return condition();
-        }
-
-        // The player (and Application.Quit) use it: sends OnApplicationQuit to every live behaviour.
-        public static void Quit()
+        // Application.Quit uses it: sends OnApplicationQuit to every live behaviour.
+        internal static void Quit()
         {
             foreach (MonoBehaviour mb in s_behaviours.ToArray())
             {

@@ -49,8 +49,6 @@ namespace UnityEngine
 
         public string tag { get; set; } = "Untagged";
 
-        public bool CompareTag(string tag) => this.tag == tag;
-
         public bool activeSelf => m_activeSelf;
 
         public bool activeInHierarchy
@@ -253,26 +251,8 @@ namespace UnityEngine
 
         public T GetComponentInChildren<T>(bool includeInactive)
         {
-            if (!includeInactive && !activeInHierarchy)
-            {
-                return default;
-            }
-            foreach (Component c in m_components)
-            {
-                if (c is T t && !c.m_destroyed)
-                {
-                    return t;
-                }
-            }
-            foreach (Transform child in m_transform.m_children)
-            {
-                T found = child.m_gameObject.GetComponentInChildren<T>(includeInactive);
-                if (found != null)
-                {
-                    return found;
-                }
-            }
-            return default;
+            T[] found = GetComponentsInChildren<T>(includeInactive);
+            return found.Length > 0 ? found[0] : default;
         }
 
         public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
@@ -284,7 +264,6 @@ namespace UnityEngine
             return list.ToArray();
         }
 
-        public T GetComponentInParent<T>() => GetComponentInParent<T>(false);
 
         public T GetComponentInParent<T>(bool includeInactive)
         {

@@ -8,9 +8,7 @@ namespace UnityEngine
     {
         private const float MouseSensitivity = 0.1f;
 
-        private static readonly HashSet<KeyCode> keysHeld = new HashSet<KeyCode>();
         private static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
-        private static readonly HashSet<KeyCode> keysUp = new HashSet<KeyCode>();
         private static readonly List<KeyCode> keysPressed = new List<KeyCode>();
         private static readonly bool[] buttonsHeld = new bool[3];
         private static readonly bool[] buttonsDown = new bool[3];
@@ -33,10 +31,6 @@ namespace UnityEngine
 
         public static bool GetKeyDown(KeyCode key) => keysDown.Contains(key);
 
-        public static bool GetKey(KeyCode key) => keysHeld.Contains(key);
-
-        public static bool GetKeyUp(KeyCode key) => keysUp.Contains(key);
-
         public static bool GetMouseButton(int button) => buttonsHeld[button];
 
         public static bool GetMouseButtonDown(int button) => buttonsDown[button];
@@ -47,7 +41,7 @@ namespace UnityEngine
 
         public static Touch GetTouch(int index) => throw new ArgumentException("Index out of bounds.");
 
-        // Player/tests: the key goes down in the next frame and up in the frame after.
+        // Player/tests: the key goes down in the next frame.
         public static void PressKey(KeyCode key) => keysPressed.Add(key);
 
         // Player/tests: a mouse button goes down or up in the next frame.
@@ -61,9 +55,7 @@ namespace UnityEngine
 
         private static void Reset()
         {
-            keysHeld.Clear();
             keysDown.Clear();
-            keysUp.Clear();
             keysPressed.Clear();
             Array.Clear(buttonsHeld);
             Array.Clear(buttonsDown);
@@ -77,18 +69,7 @@ namespace UnityEngine
         private static void Roll()
         {
             keysDown.Clear();
-            keysUp.Clear();
-            foreach (KeyCode key in keysHeld)
-            {
-                keysUp.Add(key);
-            }
-            keysHeld.Clear();
-            foreach (KeyCode key in keysPressed)
-            {
-                keysHeld.Add(key);
-                keysDown.Add(key);
-                keysUp.Remove(key);
-            }
+            keysDown.UnionWith(keysPressed);
             keysPressed.Clear();
 
             Array.Clear(buttonsDown);
@@ -132,8 +113,7 @@ namespace UnityEngine
         Began,
         Moved,
         Stationary,
-        Ended,
-        Canceled
+        Ended
     }
 
     public enum KeyCode

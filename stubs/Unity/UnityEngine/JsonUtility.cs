@@ -26,6 +26,12 @@ namespace UnityEngine
 
         public static void FromJsonOverwrite(string json, object objectToOverwrite) => JsonConvert.PopulateObject(json, objectToOverwrite, Settings);
 
+        // Unity's rule for a field of the game's types: serialized when public or [SerializeField], unless readonly or [NonSerialized].
+        internal static bool IsSerializedField(FieldInfo field)
+        {
+            return !field.IsInitOnly && !field.IsNotSerialized && (field.IsPublic || field.IsDefined(typeof(SerializeField)));
+        }
+
         private class UnityFieldResolver : DefaultContractResolver
         {
             protected override IList<JsonProperty> CreateProperties(Type type, MemberSerialization memberSerialization)
@@ -40,9 +46,7 @@ namespace UnityEngine
                 {
                     foreach (FieldInfo field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     {
-                        if (field.IsInitOnly || field.IsNotSerialized || field.IsDefined(typeof(System.Runtime.CompilerServices.CompilerGeneratedAttribute))
-                            || (!field.IsPublic && !field.IsDefined(typeof(SerializeField))) || !IsSerializable(field.FieldType)
-                            || properties.Any(p => p.PropertyName == field.Name))
+                        if (!IsSerializedField(field) || !IsSerializable(field.FieldType) || properties.Any(p => p.PropertyName == field.Name))
                         {
                             continue;
                         }

@@ -7,21 +7,15 @@ namespace UnityEngine
     public class Object
     {
         private static int s_nextId;
-        private int m_id = ++s_nextId;
+        private readonly int m_id = ++s_nextId;
         private string m_name;
         internal bool m_destroyed;
-
-        public HideFlags hideFlags { get; set; }
 
         public virtual string name
         {
             get => m_name;
             set => m_name = value;
         }
-
-        public int GetInstanceID() => m_id;
-
-        internal void NewId() => m_id = ++s_nextId;
 
         public override int GetHashCode() => m_id;
 

@@ -41,10 +41,6 @@ namespace UnityEngine
 
         public static int GetInt(string key, int defaultValue = 0) => Get(key, JTokenType.Integer, defaultValue);
 
-        public static void SetFloat(string key, float value) => Set(key, new JValue(value));
-
-        public static float GetFloat(string key, float defaultValue = 0f) => Get(key, JTokenType.Float, defaultValue);
-
         public static void SetString(string key, string value) => Set(key, new JValue(value));
 
         public static string GetString(string key, string defaultValue = "") => Get(key, JTokenType.String, defaultValue);

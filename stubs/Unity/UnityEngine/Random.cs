@@ -11,9 +11,10 @@ namespace UnityEngine
         static Random()
         {
             InitState(0);
+            EngineLoop.Resetting += () => InitState(0);
         }
 
-        // The player and the tests seed it; the game itself never does.
+        // A fresh start (EngineLoop.Reset) seeds it anew, so that a run repeats exactly; the game itself never seeds it.
         public static void InitState(int seed)
         {
             s0 = (uint)seed;

@@ -26,8 +26,6 @@ namespace UnityEngine
         public float y { get => m_YMin; set => m_YMin = value; }
         public float width { get => m_Width; set => m_Width = value; }
         public float height { get => m_Height; set => m_Height = value; }
-        public float xMin => m_XMin;
-        public float yMin => m_YMin;
 
         public Vector2 size => new Vector2(m_Width, m_Height);
 

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.RectTransform: anchors, pivot, size and anchored position as state, rect from the parent's rect.
+// Stand-in for UnityEngine.RectTransform: pivot, size and anchored position (anchors at the parent's centre) as state.
 namespace UnityEngine
 {
     public sealed class RectTransform : Transform
@@ -9,22 +9,8 @@ namespace UnityEngine
             Vertical
         }
 
-        private Vector2 m_anchorMin = new Vector2(0.5f, 0.5f);
-        private Vector2 m_anchorMax = new Vector2(0.5f, 0.5f);
         private Vector2 m_pivot = new Vector2(0.5f, 0.5f);
         private Vector2 m_sizeDelta = new Vector2(100f, 100f);
-
-        public Vector2 anchorMin
-        {
-            get => m_anchorMin;
-            set => m_anchorMin = value;
-        }
-
-        public Vector2 anchorMax
-        {
-            get => m_anchorMax;
-            set => m_anchorMax = value;
-        }
 
         public Vector2 pivot
         {
@@ -38,33 +24,15 @@ namespace UnityEngine
             set => m_sizeDelta = value;
         }
 
-        private Rect ParentRect => m_parent is RectTransform p ? p.rect : new Rect(0f, 0f, 0f, 0f);
+        public Rect rect => new Rect(-m_pivot.x * m_sizeDelta.x, -m_pivot.y * m_sizeDelta.y, m_sizeDelta.x, m_sizeDelta.y);
 
-        private Vector2 Size
-        {
-            get
-            {
-                Rect pr = ParentRect;
-                return new Vector2(pr.width * (m_anchorMax.x - m_anchorMin.x) + m_sizeDelta.x, pr.height * (m_anchorMax.y - m_anchorMin.y) + m_sizeDelta.y);
-            }
-        }
-
-        public Rect rect
-        {
-            get
-            {
-                Vector2 size = Size;
-                return new Rect(-m_pivot.x * size.x, -m_pivot.y * size.y, size.x, size.y);
-            }
-        }
-
+        // The anchors stay at the parent's centre (nothing moves them), so the anchored position is measured from there.
         private Vector2 AnchorReference
         {
             get
             {
-                Rect pr = ParentRect;
-                return new Vector2(pr.xMin + pr.width * (m_anchorMin.x + (m_anchorMax.x - m_anchorMin.x) * m_pivot.x),
-                    pr.yMin + pr.height * (m_anchorMin.y + (m_anchorMax.y - m_anchorMin.y) * m_pivot.y));
+                Rect pr = m_parent is RectTransform p ? p.rect : default;
+                return new Vector2(pr.x + pr.width * 0.5f, pr.y + pr.height * 0.5f);
             }
         }
 
@@ -85,14 +53,13 @@ namespace UnityEngine
 
         public void SetSizeWithCurrentAnchors(Axis axis, float size)
         {
-            Rect pr = ParentRect;
             if (axis == Axis.Horizontal)
             {
-                m_sizeDelta.x = size - pr.width * (m_anchorMax.x - m_anchorMin.x);
+                m_sizeDelta.x = size;
             }
             else
             {
-                m_sizeDelta.y = size - pr.height * (m_anchorMax.y - m_anchorMin.y);
+                m_sizeDelta.y = size;
             }
         }
 
@@ -101,8 +68,6 @@ namespace UnityEngine
             base.CopyState(t);
             if (t is RectTransform rt)
             {
-                rt.m_anchorMin = m_anchorMin;
-                rt.m_anchorMax = m_anchorMax;
                 rt.m_pivot = m_pivot;
                 rt.m_sizeDelta = m_sizeDelta;
             }

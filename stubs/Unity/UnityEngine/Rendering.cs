@@ -105,18 +105,14 @@ namespace UnityEngine
 
         public Material(Shader shader)
         {
-            this.shader = shader;
             values = new Dictionary<int, object>();
         }
 
         public Material(Material source)
         {
-            shader = source.shader;
             name = source.name;
             values = new Dictionary<int, object>(source.values);
         }
-
-        public Shader shader { get; set; }
 
         // The URP main colour and main texture.
         public Color color

@@ -1,7 +1,7 @@
 // Stand-in helper (not Unity API): the fixed screen size that Screen reports and Camera projects to.
 namespace UnityEngine
 {
-    public static class ScreenSize
+    internal static class ScreenSize
     {
         public const int Width = 1920;
         public const int Height = 1080;

@@ -42,11 +42,7 @@ namespace UnityEngine
             m_destroyed = true;
         }
 
-        public Transform parent
-        {
-            get => m_parent;
-            set => SetParent(value, true);
-        }
+        public Transform parent => m_parent;
 
         internal Transform root
         {
@@ -136,8 +132,6 @@ namespace UnityEngine
             }
             return t;
         }
-
-        public int GetSiblingIndex() => m_parent == null ? 0 : m_parent.m_children.IndexOf(this);
 
         public void SetSiblingIndex(int index)
         {
@@ -249,7 +243,6 @@ namespace UnityEngine
 
         public void LookAt(Vector3 worldPosition) => LookAt(worldPosition, Vector3.up);
 
-        public void LookAt(Transform target, Vector3 worldUp) => LookAt(target.position, worldUp);
 
         public void LookAt(Vector3 worldPosition, Vector3 worldUp)
         {
