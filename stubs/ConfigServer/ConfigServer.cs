@@ -30,12 +30,14 @@ namespace MyPlanetEarth.Stubs.ConfigServer
 
         private readonly string configsDir;
         private readonly string translationDataPath;
+        private readonly string projectToken;
         private readonly TcpListener listener;
         private readonly CancellationTokenSource stop = new CancellationTokenSource();
         private readonly object writing = new object();
 
-        private ConfigServer(string configsDir, string translationDataPath)
+        private ConfigServer(string configsDir, string translationDataPath, string projectToken)
         {
+            this.projectToken = projectToken;
             this.configsDir = Path.GetFullPath(configsDir);
             this.translationDataPath = Path.GetFullPath(translationDataPath);
             listener = new TcpListener(IPAddress.Loopback, 0);
@@ -44,9 +46,10 @@ namespace MyPlanetEarth.Stubs.ConfigServer
             _ = AcceptLoop();
         }
 
-        public static ConfigServer Start(string configsDir, string translationDataPath)
+        // Serves the project of that api token; a request with another token is refused as the real server does.
+        public static ConfigServer Start(string configsDir, string translationDataPath, string projectToken)
         {
-            return new ConfigServer(configsDir, translationDataPath);
+            return new ConfigServer(configsDir, translationDataPath, projectToken);
         }
 
         private int Port { get; }
@@ -242,6 +245,9 @@ namespace MyPlanetEarth.Stubs.ConfigServer
 
             if (segments.Length < 3 || segments[0] != "api" || segments[1] != "project")
                 return (404, Error("Not found", 1));
+
+            if (host == ConfigHost && segments[2] != projectToken)
+                return (401, Error("Wrong api token", 0));
 
             if (host == ConfigHost)
             {

@@ -47,7 +47,7 @@ namespace MyPlanetEarth.Player
             }
             else
             {
-                server = ConfigServer.Start(ConfigsDir, TranslationDataPath);
+                server = ConfigServer.Start(ConfigsDir, TranslationDataPath, Alvario.MyPlanetEarth.Configuration.Config.ApiToken);
                 Environment.SetEnvironmentVariable("MPE_HOSTS", server.HostsSetting);
             }
             SceneManager.SceneBuilder = Scenes.Build;

@@ -161,27 +161,19 @@ namespace MyPlanetEarth.Tests
             Assert.True(mixer.GetFloat("AmbianceVolume", out float ambience) && Math.Abs(ambience) < 0.01f);
         });
 
-        // The config module's example scene, opened on its own: its placeholder server is unreachable, so it loads its
+        // The config module's example scene, opened on its own: the server refuses its placeholder token, so it loads its
         // sheets from Resources and reads them back through the module it registered.
         [Fact]
         public void ConfigModuleExampleLoadsItsSheets() => Isolated.Run(() =>
         {
-            Environment.SetEnvironmentVariable("MPE_OFFLINE", "1");
-            try
-            {
-                using var player = new GamePlayer(TextWriter.Null);
-                player.Start(Scenes.ConfigExample);
+            using var player = new GamePlayer(TextWriter.Null);
+            player.Start(Scenes.ConfigExample);
 
-                ConfigModule module = null;
-                Assert.True(player.WaitUntil(() => (module = ModuleManager.GetModule<ConfigModule>()) != null && module.GetSheet<CarTemplate>(1) != null, 10f));
-                Assert.Equal(120f, module.GetSheet<CarTemplate>(1).ConfigItems.Single().Speed);
-                Assert.Equal(36, module.GetSheet<CoworkerTemplate>(0).ConfigItems.Single().Age);
-                Assert.Equal(CoworkerTemplate.Genders.Female, module.GetSheet<CoworkerTemplate>(0).ConfigItems.Single().Gender);
-            }
-            finally
-            {
-                Environment.SetEnvironmentVariable("MPE_OFFLINE", null);
-            }
+            ConfigModule module = null;
+            Assert.True(player.WaitUntil(() => (module = ModuleManager.GetModule<ConfigModule>()) != null && module.GetSheet<CarTemplate>(1) != null, 10f));
+            Assert.Equal(120f, module.GetSheet<CarTemplate>(1).ConfigItems.Single().Speed);
+            Assert.Equal(36, module.GetSheet<CoworkerTemplate>(0).ConfigItems.Single().Age);
+            Assert.Equal(CoworkerTemplate.Genders.Female, module.GetSheet<CoworkerTemplate>(0).ConfigItems.Single().Gender);
         });
     }
 }
