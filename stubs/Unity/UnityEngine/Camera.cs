@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Camera: perspective projection onto the fixed screen (ScreenSize), no rendering.
+// Stand-in for UnityEngine.Camera: perspective projection onto the screen (Screen.width x height), no rendering.
 using System;
 
 namespace UnityEngine
@@ -11,9 +11,9 @@ namespace UnityEngine
 
         public float nearClipPlane { get; set; } = 0.3f;
 
-        public int pixelWidth => ScreenSize.Width;
+        public int pixelWidth => Screen.width;
 
-        public int pixelHeight => ScreenSize.Height;
+        public int pixelHeight => Screen.height;
 
         public float aspect => (float)pixelWidth / pixelHeight;
 

@@ -1,11 +1,11 @@
-// Stand-in for UnityEngine.Screen and QualitySettings: a fixed display (ScreenSize), display settings kept as state.
+// Stand-in for UnityEngine.Screen and QualitySettings: a window of the display's size (ScreenSize) until a resolution is set, display settings kept as state.
 namespace UnityEngine
 {
     public static class Screen
     {
-        public static int width => ScreenSize.Width;
+        public static int width => currentResolution.width;
 
-        public static int height => ScreenSize.Height;
+        public static int height => currentResolution.height;
 
         public static bool fullScreen { get; set; } = true;
 
@@ -18,7 +18,7 @@ namespace UnityEngine
             new Resolution { width = 1920, height = 1080 }
         };
 
-        // The window keeps the fixed size that cameras project to; the request is kept as state.
+        // The window takes the resolution; cameras project onto it.
         public static void SetResolution(int width, int height, bool fullscreen)
         {
             currentResolution = new Resolution { width = width, height = height };
