@@ -9,6 +9,7 @@ using MyPlanetEarth.Stubs.ConfigServer;
 using SFB;
 using TMPro;
 using UnityEngine;
+using UnityEngine.Audio;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -256,7 +257,7 @@ namespace MyPlanetEarth.Player
             RunFrames(1);
         }
 
-        // The renderer's stand-in: the active user interface with texts and values, then the world objects with a collider in view.
+        // The renderer's stand-in: the active user interface with texts and values, then the world objects with a collider in view, then what plays.
         // (GetComponents, not GetComponent: a prefab stand-in's placeholder object grows any engine component it is asked for.)
         public string Screen()
         {
@@ -293,6 +294,14 @@ namespace MyPlanetEarth.Player
                         text.AppendLine($"{PathOf(go)} ({Mathf.RoundToInt(p.Value.x)}, {Mathf.RoundToInt(p.Value.y)})");
                     }
                 }
+            }
+            // The speakers' stand-in: each playing source, with its volume as its mixer group lets it through.
+            text.AppendLine("-- audio");
+            foreach (AudioSource source in objects.SelectMany(go => go.GetComponents<AudioSource>()).Where(s => s.enabled && s.isPlaying))
+            {
+                AudioMixerGroup group = source.outputAudioMixerGroup;
+                float volume = source.volume * (group != null && group.audioMixer != null ? group.audioMixer.Gain(group) : 1f);
+                text.AppendLine($"audio {PathOf(source.gameObject)}: {Quote(source.clip.name)} volume {volume.ToString("0.###", CultureInfo.InvariantCulture)}");
             }
             return text.ToString();
         }
@@ -389,17 +398,26 @@ namespace MyPlanetEarth.Player
             return path;
         }
 
-        // The active object with that path, else (ending) with that name: the clickable one first.
+        // The active object with that path, else (ending) with that name: the clickable one first; "#n" at the end takes the n-th match.
         public static GameObject Find(string nameOrPath)
         {
+            int n = 1;
+            int hash = nameOrPath.LastIndexOf('#');
+            if (hash > 0 && int.TryParse(nameOrPath.Substring(hash + 1), NumberStyles.None, CultureInfo.InvariantCulture, out int nth) && nth > 0)
+            {
+                n = nth;
+                nameOrPath = nameOrPath.Substring(0, hash);
+            }
             List<GameObject> objects = ActiveObjects();
             List<GameObject> found = objects.Where(go => PathOf(go) == nameOrPath).ToList();
             if (found.Count == 0)
             {
                 found = objects.Where(go => go.name == nameOrPath || PathOf(go).EndsWith("/" + nameOrPath)).ToList();
             }
-            return found.FirstOrDefault(go => IsUserInterface(go) || go.GetComponentInChildren<Collider>() != null) ?? found.FirstOrDefault();
+            return found.Where(Clickable).Concat(found.Where(go => !Clickable(go))).ElementAtOrDefault(n - 1);
         }
+
+        private static bool Clickable(GameObject go) => IsUserInterface(go) || go.GetComponentInChildren<Collider>() != null;
 
         private static bool IsUserInterface(GameObject go)
         {

@@ -1,6 +1,7 @@
 // Stand-in for the game's Unity scenes (not here): for each scene that the game loads, its root objects and the game's components on them, in wake order.
 using System.Linq;
 using UnityEngine;
+using UnityEngine.Audio;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
@@ -85,13 +86,27 @@ namespace MyPlanetEarth.Player
             kit.Wake(splash);
         }
 
-        // The mixer's buses play through pools of sources, each pool an object of its own.
+        // The mixer's buses play through pools of sources, each pool an object of its own, each source routed to its bus's
+        // group; the volume settings are the mixer's exposed parameters of the music, ambience and effects groups.
         private static void SoundSources(GameObject sound, Component soundManager)
         {
-            foreach ((string pool, string field, int count) in new[] { ("Music", "_musicSources", 1), ("Ambience", "_ambienceSources", 5), ("SFX", "_sfxSources", 4), ("UI", "_uiSources", 2) })
+            AudioMixer mixer = new AudioMixer { name = "MasterMixer" };
+            SceneKit.Set(soundManager, "masterMixer", mixer);
+            foreach ((string pool, string bus, string field, int count, string volume) in new[] { ("Music", "Music", "_musicSources", 1, "MusicVolume"),
+                         ("Ambience", "Ambiance", "_ambienceSources", 5, "AmbianceVolume"), ("SFX", "SFX", "_sfxSources", 4, "SFXVolume"), ("UI", "UI", "_uiSources", 2, null) })
             {
+                AudioMixerGroup group = mixer.FindMatchingGroups(bus)[0];
+                if (volume != null)
+                {
+                    mixer.Expose(volume, group);
+                }
                 GameObject parent = SceneKit.Child(sound, pool);
-                SceneKit.Set(soundManager, field, Enumerable.Range(0, count).Select(i => SceneKit.Child(parent, pool + "Source" + i).AddComponent<AudioSource>()).ToList());
+                SceneKit.Set(soundManager, field, Enumerable.Range(0, count).Select(i =>
+                {
+                    AudioSource source = SceneKit.Child(parent, pool + "Source" + i).AddComponent<AudioSource>();
+                    source.outputAudioMixerGroup = group;
+                    return source;
+                }).ToList());
             }
         }
 
@@ -275,6 +290,8 @@ namespace MyPlanetEarth.Player
 
             kit.KeepEmpty("InputModeManager.module", "WeatherManager.player", "WeatherManager.currentEffect", "BNETicker._detailedTicker", "CircleMenuManager.currentDisplayedMenu");
             kit.Fill();
+            // The game-over button waits hidden until the game is over (HUD.ShowGameOverPopup shows it).
+            ((Component)SceneKit.Get(hudScript, "gameOverButton"))?.gameObject.SetActive(false);
             SettingsTabs(scenarioSettings);
             // The HUD's deeper parts: the task bar's slider, the dialogue's participants (each text in its speech bubble).
             foreach (Component part in SceneKit.Of(hud, "WinConditionSlider").Concat(SceneKit.Of(hud, "DialogueParticipantUI")))

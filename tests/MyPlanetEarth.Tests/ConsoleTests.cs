@@ -38,7 +38,7 @@ namespace MyPlanetEarth.Tests
 
             player.Key("F3");
             Assert.DoesNotContain(Input, player.Screen());
-        });
+        }, developmentBuild: true);
 
         // The commands on a running level: items, values, debug modes, scripts and missions.
         [Fact]
@@ -64,7 +64,7 @@ namespace MyPlanetEarth.Tests
             Assert.Contains("Removed all character missions.", DeveloperConsole.Instance.Log);
             Command(player, "debug FLY");
             Assert.Contains("Unknown mode: FLY", DeveloperConsole.Instance.Log);
-        });
+        }, developmentBuild: true);
 
         [Fact]
         public void DeveloperStatisticsShowRuntimeGridAndScenarioTabs() => Isolated.Run(() =>
@@ -84,7 +84,7 @@ namespace MyPlanetEarth.Tests
             Assert.True(player.Click("_scenarioButtonRef"));
             player.Wait(0.5f);
             Assert.Contains(Tab + "\"Name: " + GameManager.Instance.CurrentScenario.ScenarioName + "\"", player.Screen());
-        });
+        }, developmentBuild: true);
 
         private static string BaseGridSize()
         {

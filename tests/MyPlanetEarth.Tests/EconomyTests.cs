@@ -165,7 +165,7 @@ namespace MyPlanetEarth.Tests
             Assert.True(player.WaitUntil(() => Object.FindObjectOfType<HousePopup>() != null, 2f));
             player.Wait(0.5f);
             Assert.Contains("HousePopup(Clone)/_pageTabGroup/_content/HouseContentPage(Clone)/_satisfactionText: ", player.Screen());
-        });
+        }, developmentBuild: true);
 
         // A road with a house and a wind power plant beside it: people to work and energy to run what the test places next.
         private static void Town(GamePlayer player)

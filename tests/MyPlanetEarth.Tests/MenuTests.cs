@@ -157,6 +157,7 @@ namespace MyPlanetEarth.Tests
             AudioMixer mixer = (AudioMixer)typeof(SoundManager).GetField("masterMixer", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
                 .GetValue(SoundManager.Instance);
             Assert.True(mixer.GetFloat("MusicVolume", out float music) && Math.Abs(music + 20f) < 0.01f);
+            Assert.Contains("audio SoundManager/Music/MusicSource0: \"GameBackground\" volume 0.1\n", player.Screen().Replace("\r", ""));
             Assert.True(mixer.GetFloat("SFXVolume", out float effects) && effects <= -80f);
             Assert.True(mixer.GetFloat("AmbianceVolume", out float ambience) && Math.Abs(ambience) < 0.01f);
         });

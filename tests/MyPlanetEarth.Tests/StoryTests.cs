@@ -85,7 +85,7 @@ namespace MyPlanetEarth.Tests
             Assert.Equal(2, TutorialManager.Instance.SequenceIterator);
             Assert.Equal(3, TutorialManager.Instance.ElementIterator);
             Assert.Null(GamePlayer.Find("HUD/roadButton/GlowHighlighting(Clone)"));
-        });
+        }, developmentBuild: true);
 
         [Fact]
         public void LowEcologyEventPlaysItsDialogueAndHousesWithoutJobsCallAnInfluencer() => Isolated.Run(() =>

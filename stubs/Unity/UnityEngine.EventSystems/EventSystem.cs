@@ -140,7 +140,15 @@ namespace UnityEngine.EventSystems
         {
             foreach (T handler in Handlers<T>(go))
             {
-                call(handler);
+                // As Unity's ExecuteEvents: a handler's exception is logged and the event goes on.
+                try
+                {
+                    call(handler);
+                }
+                catch (System.Exception e)
+                {
+                    Debug.LogException(e);
+                }
             }
         }
 

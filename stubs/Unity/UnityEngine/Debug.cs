@@ -1,11 +1,11 @@
-// Stand-in for UnityEngine.Debug: log lines to standard output (errors to standard error); a development build.
+// Stand-in for UnityEngine.Debug: log lines to standard output (errors to standard error); a release build unless MPE_DEVELOPMENT_BUILD=1 (Unity's "Development Build" option).
 using System;
 
 namespace UnityEngine
 {
     public static class Debug
     {
-        public static bool isDebugBuild => true;
+        public static bool isDebugBuild => Environment.GetEnvironmentVariable("MPE_DEVELOPMENT_BUILD") == "1";
 
         public static void Log(object message) => Console.Out.WriteLine(message);
 
