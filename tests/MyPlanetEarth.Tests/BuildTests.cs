@@ -154,6 +154,13 @@ namespace MyPlanetEarth.Tests
             Vector3 start = car.transform.position;
             player.Wait(2f);
             Assert.True(Vector3.Distance(start, car.transform.position) > 1f);
+
+            // Without the money for a road the road button refuses, as the shop does.
+            GameManager.Instance.Money = 0;
+            Assert.True(player.Click("HUD/roadButton"));
+            player.Wait(0.5f);
+            Assert.Contains("FadeOutTextUI(Clone)/text: \"Not enough money!\"", player.Screen());
+            Assert.False(InputModeManager.IsCurrentInputMode<NavigationInputMode>());
         });
     }
 }

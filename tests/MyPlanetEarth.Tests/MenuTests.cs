@@ -163,7 +163,7 @@ namespace MyPlanetEarth.Tests
         });
 
         // The config module's example scene, opened on its own: the server refuses its placeholder token, so it loads its
-        // sheets from Resources and reads them back through the module it registered.
+        // sheets from Resources and reads them back through the module it registered, coworker 42 by its id.
         [Fact]
         public void ConfigModuleExampleLoadsItsSheets() => Isolated.Run(() =>
         {
@@ -173,8 +173,8 @@ namespace MyPlanetEarth.Tests
             ConfigModule module = null;
             Assert.True(player.WaitUntil(() => (module = ModuleManager.GetModule<ConfigModule>()) != null && module.GetSheet<CarTemplate>(1) != null, 10f));
             Assert.Equal(120f, module.GetSheet<CarTemplate>(1).ConfigItems.Single().Speed);
-            Assert.Equal(36, module.GetSheet<CoworkerTemplate>(0).ConfigItems.Single().Age);
-            Assert.Equal(CoworkerTemplate.Genders.Female, module.GetSheet<CoworkerTemplate>(0).ConfigItems.Single().Gender);
+            Assert.Equal(36, module.GetConfig<CoworkerTemplate>(0, 42).Age);
+            Assert.Equal(CoworkerTemplate.Genders.Female, module.GetConfig<CoworkerTemplate>(0, 42).Gender);
         });
     }
 }

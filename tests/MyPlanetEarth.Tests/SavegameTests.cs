@@ -33,8 +33,8 @@ namespace MyPlanetEarth.Tests
         [Fact]
         public void NamedNewGameRefusesABlankNameThenStarts() => Isolated.Run(() =>
         {
-            using GamePlayer player = TestGame.ShowScenario();
-            MenuManager.Instance.ShowMenu<ScenarioMenu>();
+            using GamePlayer player = TestGame.Start();
+            Assert.True(player.Click("Canvas/PlanetMenu/devScenariosButton"));
             player.Wait(0.5f);
             player.Click("ScenarioMenu/newGameButton");
             player.Wait(0.5f);
@@ -69,6 +69,16 @@ namespace MyPlanetEarth.Tests
             Assert.Single(Directory.GetFiles(SavegameManager.SavePath, "*.save"));
             Assert.Single(Object.FindObjectsOfType<SaveFileButton>());
             Assert.Equal(1, Assert.Single(SavegameManager.Instance.SavegameInfos).ScenarioId);
+        });
+
+        [Fact]
+        public void QuittingARunningGameSavesWhatWasBuiltSinceTheLastAutosave() => Isolated.Run(() =>
+        {
+            using GamePlayer player = TestGame.StartNewGame();
+            TestGame.Buy(player, "Resource", "Lumberjack");
+            TestGame.Place(player, 5, 0);
+            player.Quit();
+            Assert.Contains("\"AssetName\":\"Lumberjack\"", File.ReadAllText(Assert.Single(Directory.GetFiles(SavegameManager.SavePath, "*.save"))));
         });
 
         [Fact]
@@ -126,7 +136,7 @@ namespace MyPlanetEarth.Tests
             Assert.Equal(3, Object.FindObjectsOfType<SaveFileButton>().Length);
             Assert.Equal(3, Directory.GetFiles(SavegameManager.SavePath, "*.save").Length);
 
-            MenuManager.Instance.ShowMenu<ScenarioMenu>();
+            Assert.True(player.Click("Canvas/PlanetMenu/devScenariosButton"));
             player.Wait(0.5f);
             player.Click("ScenarioMenu/deleteButton");
             player.Wait(0.5f);

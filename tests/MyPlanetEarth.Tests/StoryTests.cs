@@ -126,9 +126,9 @@ namespace MyPlanetEarth.Tests
                 ScriptParser.Parse(gameEvent.Condition).GetEventObserverTypes(types);
                 Assert.Contains(gameEvent.Id == 1 ? EventObserverType.BUILDING : EventObserverType.ECOLOGY, types);
             }
-            Assert.Equal(0f, Run("building_count(29) > 0"));
+            Assert.Equal(0f, Run("$money < 100000 && building_count(29) > 0"));
             Town(player, 1);
-            Assert.Equal(1f, Run("building_count(29) > 0 && $money < 100000"));
+            Assert.Equal(1f, Run("$money < 100000 && building_count(29) > 0"));
             Assert.Equal(GameManager.Instance.Ecology < 300f ? 1f : 0f, Run("$ecology < 300"));
 
             Assert.Equal(0f, Run("1 || 0 && 0"));

@@ -13,6 +13,8 @@ namespace Alvario.MyPlanetEarth.Manager
 {
     // Holds the current savegame, lets every manager fill it on save and writes it to the save folder.
     // Keeps the infos of all savegames in the save folder so the menus can list them.
+    // Runs last, so that on quit it saves after every other OnApplicationQuit (the game over turns saving off there).
+    [DefaultExecutionOrder(1000)]
     public class SavegameManager : MonoBehaviour
     {
         private static SavegameManager instance;
@@ -65,6 +67,12 @@ namespace Alvario.MyPlanetEarth.Manager
             {
                 throw new DuplicateSingletonException();
             }
+        }
+
+        // Quitting while a game runs keeps it as it is.
+        private void OnApplicationQuit()
+        {
+            Save(true);
         }
 
         // Reads the infos of every savegame in the save folder. A savegame without its info file gets one from its own data.

@@ -98,7 +98,16 @@ namespace Alvario.MyPlanetEarth.Interface.GUI
             statisticButton.onClick.AddListener(ShowTownHallPopup);
             importExportButton.onClick.AddListener(() => ShowPopup<TradingHall>());
             technologyButton.onClick.AddListener(() => ShowPopup<University>());
-            roadButton.onClick.AddListener(() => BuildingManager.BuyBuilding(BuildingsTemplate.GetBuildingsTemplateByName("Road")));
+            roadButton.onClick.AddListener(() =>
+            {
+                BuildingsTemplate road = BuildingsTemplate.GetBuildingsTemplateByName("Road");
+                if (GameManager.Instance.Money < road.BuildPrice)
+                {
+                    Effects.TextEffects.SpawnFadeOutText(roadButton.GetComponent<RectTransform>(), "moneyError");
+                    return;
+                }
+                BuildingManager.BuyBuilding(road);
+            });
             navigationMenuButton.onClick.AddListener(()
                 => InputModeManager.Instance.StartNavigationMode(null));
             gameOverButton.onClick.AddListener(ShowGameOverPopup);
@@ -111,6 +120,7 @@ namespace Alvario.MyPlanetEarth.Interface.GUI
             importExportButton.onClick.AddListener(soundManager.PlayButtonClick);
             technologyButton.onClick.AddListener(soundManager.PlayButtonClick);
             navigationMenuButton.onClick.AddListener(soundManager.PlayButtonClick);
+            roadButton.onClick.AddListener(soundManager.PlayButtonClick);
 
             //Setup diplays
             SetupValueDisplayers();

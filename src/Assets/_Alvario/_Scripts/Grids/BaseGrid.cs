@@ -88,12 +88,13 @@ namespace Alvario.MyPlanetEarth.Grids
             RenderMaps();
         }
 
+        // The instance stays set: once destroyed it compares equal to null, while the buildings destroyed with it can still
+        // read its members in their OnDestroy (Unity gives no order among OnDestroy on unload).
         private void OnDestroy()
         {
             if (_instance == this)
             {
                 GridDecoration.UnregisterEvents();
-                _instance = null;
             }
         }
 

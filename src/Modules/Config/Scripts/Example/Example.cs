@@ -13,7 +13,7 @@ namespace Alvario.Modules.ConfigModule.Example
             _configModule.DevelopMode = true;
             _configModule.ShowDebugLogs = true;
             _configModule.ConfigDownloadHandler += ConfigDownloadHandler;
-            _configModule.SetSerializer(new UnitySerializer());
+            _configModule.SetSerializer(new Alvario.MyPlanetEarth.Configuration.NewtonsoftSerializer());
             
             _configModule.DownloadAll();
         }

@@ -90,6 +90,10 @@ namespace Alvario.MyPlanetEarth.Interface.Menu.Menus
             settingsButton.onClick.RemoveAllListeners();
             settingsButton.onClick.AddListener(Open<PlanetSettingsMenu>);
             settingsButton.onClick.AddListener(SoundManager.Instance.PlayButtonClick);
+
+            devScenariosButton.onClick.RemoveAllListeners();
+            devScenariosButton.onClick.AddListener(Open<ScenarioMenu>);
+            devScenariosButton.onClick.AddListener(SoundManager.Instance.PlayButtonClick);
             
             undoButton.onClick.RemoveAllListeners();
             undoButton.onClick.AddListener(Undo);
