@@ -4,6 +4,7 @@ using Alvario.MyPlanetEarth.Configuration.Templates;
 using Alvario.MyPlanetEarth.Interactables;
 using Alvario.MyPlanetEarth.Interface.Menu;
 using Alvario.MyPlanetEarth.Interface.Popups;
+using Alvario.MyPlanetEarth.Interface.Popups.Helper;
 using Alvario.MyPlanetEarth.Manager;
 using Alvario.MyPlanetEarth.Parser;
 using MyPlanetEarth.Player;
@@ -112,6 +113,32 @@ namespace MyPlanetEarth.Tests
             Assert.True(player.Click("HUD/influencerUIPosition/InfluencerUI(Clone)/button"));
             player.Wait(1f);
             Assert.DoesNotContain("InfluencerUI(Clone)", player.Screen());
+        });
+
+        [Fact]
+        public void ReleaseBuildAsksItsQuestionsAtFiveMinutesAndTakesTheAnswersGroupByGroup() => Isolated.Run(() =>
+        {
+            using GamePlayer player = TestGame.StartNewGame();
+            GameManager.Instance.TotalGameTime = 299;
+            Assert.True(player.WaitUntil(() => Object.FindObjectOfType<QuestionPopup>() != null, 2f));
+            player.Wait(0.5f);
+            Assert.True(ProcessManager.Instance.Paused);
+            Assert.True(player.Click("QuestionPopup(Clone)/window/sendButton"));
+            player.Wait(0.5f);
+            Assert.Contains("FadeOutTextUI(Clone)/text: \"Please answer every question.\"", player.Screen());
+
+            for (int group = 1; group <= 3; group++)
+            {
+                int questions = Object.FindObjectsOfType<QuestionDisplayer>().Length;
+                for (int i = 1; i <= questions; i++)
+                {
+                    Assert.True(player.Click("QuestionDisplayer(Clone)/toggleGroup/Answer3#" + i));
+                }
+                Assert.True(player.Click("QuestionPopup(Clone)/window/sendButton"));
+                player.Wait(0.5f);
+            }
+            Assert.Null(Object.FindObjectOfType<QuestionPopup>());
+            Assert.False(ProcessManager.Instance.Paused);
         });
 
         [Fact]
