@@ -175,19 +175,24 @@ namespace MyPlanetEarth.Tests
         public void TownhallPopupShowsTheRecordedStatistics() => Isolated.Run(() =>
         {
             using GamePlayer player = TestGame.StartNewGame();
-            Place<Building>(player, "Townhall", -2, 5);
             player.Wait(11f);
             Assert.NotEmpty(GameManager.Instance.DataRecorder.DataRecords.IntervalImpactRecords);
 
+            // The statistics button opens the scenario's own townhall.
             Assert.True(player.Click("HUD/statisticButton"));
             Assert.True(player.WaitUntil(() => Object.FindObjectOfType<TownhallStatisticsView>() != null, 2f));
             GameObject view = Object.FindObjectOfType<TownhallStatisticsView>().gameObject;
             Assert.Equal($"{(BNEType.ECOLOGY.GetPercentage() * 100f).Format()}%", Text(view, "_statisticsBNEDisplay/_ecologyDisplay/_percentage"));
             Assert.Contains(GameManager.Instance.GameValues.WorldTrash.GetValue().ToString("0.00"), Text(view, "_statisticsDisplay/Trash/_label"));
+            Assert.True(player.Click("TownhallPopup(Clone)/_pageTabGroup/Impacts/_button"));
+            Assert.Contains("_detailsView/Social/TownhallImpactsDetailsEntry(Clone)/_name: \"Townhall\"", player.Screen());
 
             int intervals = StatisticsManager.Instance.StatisticsIntervals.Count;
             player.Wait(StatisticsManager.StatisticsIntervalTime);
             Assert.Equal(intervals + 1, StatisticsManager.Instance.StatisticsIntervals.Count);
+            // The graph's details sum up the impacts of a sampled quarter minute.
+            Assert.True(player.Click("TownhallPopup(Clone)/_pageTabGroup/Graph/_button"));
+            Assert.NotEqual("0", Text(Object.FindObjectOfType<TownhallGraphDetailsView>().gameObject, "_summaryDisplay/Ecology/_valueText"));
         });
     }
 }
