@@ -122,6 +122,8 @@ namespace MyPlanetEarth.Tests
             Place(player, 5, 0);
             Lumberjack lumberjack = Object.FindObjectOfType<Lumberjack>();
             Assert.True(lumberjack.IsConditionPaused(Building.PauseConditions.NoRoad));
+            int roads = Object.FindObjectsOfType<Road>().Length;
+            int waypoints = WaypointManager.Instance.Waypoints.Count;
 
             Assert.True(player.Click("HUD/roadButton"));
             player.Wait(1f);
@@ -132,13 +134,13 @@ namespace MyPlanetEarth.Tests
             Assert.True(player.Click("HUD/navigationMenu/quitButton"));
             player.Wait(1f);
 
-            Assert.Equal(4, Object.FindObjectsOfType<Road>().Length);
+            Assert.Equal(roads + 4, Object.FindObjectsOfType<Road>().Length);
             Assert.Equal(Road.RoadTypes.Straight, At<Road>(2, 0).RoadType);
             Assert.Equal(90f, At<Road>(2, 0).transform.GetChild(0).localEulerAngles.y, 1);
             Assert.Equal(Road.RoadTypes.Curve, At<Road>(3, 0).RoadType);
             Assert.Equal(Road.RoadTypes.Straight, At<Road>(3, 1).RoadType);
             Assert.Equal(0f, At<Road>(3, 1).transform.GetChild(0).localEulerAngles.y, 1);
-            Assert.Equal(16, WaypointManager.Instance.Waypoints.Count);
+            Assert.Equal(waypoints + 16, WaypointManager.Instance.Waypoints.Count);
             Assert.False(lumberjack.IsConditionPaused(Building.PauseConditions.NoRoad));
 
             // Two houses with energy beside the road bring a car onto it, and it drives.

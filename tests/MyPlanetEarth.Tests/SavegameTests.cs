@@ -57,7 +57,6 @@ namespace MyPlanetEarth.Tests
         public void AutosaveWritesWhilePlayingAndLeavingSavesToTheScenariosList() => Isolated.Run(() =>
         {
             using GamePlayer player = TestGame.StartNewGame();
-            PlaceTownhall(player);
             Assert.Empty(Directory.GetFiles(SavegameManager.SavePath, "*.save"));
 
             player.Wait(121f);
@@ -85,11 +84,11 @@ namespace MyPlanetEarth.Tests
         public void LoadingASaveRestoresBuildingsStorageMapAndValues() => Isolated.Run(() =>
         {
             using GamePlayer player = TestGame.StartNewGame();
-            Vector3 townhall = PlaceTownhall(player);
+            Vector3 townhall = Assert.Single(BuildingManager.Instance.GetBuildings()).transform.position;
             BaseGrid.Instance.GridResources.PlaceTree();
             GlobalStorage.Instance.AddToStorage(ResourceTemplate.GetConfig(1), 7);
             player.Wait(60f);
-            Vector3 tree = Object.FindObjectOfType<MapResource>().transform.position;
+            Vector3[] map = Object.FindObjectsOfType<MapResource>().Select(r => r.transform.position).OrderBy(p => p.x).ThenBy(p => p.z).ToArray();
             Assert.NotEmpty(BaseGrid.Instance.WorldTrash.ContainerList);
             Vector3 trash = BaseGrid.Instance.WorldTrash.ContainerList[0].transform.position;
             LeaveToPlanetMenu(player);
@@ -105,7 +104,7 @@ namespace MyPlanetEarth.Tests
             TestGame.WaitForLevel(player);
 
             Assert.Equal(townhall, Assert.Single(BuildingManager.Instance.GetBuildings()).transform.position);
-            Assert.Equal(tree, Assert.Single(Object.FindObjectsOfType<MapResource>()).transform.position);
+            Assert.Equal(map, Object.FindObjectsOfType<MapResource>().Select(r => r.transform.position).OrderBy(p => p.x).ThenBy(p => p.z));
             Assert.Equal(trash, Assert.Single(BaseGrid.Instance.WorldTrash.ContainerList).transform.position);
             Assert.Equal(wood, GlobalStorage.Instance.GetItemCountInStorage(ResourceTemplate.GetConfig(1)));
             Assert.Equal(saved.Ecology, ecology);
@@ -155,16 +154,6 @@ namespace MyPlanetEarth.Tests
             Assert.Empty(Directory.GetFiles(SavegameManager.SavePath));
             Assert.Empty(SavegameManager.Instance.SavegameInfos);
         });
-
-        // Buys the townhall as the shop does and places it where navigation mode proposes; returns its position.
-        private static Vector3 PlaceTownhall(GamePlayer player)
-        {
-            BuildingManager.BuyBuilding(SocialBuildingsTemplate.GetConfig("Townhall"));
-            player.Wait(1f);
-            Assert.True(player.Click("HUD/navigationMenu/placeButton"));
-            player.Wait(0.5f);
-            return Assert.Single(BuildingManager.Instance.GetBuildings()).transform.position;
-        }
 
         private static void LeaveToPlanetMenu(GamePlayer player)
         {

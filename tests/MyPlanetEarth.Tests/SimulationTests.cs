@@ -161,11 +161,10 @@ namespace MyPlanetEarth.Tests
             GameManager game = GameManager.Instance;
             int time = game.TotalGameTime;
             float ecology = game.Ecology;
-            float freeSpace = game.GameValues.FreeSpace.GetValue();
             Assert.True(player.WaitUntil(() => game.TotalGameTime == time + 1, 2f));
 
-            Assert.Equal(ecology + freeSpace * EnvironmentImpactsTemplate.GetConfig(1).ImpactEcology, game.Ecology, 2);
-            Place<Building>(player, "Townhall", -2, 5);
+            Assert.Equal(ecology + game.BNEImpacts.GetImpacts().Sum(i => i.ecology.Truncate()), game.Ecology, 2);
+            Assert.Equal(game.BNEImpacts.UnusedSpace * EnvironmentImpactsTemplate.GetConfig(1).ImpactEcology, game.BNEImpacts.UnusedSpaceImpact.ecology, 2);
             player.Wait(3f);
             Assert.Equal(game.Money.ToString(), GamePlayer.Find("HUD/moneyDisplayer/valueText").GetComponent<TMP_Text>().text);
             Assert.Equal(Colors.GetPositiveColor(), GamePlayer.Find("HUD/bneTicker/_ecologyTrendDisplay/_image").GetComponent<UnityEngine.UI.Image>().color);
