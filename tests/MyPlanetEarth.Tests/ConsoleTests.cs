@@ -80,6 +80,7 @@ namespace MyPlanetEarth.Tests
             player.Run("mouse 960 540");
             player.Wait(0.5f);
             Assert.Contains(Tab + "\"Dimensions: " + BaseGridSize(), player.Screen());
+            Assert.Contains(Tab + "\"Forest Cells: 24\"", player.Screen());
             Assert.Contains("* Cell Layer: ", player.Screen());
             Assert.True(player.Click("_scenarioButtonRef"));
             player.Wait(0.5f);

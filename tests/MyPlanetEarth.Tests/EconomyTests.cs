@@ -138,7 +138,7 @@ namespace MyPlanetEarth.Tests
         });
 
         [Fact]
-        public void HouseConsumerRequestSolvedFromStoragePaysAndCountsAsSolved() => Isolated.Run(() =>
+        public void HouseConsumerRequestSolvedFromStoragePaysAndCountsAsSolvedAndItsPopupUpgradesTheHouse() => Isolated.Run(() =>
         {
             using GamePlayer player = TestGame.StartNewGame();
             DeveloperConsole.Instance.Execute("debug CONSUMER_REQUESTS");
@@ -165,6 +165,17 @@ namespace MyPlanetEarth.Tests
             Assert.True(player.WaitUntil(() => Object.FindObjectOfType<HousePopup>() != null, 2f));
             player.Wait(0.5f);
             Assert.Contains("HousePopup(Clone)/_pageTabGroup/_content/HouseContentPage(Clone)/_satisfactionText: ", player.Screen());
+
+            // Its popup's upgrades turn it into a Medium House, then a Big House.
+            foreach ((string step, int population) in new[] { ("Step1", 20), ("Step2", 40) })
+            {
+                Assert.True(player.Click("HousePopup(Clone)/_pageTabGroup/Upgrades/_button"));
+                Assert.True(player.Click(step + "/_contentLayout/UpgradeElement(Clone)/_icon/_button"));
+                player.Wait(1f);
+                Assert.True(player.Click("UpgradeUnlockPopup(Clone)/_infoButton/_button"));
+                Assert.True(player.WaitUntil(() => GameManager.Instance.GameValues.Population.GetValue() == population, 2f));
+            }
+            Assert.Contains("HousePopup(Clone)/_header: \"Big House\"", player.Screen());
         }, developmentBuild: true);
 
         // A road with a house and a wind power plant beside it: people to work and energy to run what the test places next.
