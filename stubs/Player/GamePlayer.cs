@@ -247,12 +247,26 @@ namespace MyPlanetEarth.Player
                 Say("mouse needs <x> <y> [down|up] [left|right], or scroll <delta>");
                 return;
             }
-            EventSystem.Hover(null);
+            // As the input module: a left press over the user interface reaches the object under it, the release a click there.
+            GameObject under = UserInterfaceAt(new Vector2(x, y));
+            EventSystem.Hover(under);
             Input.SetMousePosition(new Vector3(x, y, 0f));
             if (parts.Length > 2)
             {
                 int button = parts.Length > 3 && parts[3].Equals("right", StringComparison.OrdinalIgnoreCase) ? 1 : 0;
-                Input.SetMouseButton(button, parts[2].Equals("down", StringComparison.OrdinalIgnoreCase));
+                bool down = parts[2].Equals("down", StringComparison.OrdinalIgnoreCase);
+                if (button == 0 && down != Input.GetMouseButton(0))
+                {
+                    if (down)
+                    {
+                        EventSystem.Press(under, new Vector2(x, y));
+                    }
+                    else
+                    {
+                        EventSystem.Release(under, new Vector2(x, y));
+                    }
+                }
+                Input.SetMouseButton(button, down);
             }
             RunFrames(1);
         }
@@ -275,6 +289,11 @@ namespace MyPlanetEarth.Player
                     {
                         text.AppendLine(shown + hidden);
                     }
+                }
+                if (TakesPresses(go))
+                {
+                    Rect r = ScreenRect(go);
+                    text.AppendLine($"pointer {path}: ({Mathf.RoundToInt(r.x)}, {Mathf.RoundToInt(r.y)}) to ({Mathf.RoundToInt(r.x + r.width)}, {Mathf.RoundToInt(r.y + r.height)})" + hidden);
                 }
             }
             Camera camera = Camera.main;
@@ -340,6 +359,30 @@ namespace MyPlanetEarth.Player
                 return $"text {path}: {Quote(legacy)}";
             }
             return null;
+        }
+
+        // The user interface under a screen point, as the input module's raycast finds it: the last active object there that takes presses.
+        private static GameObject UserInterfaceAt(Vector2 point)
+        {
+            return ActiveObjects().LastOrDefault(go => TakesPresses(go) && ScreenRect(go) is Rect r
+                && point.x >= r.x && point.x <= r.x + r.width && point.y >= r.y && point.y <= r.y + r.height);
+        }
+
+        // An element that takes presses at their point (the graph); controls have no layout here, input clicks them.
+        private static bool TakesPresses(GameObject go)
+        {
+            return go.transform is RectTransform && !go.GetComponents<Selectable>().Any()
+                && go.GetComponents<Component>().Any(c => (c is IPointerDownHandler || c is IPointerClickHandler) && (!(c is Behaviour b) || b.isActiveAndEnabled));
+        }
+
+        // Where a user-interface object shows on the screen: its rectangle, in screen units on an overlay canvas.
+        private static Rect ScreenRect(GameObject go)
+        {
+            RectTransform rt = (RectTransform)go.transform;
+            Rect r = rt.rect;
+            Vector3 a = rt.localToWorldMatrix.MultiplyPoint3x4(new Vector3(r.x, r.y, 0f));
+            Vector3 b = rt.localToWorldMatrix.MultiplyPoint3x4(new Vector3(r.x + r.width, r.y + r.height, 0f));
+            return new Rect(Mathf.Min(a.x, b.x), Mathf.Min(a.y, b.y), Mathf.Abs(b.x - a.x), Mathf.Abs(b.y - a.y));
         }
 
         private static string Quote(string text) => "\"" + (text ?? "").Replace("\n", "\\n") + "\"";

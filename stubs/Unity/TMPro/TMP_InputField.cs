@@ -51,7 +51,7 @@ namespace TMPro
             m_CaretPosition = m_Text.Length;
         }
 
-        public virtual void OnPointerDown(PointerEventData eventData)
+        public override void OnPointerDown(PointerEventData eventData)
         {
             ActivateInputField();
         }

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.EventSystems.EventSystem: selection, and the player's pointer (hover and click) delivered to handlers; no raycasting.
+// Stand-in for UnityEngine.EventSystems.EventSystem: selection, and the player's pointer (hover, press, release and click) delivered to handlers; no raycasting.
 using System.Collections.Generic;
 
 namespace UnityEngine.EventSystems
@@ -7,6 +7,7 @@ namespace UnityEngine.EventSystems
     {
         private static EventSystem s_Current;
         private static GameObject s_PointerOver;
+        private static GameObject s_Pressed;
 
         public static EventSystem current
         {
@@ -76,8 +77,22 @@ namespace UnityEngine.EventSystems
         }
 
         // Player hook: a left click on this user-interface object, as Unity delivers it: enter, down, up and click to the
-        // nearest object up the hierarchy that handles them (Button and Toggle handle clicks). False (and no hover) if none does.
+        // nearest object up the hierarchy that handles them (a Selectable handles down, Button and Toggle clicks). False (and no hover) if none does.
         public static bool Click(GameObject target)
+        {
+            // The click lands on the object's centre: its position, in screen units on an overlay canvas.
+            Vector2 position = target != null ? target.transform.position : Vector3.zero;
+            if (!Press(target, position))
+            {
+                return false;
+            }
+            Release(target, position);
+            return true;
+        }
+
+        // Player hook: the left button goes down at this screen point over this user-interface object: enter and down to
+        // the nearest object up the hierarchy that handles them. False (and no hover) if no object there handles down or click.
+        public static bool Press(GameObject target, Vector2 position)
         {
             if (target == null || !target.activeInHierarchy)
             {
@@ -90,18 +105,26 @@ namespace UnityEngine.EventSystems
                 return false;
             }
             Hover(target);
-            // The click lands on the object's centre: its position, in screen units on an overlay canvas.
-            var data = new PointerEventData(current) { position = target.transform.position };
-            GameObject press = downHandler != null ? downHandler : clickHandler;
+            var data = new PointerEventData(current) { position = position };
+            s_Pressed = downHandler != null ? downHandler : clickHandler;
             if (downHandler != null)
             {
                 Execute<IPointerDownHandler>(downHandler, h => h.OnPointerDown(data));
             }
-            if (clickHandler == press)
-            {
-                Execute<IPointerClickHandler>(clickHandler, h => h.OnPointerClick(data));
-            }
             return true;
+        }
+
+        // Player hook: the left button goes up at this screen point over this object (null: off the user interface): a click
+        // to the pressed object when it is the nearest click handler up from there.
+        public static void Release(GameObject target, Vector2 position)
+        {
+            GameObject press = s_Pressed;
+            s_Pressed = null;
+            if (press != null && target != null && Handler<IPointerClickHandler>(target) == press)
+            {
+                var data = new PointerEventData(current) { position = position };
+                Execute<IPointerClickHandler>(press, h => h.OnPointerClick(data));
+            }
         }
 
         private static Transform CommonRoot(GameObject a, GameObject b)

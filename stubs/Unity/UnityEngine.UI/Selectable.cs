@@ -1,9 +1,9 @@
-// Stand-in for UnityEngine.UI.Selectable: interactable state (own flag and parent CanvasGroups), target graphic.
+// Stand-in for UnityEngine.UI.Selectable: interactable state (own flag and parent CanvasGroups), target graphic; it takes the pointer's press.
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    public class Selectable : UIBehaviour
+    public class Selectable : UIBehaviour, IPointerDownHandler
     {
         [SerializeField] private bool m_Interactable = true;
         [SerializeField] private Graphic m_TargetGraphic;
@@ -39,6 +39,11 @@ namespace UnityEngine.UI
 
         // Nothing reads the selection headless (no keyboard navigation), so selecting keeps no state.
         public virtual void Select()
+        {
+        }
+
+        // As in Unity, a selectable takes the press itself (it never reaches a parent's handler); selecting keeps no state.
+        public virtual void OnPointerDown(PointerEventData eventData)
         {
         }
 

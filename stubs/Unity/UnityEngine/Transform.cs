@@ -166,7 +166,7 @@ namespace UnityEngine
             set => m_localScale = value;
         }
 
-        internal Matrix4x4 localToWorldMatrix
+        public Matrix4x4 localToWorldMatrix
         {
             get
             {
