@@ -5,6 +5,7 @@ using Alvario.MyPlanetEarth.Grids;
 using Alvario.MyPlanetEarth.Interactables;
 using Alvario.MyPlanetEarth.Interactables.Buildings.RecyclingBuildings;
 using Alvario.MyPlanetEarth.Interface;
+using Alvario.MyPlanetEarth.Interface.GUI;
 using Alvario.MyPlanetEarth.Interface.Popups;
 using Alvario.MyPlanetEarth.Interface.Popups.Helper;
 using Alvario.MyPlanetEarth.Interface.Popups.Helper.Upgrades;
@@ -192,6 +193,20 @@ namespace MyPlanetEarth.Tests
             // The graph's details sum up the impacts of a sampled quarter minute.
             Assert.True(player.Click("TownhallPopup(Clone)/_pageTabGroup/Graph/_button"));
             Assert.NotEqual("0", Text(Object.FindObjectOfType<TownhallGraphDetailsView>().gameObject, "_summaryDisplay/Ecology/_valueText"));
+
+            // Five sampled minutes: the left arrow scrolls the graph back; a press on the graph (its printed rectangle
+            // (-50, -50) to (50, 50), units 5 wide after two) picks the minute under it, and the details follow.
+            GameObject page = Object.FindObjectOfType<TownhallGraphDetailsView>().transform.parent.gameObject;
+            BNETicker graph = page.GetComponentInChildren<BNETicker>();
+            Assert.True(player.WaitUntil(() => GamePlayer.Find("_detailedTicker/_leftScrollButton") != null, 120f));
+            Assert.True(player.Click("_detailedTicker/_leftScrollButton"));
+            Assert.True(player.WaitUntil(() => graph.ScrollPosition < 0.5f, 2f));
+            Assert.Contains("_townhallGraphView/_graph: (-50, -50) to (50, 50)", player.Screen());
+            string ecology = Text(page, "_townhallGraphDetailsView/_summaryDisplay/Ecology/_valueText");
+            player.Run("mouse 22 0 down");
+            player.Run("mouse 22 0 up");
+            Assert.Equal("Minute 3", Text(page, "_townhallGraphView/_graph/_detailedTicker/_currentSampleText"));
+            Assert.NotEqual(ecology, Text(page, "_townhallGraphDetailsView/_summaryDisplay/Ecology/_valueText"));
         });
     }
 }
