@@ -184,24 +184,24 @@ namespace Alvario.MyPlanetEarth.Interface.Popups.Helper
         private void DisplayRewardIcons(CharacterMissionView mission)
         {
             int enableIconsIndex = 0;
-            bool isEco = false;
-            bool isSoz = false;
-            bool isFin = false;
+            bool isEconomy = false;
+            bool isEcology = false;
+            bool isSocial = false;
 
             if (mission.Mission.EconomyReward != 0f)
             {
                 enableIconsIndex++;
-                isEco = true;
+                isEconomy = true;
             }
             if (mission.Mission.EcologyReward != 0f)
             {
                 enableIconsIndex++;
-                isSoz = true;
+                isEcology = true;
             }
             if (mission.Mission.SocialReward != 0f)
             {
                 enableIconsIndex++;
-                isFin = true;
+                isSocial = true;
             }
 
             acceptRewardIcons.ForEach(x => x.gameObject.SetActive(false));
@@ -211,20 +211,20 @@ namespace Alvario.MyPlanetEarth.Interface.Popups.Helper
                 acceptRewardIcons[i].gameObject.SetActive(true);
                 declinePenaltyIcons[i].gameObject.SetActive(true);
 
-                if (isSoz)
+                if (isEcology)
                 {
                     LoadIconSpriteVersion(mission.Mission.EcologyReward, acceptRewardIcons[i], declinePenaltyIcons[i], "Icn_Eco_");
-                    isSoz = false;
+                    isEcology = false;
                 }
-                else if (isFin)
+                else if (isSocial)
                 {
                     LoadIconSpriteVersion(mission.Mission.SocialReward, acceptRewardIcons[i], declinePenaltyIcons[i], "Icn_Social_");
-                    isFin = false;
+                    isSocial = false;
                 }
-                else if (isEco)
+                else if (isEconomy)
                 {
                     LoadIconSpriteVersion(mission.Mission.EconomyReward, acceptRewardIcons[i], declinePenaltyIcons[i], "Icn_Fin_");
-                    isEco = false;
+                    isEconomy = false;
                 }
             }
         }
