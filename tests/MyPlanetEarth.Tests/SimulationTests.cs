@@ -177,11 +177,13 @@ namespace MyPlanetEarth.Tests
             using GamePlayer player = TestGame.StartNewGame();
             player.Wait(11f);
             Assert.NotEmpty(GameManager.Instance.DataRecorder.DataRecords.IntervalImpactRecords);
+            GameManager.Instance.TotalGameTime = 150;
 
-            // The statistics button opens the scenario's own townhall.
+            // The statistics button opens the scenario's own townhall; the planet's lifetime counts the game's seconds in minutes.
             Assert.True(player.Click("HUD/statisticButton"));
             Assert.True(player.WaitUntil(() => Object.FindObjectOfType<TownhallStatisticsView>() != null, 2f));
             GameObject view = Object.FindObjectOfType<TownhallStatisticsView>().gameObject;
+            Assert.Equal("The planet has lived for 2 minutes", Text(view, "_planetLifetimeText"));
             Assert.Equal($"{(BNEType.ECOLOGY.GetPercentage() * 100f).Format()}%", Text(view, "_statisticsBNEDisplay/_ecologyDisplay/_percentage"));
             Assert.Contains(GameManager.Instance.GameValues.WorldTrash.GetValue().ToString("0.00"), Text(view, "_statisticsDisplay/Trash/_label"));
             Assert.True(player.Click("TownhallPopup(Clone)/_pageTabGroup/Impacts/_button"));

@@ -22,7 +22,7 @@ namespace Alvario.MyPlanetEarth.Interface.Popups
 
         private void SetupPlanetLifetime()
         {
-            int minutesPlanetSurvived = GameManager.Instance.TotalGameTime / 360;
+            int minutesPlanetSurvived = GameManager.Instance.TotalGameTime / 60;
             bool isGameOver = GameOverManager.Instance.IsGameOver();
             if (isGameOver)
             {
