@@ -248,15 +248,11 @@ namespace Alvario.MyPlanetEarth.Interface.Popups
     private void ApplyLockedBuildings()
     {
       _modifiedScenarioData.LockedBuildings.Clear();
-      using (List<LockedBuildingDisplayer>.Enumerator enumerator = lockedBuildingDisplayers.GetEnumerator())
+      foreach (LockedBuildingDisplayer lockedBuildingDisplayer in lockedBuildingDisplayers)
       {
-        while (enumerator.MoveNext())
+        if (lockedBuildingDisplayer.Value)
         {
-          LockedBuildingDisplayer lockedBuildingDisplayer = enumerator.Current;
-          if (lockedBuildingDisplayer.Value)
-          {
-            _modifiedScenarioData.LockedBuildings.Add(lockedBuildingDisplayer.BuildingsTemplate.Id);
-          }
+          _modifiedScenarioData.LockedBuildings.Add(lockedBuildingDisplayer.BuildingsTemplate.Id);
         }
       }
     }
@@ -281,15 +277,11 @@ namespace Alvario.MyPlanetEarth.Interface.Popups
     private void ApplyLockedUpgrades()
     {
       _modifiedScenarioData.LockedUpgrades.Clear();
-      using (List<UpgradeCheckbox>.Enumerator enumerator = GetUpgradeCheckboxes(UpgradeType.BUILDING_UPGRADE).GetEnumerator())
+      foreach (UpgradeCheckbox upgradeCheckbox in GetUpgradeCheckboxes(UpgradeType.BUILDING_UPGRADE))
       {
-        while (enumerator.MoveNext())
+        if (upgradeCheckbox.Value)
         {
-          UpgradeCheckbox upgradeCheckbox = enumerator.Current;
-          if (upgradeCheckbox.Value)
-          {
-            _modifiedScenarioData.LockedUpgrades.Add(upgradeCheckbox.Data.Id);
-          }
+          _modifiedScenarioData.LockedUpgrades.Add(upgradeCheckbox.Data.Id);
         }
       }
     }
@@ -314,15 +306,11 @@ namespace Alvario.MyPlanetEarth.Interface.Popups
     private void ApplyLockedTechnologies()
     {
       _modifiedScenarioData.LockedTechnologies.Clear();
-      using (List<UpgradeCheckbox>.Enumerator enumerator = GetUpgradeCheckboxes(UpgradeType.TECHNOLOGY).GetEnumerator())
+      foreach (UpgradeCheckbox upgradeCheckbox in GetUpgradeCheckboxes(UpgradeType.TECHNOLOGY))
       {
-        while (enumerator.MoveNext())
+        if (upgradeCheckbox.Value)
         {
-          UpgradeCheckbox upgradeCheckbox = enumerator.Current;
-          if (upgradeCheckbox.Value)
-          {
-            _modifiedScenarioData.LockedTechnologies.Add(upgradeCheckbox.Data.Id);
-          }
+          _modifiedScenarioData.LockedTechnologies.Add(upgradeCheckbox.Data.Id);
         }
       }
     }
@@ -347,15 +335,11 @@ namespace Alvario.MyPlanetEarth.Interface.Popups
     private void ApplyLockedGlobalUpgrades()
     {
       _modifiedScenarioData.LockedGlobalUpgrades.Clear();
-      using (List<UpgradeCheckbox>.Enumerator enumerator = GetUpgradeCheckboxes(UpgradeType.GLOBAL_UPGRADE).GetEnumerator())
+      foreach (UpgradeCheckbox upgradeCheckbox in GetUpgradeCheckboxes(UpgradeType.GLOBAL_UPGRADE))
       {
-        while (enumerator.MoveNext())
+        if (upgradeCheckbox.Value)
         {
-          UpgradeCheckbox upgradeCheckbox = enumerator.Current;
-          if (upgradeCheckbox.Value)
-          {
-            _modifiedScenarioData.LockedGlobalUpgrades.Add(upgradeCheckbox.Data.Id);
-          }
+          _modifiedScenarioData.LockedGlobalUpgrades.Add(upgradeCheckbox.Data.Id);
         }
       }
     }
@@ -380,15 +364,11 @@ namespace Alvario.MyPlanetEarth.Interface.Popups
     private void ApplyLockedEducationPrograms()
     {
       _modifiedScenarioData.LockedEducationPrograms.Clear();
-      using (List<UpgradeCheckbox>.Enumerator enumerator = GetUpgradeCheckboxes(UpgradeType.EDUCATION_PROGRAM).GetEnumerator())
+      foreach (UpgradeCheckbox upgradeCheckbox in GetUpgradeCheckboxes(UpgradeType.EDUCATION_PROGRAM))
       {
-        while (enumerator.MoveNext())
+        if (upgradeCheckbox.Value)
         {
-          UpgradeCheckbox upgradeCheckbox = enumerator.Current;
-          if (upgradeCheckbox.Value)
-          {
-            _modifiedScenarioData.LockedEducationPrograms.Add(upgradeCheckbox.Data.Id);
-          }
+          _modifiedScenarioData.LockedEducationPrograms.Add(upgradeCheckbox.Data.Id);
         }
       }
     }
@@ -412,15 +392,11 @@ namespace Alvario.MyPlanetEarth.Interface.Popups
     private void ApplyLockedProducts()
     {
       _modifiedScenarioData.LockedItems.Clear();
-      using (List<ProductCheckbox>.Enumerator enumerator = lockedProducts.GetEnumerator())
+      foreach (ProductCheckbox productCheckbox in lockedProducts)
       {
-        while (enumerator.MoveNext())
+        if (productCheckbox.Value)
         {
-          ProductCheckbox productCheckbox = enumerator.Current;
-          if (productCheckbox.Value)
-          {
-            _modifiedScenarioData.LockedItems.Add(productCheckbox.Template.Id);
-          }
+          _modifiedScenarioData.LockedItems.Add(productCheckbox.Template.Id);
         }
       }
     }

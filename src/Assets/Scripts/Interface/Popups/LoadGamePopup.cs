@@ -33,9 +33,9 @@ namespace Alvario.MyPlanetEarth.Interface.Popups
             var deletable = GetArgument<bool>(arguments, 1);
             this.savegameInfos = savegameInfos.OrderByDescending(info => info.DateTime).ToList();
 
-            foreach (var element in this.savegameDisplayerParent.transform)
+            foreach (Transform element in this.savegameDisplayerParent.transform)
             {
-                Destroy(((Transform)element).gameObject);
+                Destroy(element.gameObject);
             }
 
             if (deletable)

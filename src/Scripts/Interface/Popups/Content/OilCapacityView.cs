@@ -74,7 +74,7 @@ namespace Alvario.MyPlanetEarth.Interface.Popups
 
         private float GetCapacity()
         {
-            return 10f;
+            return OilPlatform.OIL_CAPACITY;
         }
     }
 }

@@ -50,7 +50,7 @@ namespace Alvario.MyPlanetEarth.Interface.Popups
 
         private void HandleShopButton()
         {
-            ShopPopup.HighlightShopItem((BuildingsTemplate)GetConfig(ATOMIC_TRASH_DEPONY_BUILDING_ID));
+            ShopPopup.HighlightShopItem(GetConfig(ATOMIC_TRASH_DEPONY_BUILDING_ID));
         }
 
         private void OnCapacityChanged(float value)

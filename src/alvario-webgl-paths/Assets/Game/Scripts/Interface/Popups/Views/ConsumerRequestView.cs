@@ -60,12 +60,12 @@ namespace Alvario.MyPlanetEarth.Interface.Popups
 
 		private void SortCompletable()
 		{
-			int num = 0;
+			int index = 0;
 			foreach (ConsumerRequestViewEntry item in from x in _entries
 				orderby x.GetCompletableSortPriority() descending
 				select x)
 			{
-				item.transform.SetSiblingIndex(num++);
+				item.transform.SetSiblingIndex(index++);
 			}
 			_scrollRect.verticalNormalizedPosition = 1f;
 			_sortCompletableButton.interactable = false;
@@ -74,12 +74,12 @@ namespace Alvario.MyPlanetEarth.Interface.Popups
 
 		private void SortByTime()
 		{
-			int num = 0;
+			int index = 0;
 			foreach (ConsumerRequestViewEntry item in from x in _entries
 				orderby x.GetCurrentTime()
 				select x)
 			{
-				item.transform.SetSiblingIndex(num++);
+				item.transform.SetSiblingIndex(index++);
 			}
 			_scrollRect.verticalNormalizedPosition = 1f;
 			_sortTimeButton.interactable = false;

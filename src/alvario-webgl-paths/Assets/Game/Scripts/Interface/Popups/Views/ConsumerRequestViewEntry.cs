@@ -115,7 +115,7 @@ namespace Alvario.MyPlanetEarth.Interface.Popups
 
 		private void UnregisterTimerEvents()
 		{
-			if (!(_house == null))
+			if (_house != null)
 			{
 				if (_house.PopulationNeedProcess != null)
 				{
@@ -130,7 +130,7 @@ namespace Alvario.MyPlanetEarth.Interface.Popups
 
 		private void OpenConsumerRequestPopup()
 		{
-			if (!(_house == null) && _house.CurrentNeed != null && _house.PopulationNeedProcess != null)
+			if (_house != null && _house.CurrentNeed != null && _house.PopulationNeedProcess != null)
 			{
 				PopupManager.Instance.ShowPopup<ConsumePopup>(_house);
 				SoundManager.Instance.PlayUISwitchTabInGame();

@@ -35,8 +35,7 @@ namespace Alvario.MyPlanetEarth.Interface.Popups
 			_storageView.Setup(argument as RecyclingFactory);
 			_historyView.Setup(argument as RecyclingFactory);
 			_autoCollectInfo.Setup(argument);
-			bool flag = argument.UpgradeState.IsFeatureUnlocked(UpgradeConfigToken.UpgradeTargetToken.AUTO_COLLECT);
-			_storageView.gameObject.SetActive(!flag);
+			_storageView.gameObject.SetActive(!argument.UpgradeState.IsFeatureUnlocked(UpgradeConfigToken.UpgradeTargetToken.AUTO_COLLECT));
 			_autoCollectInfo.gameObject.SetActive(!_storageView.gameObject.activeSelf);
 			UpdateDeponyCountText();
 		}
