@@ -4,6 +4,7 @@ using Alvario.MyPlanetEarth;
 using Alvario.MyPlanetEarth.Configuration.Templates;
 using Alvario.MyPlanetEarth.Environment.World;
 using Alvario.MyPlanetEarth.Grids;
+using Alvario.MyPlanetEarth.Interactables;
 using Alvario.MyPlanetEarth.Interface.Menu.Menus;
 using Alvario.MyPlanetEarth.Interface.Menu.Menus.Helper;
 using Alvario.MyPlanetEarth.Manager;
@@ -100,8 +101,10 @@ namespace MyPlanetEarth.Tests
             player.Click("saveFileDisplayer/saveFilesParent/SaveFileButton(Clone)/button");
             float ecology = 0f;
             int money = 0;
-            SavegameManager.Instance.CurrentSavegame.OnLoadingFinished += () => (ecology, money) = (GameManager.Instance.Ecology, GameManager.Instance.Money);
+            int buildings = 0;
+            SavegameManager.Instance.CurrentSavegame.OnLoadingFinished += () => (ecology, money, buildings) = (GameManager.Instance.Ecology, GameManager.Instance.Money, BuildingManager.Instance.GetBuildings<Building>().Count);
             TestGame.WaitForLevel(player);
+            Assert.Equal(BuildingManager.Instance.GetBuildings<Building>().Count, buildings);
 
             Assert.Equal(townhall, Assert.Single(BuildingManager.Instance.GetBuildings()).transform.position);
             Assert.Equal(map, Object.FindObjectsOfType<MapResource>().Select(r => r.transform.position).OrderBy(p => p.x).ThenBy(p => p.z));

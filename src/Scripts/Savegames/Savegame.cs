@@ -259,6 +259,8 @@ namespace Alvario.MyPlanetEarth.Savegame
                     yield return new WaitForEndOfFrame();
                 }
             }
+            //Wait until every building of this category is loaded
+            yield return new WaitUntil(() => buildingsLoaded == buildingsData.Count);
         }
 
         /// <summary>
