@@ -84,6 +84,11 @@ namespace MyPlanetEarth.Tests
             Assert.NotNull(Object.FindObjectOfType<InfoPopup>());
             Assert.Equal(20, resources.GetMapResources(MapResourceType.STONE).Count);
 
+            Assert.True(player.Click("openScenarioSettingsPopupButton"));
+            player.Wait(0.5f);
+            Assert.True(player.Click("ScenarioName/_inputField"));
+            player.Type(" Grün");
+            Assert.True(player.Click("applyButton"));
             int id = IngameLevelEditorManager.Instance.ScenarioData.Id;
             Assert.True(player.Click("publishScenarioButton"));
             player.Wait(0.5f);
@@ -91,6 +96,7 @@ namespace MyPlanetEarth.Tests
             Assert.True(player.WaitUntil(() => Config.Instance.IsLoaded && IngameLevelEditorManager.Instance.CurrentScenarioExistsInConfig(), 10f));
             Assert.True(File.Exists(Path.Combine(configs, "scenario_" + id + ".json")));
             Assert.True(ScenariosJsonTemplate.GetConfigs().Single(s => s.Id == id).Published);
+            Assert.Equal("ScenarioName Grün", ScenariosJsonTemplate.GetConfigs().Single(s => s.Id == id).Name);
         });
 
         private static GamePlayer OpenEditor(GamePlayer player = null)

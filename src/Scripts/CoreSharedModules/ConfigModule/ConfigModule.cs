@@ -1028,7 +1028,7 @@ namespace Alvario.Modules.ConfigModule
 
             var form = new WWWForm();
             form.AddField("configName", configSheetName);
-            form.AddField("data", serializedConfigSheetData, Encoding.ASCII);
+            form.AddField("data", serializedConfigSheetData, Encoding.UTF8);
             form.AddField("versionNumber", GameConfigVersion);
 
             var request = UnityWebRequest.Post(url, form);
