@@ -20,7 +20,7 @@ namespace Alvario.AlvarioCode.Networking
                 
                 using (var response = (HttpWebResponse)request.GetResponse())
                 {
-                    return 200 == (int)response.StatusCode;
+                    return response.StatusCode == HttpStatusCode.OK;
                 }
             }
             catch (Exception)
