@@ -184,7 +184,7 @@ namespace Alvario.MyPlanetEarth.Grids
         public BaseCell GetRandomFreeLandCell()
         {
             var freeCells = GetFreeLandCells();
-            return freeCells.Count > 0 ? freeCells[Random.Range(0, freeCells.Count)] : null;
+            return freeCells.Count > 0 ? freeCells[UnityEngine.Random.Range(0, freeCells.Count)] : null;
         }
 
         private int2 GetStart()
