@@ -293,8 +293,8 @@ namespace MyPlanetEarth.Player
             // The game-over button waits hidden until the game is over (HUD.ShowGameOverPopup shows it).
             ((Component)SceneKit.Get(hudScript, "gameOverButton"))?.gameObject.SetActive(false);
             SettingsTabs(scenarioSettings);
-            // The HUD's deeper parts: the task bar's slider, the dialogue's participants (each text in its speech bubble).
-            foreach (Component part in SceneKit.Of(hud, "WinConditionSlider").Concat(SceneKit.Of(hud, "DialogueParticipantUI")))
+            // The HUD's deeper parts: the task bar's slider and trend arrow, the dialogue's participants (each text in its speech bubble).
+            foreach (Component part in SceneKit.Of(hud, "WinConditionSlider").Concat(SceneKit.Of(hud, "TaskBarTrendDisplay")).Concat(SceneKit.Of(hud, "DialogueParticipantUI")))
             {
                 UnityEngine.AddressableAssets.PrefabStandIn.FillSerializedFields(part);
                 if (SceneKit.Get(part, "_text") is Component text)

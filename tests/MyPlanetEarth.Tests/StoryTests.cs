@@ -31,6 +31,17 @@ namespace MyPlanetEarth.Tests
             Assert.False(GameOverManager.Instance.IsGameOver());
             Assert.True(player.WaitUntil(() => player.Screen().Contains("text HUD/taskBar/_description: \"Reach 60% economy.\""), 5f));
 
+            // The task bar's trend arrow now follows the economy alone, not the finished ecology mission as well.
+            UnityEngine.UI.Image trend = (UnityEngine.UI.Image)typeof(Alvario.MyPlanetEarth.Interface.GUI.BNETrendDisplay)
+                .GetField("_image", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .GetValue(Object.FindObjectOfType<Alvario.MyPlanetEarth.Interface.GUI.TaskBarTrendDisplay>());
+            bool ticked = false;
+            GameManager.Instance.ImpactLoopProcess.OnEcologyTickChange += (oldValue, newValue) => ticked = true;
+            GameManager.Instance.Ecology = 900f;
+            GameManager.Instance.Economy -= 100f;
+            Assert.True(player.WaitUntil(() => ticked, 5f));
+            Assert.Equal(Alvario.MyPlanetEarth.Interface.Colors.GetNegativeColor(), trend.color);
+
             GameManager.Instance.Economy = 700f;
             GameManager.Instance.Social = 700f;
             Assert.True(player.WaitUntil(() => Object.FindObjectOfType<GameOverPopup>() != null, 3f));

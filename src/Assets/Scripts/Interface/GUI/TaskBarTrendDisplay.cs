@@ -7,6 +7,7 @@ namespace Alvario.MyPlanetEarth.Interface.GUI
         public void Setup(Popups.Helper.VictoryMission mission)
         {
             gameObject.SetActive(true);
+            Unsubscribe();
 
             if (mission.IsEcologyMission())
             {
@@ -37,6 +38,11 @@ namespace Alvario.MyPlanetEarth.Interface.GUI
         }
 
         private void OnDestroy()
+        {
+            Unsubscribe();
+        }
+
+        private void Unsubscribe()
         {
             if (GameManager.Instance.ImpactLoopProcess != null)
             {
