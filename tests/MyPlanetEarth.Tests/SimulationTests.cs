@@ -179,7 +179,9 @@ namespace MyPlanetEarth.Tests
             Assert.NotEmpty(GameManager.Instance.DataRecorder.DataRecords.IntervalImpactRecords);
             GameManager.Instance.TotalGameTime = 150;
 
-            // The statistics button opens the scenario's own townhall; the planet's lifetime counts the game's seconds in minutes.
+            // The statistics button, in the colour (0, 237, 255) of a button whose building stands, opens the scenario's own townhall;
+            // the planet's lifetime counts the game's seconds in minutes.
+            Assert.Equal((Color)new Color32(0, 237, 255, 255), HUD.Instance.StatisticButton.GetComponent<UnityEngine.UI.Image>().color);
             Assert.True(player.Click("HUD/statisticButton"));
             Assert.True(player.WaitUntil(() => Object.FindObjectOfType<TownhallStatisticsView>() != null, 2f));
             GameObject view = Object.FindObjectOfType<TownhallStatisticsView>().gameObject;

@@ -32,9 +32,7 @@ namespace MyPlanetEarth.Tests
             Assert.True(player.WaitUntil(() => player.Screen().Contains("text HUD/taskBar/_description: \"Reach 60% economy.\""), 5f));
 
             // The task bar's trend arrow now follows the economy alone, not the finished ecology mission as well.
-            UnityEngine.UI.Image trend = (UnityEngine.UI.Image)typeof(Alvario.MyPlanetEarth.Interface.GUI.BNETrendDisplay)
-                .GetField("_image", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-                .GetValue(Object.FindObjectOfType<Alvario.MyPlanetEarth.Interface.GUI.TaskBarTrendDisplay>());
+            UnityEngine.UI.Image trend = GamePlayer.Find("HUD/taskBar/_trendDisplay/_image").GetComponent<UnityEngine.UI.Image>();
             bool ticked = false;
             GameManager.Instance.ImpactLoopProcess.OnEcologyTickChange += (oldValue, newValue) => ticked = true;
             GameManager.Instance.Ecology = 900f;

@@ -411,7 +411,7 @@ namespace Alvario.MyPlanetEarth.Interface.GUI
             }
             else
             {
-                tmpButton.gameObject.GetComponent<Image>().color = new Color(0, 237, 255);
+                tmpButton.gameObject.GetComponent<Image>().color = new Color32(0, 237, 255, 255);
             }
         }
         #endregion
