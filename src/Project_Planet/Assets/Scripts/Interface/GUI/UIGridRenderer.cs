@@ -86,7 +86,7 @@ namespace Alvario.MyPlanetEarth.Interface.GUI
         private void DrawVerticalLine(VertexHelper vh, Vector2 a, Vector2 b, Color color, float thickness,
                                       ref int index)
         {
-            DrawLine(vh, 90f, a, b, color, thickness, ref index);
+            DrawLine(vh, 90f * Mathf.Deg2Rad, a, b, color, thickness, ref index);
         }
 
         private void DrawHorizontalLine(VertexHelper vh, Vector2 a, Vector2 b, Color color, float thickness,
