@@ -19,7 +19,6 @@ namespace Alvario.MyPlanetEarth.Interface.Effects
         protected override void Tick()
         {
             Vector2 checkTarget = Vector2.zero;
-            int index = 0;
             foreach (Transform spawned in SpawnedObjects)
             {
                 if (spawned != null && spawned.gameObject.activeSelf)
@@ -47,7 +46,6 @@ namespace Alvario.MyPlanetEarth.Interface.Effects
 
                     increasValues[spawned] += 150;
                 }
-                index++;
             }
 
             if (this.SpawnedObjects.Count == this.SpawnedObjects.Where(x => !x.gameObject.activeSelf).Count())

@@ -70,7 +70,6 @@ namespace Alvario.MyPlanetEarth.Interface.Effects
         protected virtual IEnumerator SpawnCoroutine()
         {
             WaitForSeconds wait = new WaitForSeconds(0.001f);
-            int counter = 0;
             for (int i = 0; i < IconAmount; i++)
             {
                 GameObject newObj = new GameObject();
@@ -93,8 +92,6 @@ namespace Alvario.MyPlanetEarth.Interface.Effects
                 }
 
                 SpawnedObjects.Add(newObj.transform);
-
-                counter++;
 
                 yield return wait;
             }
