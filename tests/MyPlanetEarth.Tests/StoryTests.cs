@@ -162,6 +162,9 @@ namespace MyPlanetEarth.Tests
                 ScriptParser.Parse(gameEvent.Condition).GetEventObserverTypes(types);
                 Assert.Contains(gameEvent.Id == 1 ? EventObserverType.BUILDING : EventObserverType.ECOLOGY, types);
             }
+            HashSet<EventObserverType> percentageTypes = new HashSet<EventObserverType>();
+            ScriptParser.Parse("$energy_percentage < 50 || $workplaces_percentage > 90").GetEventObserverTypes(percentageTypes);
+            Assert.Superset(new HashSet<EventObserverType> { EventObserverType.ENERGY, EventObserverType.REQUIRED_ENERGY, EventObserverType.WORKPLACES, EventObserverType.POPULATION }, percentageTypes);
             Assert.Equal(0f, Run("$money < 100000 && building_count(29) > 0"));
             Town(player, 1);
             Assert.Equal(1f, Run("$money < 100000 && building_count(29) > 0"));

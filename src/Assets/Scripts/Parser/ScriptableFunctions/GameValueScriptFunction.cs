@@ -235,15 +235,25 @@ namespace Alvario.MyPlanetEarth.Parser
                     break;
                 }
                 case ENERGY:
-                case ENERGY_PERCENTAGE:
                 {
                     types.Add(EventObserverType.ENERGY);
                     break;
                 }
+                case ENERGY_PERCENTAGE:
+                {
+                    types.Add(EventObserverType.ENERGY);
+                    types.Add(EventObserverType.REQUIRED_ENERGY);
+                    break;
+                }
                 case WORKPLACES:
+                {
+                    types.Add(EventObserverType.WORKPLACES);
+                    break;
+                }
                 case WORKPLACES_PERCENTAGE:
                 {
                     types.Add(EventObserverType.WORKPLACES);
+                    types.Add(EventObserverType.POPULATION);
                     break;
                 }
                 case REQUIRED_ENERGY:
