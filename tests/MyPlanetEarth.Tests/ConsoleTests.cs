@@ -54,6 +54,9 @@ namespace MyPlanetEarth.Tests
             Assert.Equal(woodBefore + 10, GlobalStorage.Instance.GetItemCountInStorage(wood));
             Command(player, "add MONEY 100");
             Assert.Equal(moneyBefore + 100, GameManager.Instance.Money);
+            Command(player, "add money 100");
+            Assert.Equal(moneyBefore + 100, GameManager.Instance.Money);
+            Assert.Contains("<color=\"red\">Unable to execute add: Unknown target: money</color>", DeveloperConsole.Instance.Log);
             Command(player, "debug GODMODE");
             Assert.True(DeveloperConsole.Instance.DebugFlags.HasFlag(ConsoleDebugFlags.DEBUG_GODMODE));
             Command(player, "execute $money");

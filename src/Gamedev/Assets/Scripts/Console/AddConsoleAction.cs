@@ -51,6 +51,8 @@ namespace Alvario.MyPlanetEarth.Console
                         case ARG_NUCLEAR_TRASH:
                             NuclearTrashCycle.Distribute(value);
                             break;
+                        default:
+                            throw new DeveloperConsoleException("Unknown target: " + target);
                     }
                     DeveloperConsole.Instance.WriteLine("Added " + value + " to " + target + " value.", DeveloperConsoleLogLevel.ACTION);
 
