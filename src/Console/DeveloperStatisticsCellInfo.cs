@@ -19,7 +19,7 @@ namespace Alvario.MyPlanetEarth.Console
             if (Physics.Raycast(GameManager.Instance.Camera.ScreenPointToRay(UnityEngine.Input.mousePosition), out RaycastHit hit, 1000, LayerMask.GetMask("Ground")))
             {
                 var hitCell = BaseGrid.Instance.GetCell(hit.point, false);
-                if ((object)hitCell != (object)_targetedCell)
+                if (hitCell != _targetedCell)
                 {
                     _targetedCell = hitCell;
                     OnTargetChanged?.Invoke();

@@ -45,7 +45,7 @@ namespace Alvario.MyPlanetEarth.Console
 
         private string ToMS(float seconds)
         {
-            return ((int)(longestFrame * 1000)) + "ms";
+            return ((int)(seconds * 1000)) + "ms";
         }
 
         private string MakeMemoryText()

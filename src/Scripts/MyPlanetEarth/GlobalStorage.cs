@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 using Alvario.MyPlanetEarth.Configuration;
 using Alvario.MyPlanetEarth.Configuration.Templates;
@@ -25,8 +24,8 @@ namespace Alvario.MyPlanetEarth
       if (GlobalStorage.instance == null)
       {
         GlobalStorage.instance = this;
-        SavegameManager.Instance.OnSave -= new Action<Savegame.Savegame>(Save);
-        SavegameManager.Instance.OnSave += new Action<Savegame.Savegame>(Save);
+        SavegameManager.Instance.OnSave -= Save;
+        SavegameManager.Instance.OnSave += Save;
       }
       else
         UnityEngine.Object.Destroy(this);
@@ -42,16 +41,12 @@ namespace Alvario.MyPlanetEarth
     {
       StorageSavedata storageSavedata = (StorageSavedata) savedata;
       GlobalStorage.instance.RemoveAllItems();
-      using (var enumerator = storageSavedata.Items.GetEnumerator())
+      foreach (var storageData in storageSavedata.Items)
       {
-        while (enumerator.MoveNext())
-        {
-          var storageData = enumerator.Current;
-          StorableTemplate configItem = Config.Instance.GetConfigs<ProductsTemplate>(8).Find(x => x.Id == storageData.Key);
-          if (configItem == null)
-            configItem = Config.Instance.GetConfigs<ResourceTemplate>(7).Find(x => x.Id == storageData.Key);
-          GlobalStorage.instance.AddToStorage(configItem, storageData.Value);
-        }
+        StorableTemplate configItem = Config.Instance.GetConfigs<ProductsTemplate>(Config.ConfigID.ProductsTemplate).Find(x => x.Id == storageData.Key);
+        if (configItem == null)
+          configItem = Config.Instance.GetConfigs<ResourceTemplate>(Config.ConfigID.RessourcesTemplate).Find(x => x.Id == storageData.Key);
+        GlobalStorage.instance.AddToStorage(configItem, storageData.Value);
       }
     }
   }

@@ -33,7 +33,6 @@ namespace Alvario.MyPlanetEarth.Configuration.Templates
 
         public static List<ProductionBuildingsTemplate> GetConfigs()
         {
-            Config.Instance.GetConfigs<ProductionBuildingsTemplate>((int) ExportType.BUILDING_PRODUCTION);
             return Config.Instance.GetConfigs<ProductionBuildingsTemplate>((int)ExportType.BUILDING_PRODUCTION);
         }
 
