@@ -18,7 +18,7 @@ namespace Alvario.MyPlanetEarth.Parser
 
         public static ScriptToken Parse(string script)
         {
-            ScriptToken operatorToken = null;
+            ScriptToken rightOperand = null;
 
             // Create the first operand
             var index = 0;
@@ -30,8 +30,8 @@ namespace Alvario.MyPlanetEarth.Parser
             while (index < script.Length)
             {
                 var newOperator = ScriptOperator.ParseOperator(script, ref index);
-                operatorToken = ParseOperand(script, ref index);
-                newOperator.SetOperands(leftOperand, operatorToken);
+                rightOperand = ParseOperand(script, ref index);
+                newOperator.SetOperands(leftOperand, rightOperand);
                 leftOperand = newOperator;
                 SkipWhitespace(script, ref index);
             }
