@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Alvario.MyPlanetEarth.Configuration;
 using Alvario.MyPlanetEarth.Configuration.Templates;
 using Alvario.MyPlanetEarth.Manager;
 
@@ -95,13 +96,13 @@ namespace Alvario.MyPlanetEarth.Console
 
         private void ValidateConfigId(int configId)
         {
-            if (configId != 24
-                && configId != 22
-                && configId != 23)
+            if (configId != Config.ConfigID.MissionGeneralTemplate
+                && configId != Config.ConfigID.MissionBuildingsTemplate
+                && configId != Config.ConfigID.MissionItemsTemplate)
                 throw new DeveloperConsoleException("configId is not valid. Valid ID's are: \n(" +
-                                                    24 + ", " +
-                                                    22 + ", " +
-                                                    23 + ")");
+                                                    Config.ConfigID.MissionGeneralTemplate + ", " +
+                                                    Config.ConfigID.MissionBuildingsTemplate + ", " +
+                                                    Config.ConfigID.MissionItemsTemplate + ")");
         }
 
         private void ValidateMissionId(int configId, int missionId)
@@ -110,15 +111,15 @@ namespace Alvario.MyPlanetEarth.Console
 
             switch (configId)
             {
-                case 24:
+                case Config.ConfigID.MissionGeneralTemplate:
                     isValid = MissionGeneralTemplate.GetConfig(missionId) != null;
                     break;
 
-                case 22:
+                case Config.ConfigID.MissionBuildingsTemplate:
                     isValid = MissionBuildingsTemplate.GetConfig(missionId) != null;
                     break;
 
-                case 23:
+                case Config.ConfigID.MissionItemsTemplate:
                     isValid = MissionItemsTemplate.GetConfig(missionId) != null;
                     break;
             }
