@@ -68,6 +68,30 @@ namespace MyPlanetEarth.Tests
         });
 
         [Fact]
+        public void CharacterMissionsTakeTheActionOfTheirTemplateAndCompleteWhenTheirValueIsMet() => Isolated.Run(() =>
+        {
+            using GamePlayer player = TestGame.StartNewGame();
+            player.Key("F3");
+            foreach (string command in new[] { "mission spawn 24 1", "mission spawn 24 5", "mission spawn 23 1" })
+            {
+                player.Type(command);
+                player.Key("Return");
+            }
+            List<CharacterMission> missions = MissionManager.Instance.MissionList;
+            Assert.Equal(new[] { MissionType.Increase, MissionType.Reduce, MissionType.Produce }, missions.Select(m => m.Type));
+
+            // Traffic below the limit (the townhall's alone) and wood produced beyond the asked amount.
+            MissionManager.Instance.AcceptCharacterMission(missions[1]);
+            MissionManager.Instance.AcceptCharacterMission(missions[2]);
+            Place<Placeable>(player, "Road", 0, -3);
+            player.Type("give 1 20");
+            player.Key("Return");
+            Assert.True(missions[1].Completed);
+            Assert.True(missions[2].Completed);
+            Assert.False(missions[0].Completed);
+        }, developmentBuild: true);
+
+        [Fact]
         public void TutorialScenarioGuidesTheFirstStepsWithTheInfluencerAndHighlights() => Isolated.Run(() =>
         {
             using GamePlayer player = TestGame.StartNewGame(6);

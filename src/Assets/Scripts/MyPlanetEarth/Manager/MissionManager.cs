@@ -370,6 +370,7 @@ namespace Alvario.MyPlanetEarth.Manager
             mission.Value = UnityEngine.Random.Range(generalMission.Min, generalMission.Max);
 
             mission.RewardMoney = (int)Mathf.Lerp((float)generalMission.RewardMoneyMin, (float)generalMission.RewardMoneyMax, (mission.Value - generalMission.Min) / (generalMission.Max - generalMission.Min));
+            mission.Action = generalMission.Action;
 
             if (mission.Action == "Increase")
                 mission.Type = MissionType.Increase;
@@ -433,6 +434,7 @@ namespace Alvario.MyPlanetEarth.Manager
             mission.Value = UnityEngine.Random.Range(itemMission.MinAmount, itemMission.MaxAmount);
 
             mission.RewardMoney = (int)Mathf.Lerp((float)itemMission.RewardMoneyMin, (float)itemMission.RewardMoneyMax, (mission.Value - itemMission.MinAmount) / (itemMission.MaxAmount - itemMission.MinAmount));
+            mission.Action = itemMission.Action;
 
             if (mission.Action == "Produce")
                 mission.Type = MissionType.Produce;
@@ -542,7 +544,8 @@ namespace Alvario.MyPlanetEarth.Manager
             {
                 checkTypes = MissionCheckTypes.Less;
             }
-            else if (mission.Type == MissionType.Percentage)
+
+            if (mission.Type == MissionType.Percentage)
             {
                 if (mission.TargetId[0] == 2)
                 {
@@ -576,7 +579,7 @@ namespace Alvario.MyPlanetEarth.Manager
                     return;
                 }
             }
-            else if (mission.Type == MissionType.Greater || mission.Type == MissionType.Achieve || mission.Type == MissionType.Increase)
+            else if (checkTypes == MissionCheckTypes.Less || mission.Type == MissionType.Greater || mission.Type == MissionType.Achieve || mission.Type == MissionType.Increase)
             {
                 if (mission.TargetId[0] == 1)
                 {
