@@ -157,6 +157,20 @@ namespace MyPlanetEarth.Tests
             player.Wait(2f);
             Assert.True(Vector3.Distance(start, car.transform.position) > 1f);
 
+            // Fewer houses, less traffic: as many cars leave as the traffic no longer carries, each once, also after the
+            // vehicles restarted as the level editor restarts them when it loads a scenario.
+            House[] houses = { Place<House>(player, "House", 3, -1), Place<House>(player, "House", 1, 1), Place<House>(player, "House", 4, 1), Place<House>(player, "House", 3, 2) };
+            VehicleManager.Instance.Stop();
+            VehicleManager.Instance.Setup();
+            player.Wait(4f);
+            Assert.True(player.WaitUntil(() => Object.FindObjectsOfType<Vehicle>().Length == 3, 10f));
+            foreach (House house in houses.Take(3))
+            {
+                house.Delete();
+            }
+            player.Wait(5f);
+            Assert.Equal(2, Object.FindObjectsOfType<Vehicle>().Length);
+
             // Without the money for a road the road button refuses, as the shop does.
             GameManager.Instance.Money = 0;
             Assert.True(player.Click("HUD/roadButton"));

@@ -54,6 +54,7 @@ namespace Alvario.MyPlanetEarth.Manager {
             }
 
             StopAllCoroutines();
+            GameManager.Instance.GameValues.Traffic.OnValueChanged -= OnTrafficChanged;
             _vehicles.Clear();
             _vehicleCount.Clear();
         }
@@ -165,13 +166,9 @@ namespace Alvario.MyPlanetEarth.Manager {
                 return;
             }
             
-            List<Vehicle> vehicles = new List<Vehicle>();
-            
             for(int i = 0; i < difference; i++) {
-                vehicles.Add(RandomUtility.GetRandomElement(_vehicles));
-            }
-
-            foreach (Vehicle vehicle in vehicles) {
+                Vehicle vehicle = RandomUtility.GetRandomElement(_vehicles);
+                RemoveVehicle(vehicle);
                 vehicle.FadeOut();
             }
         }
