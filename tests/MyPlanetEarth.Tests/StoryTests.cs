@@ -149,6 +149,21 @@ namespace MyPlanetEarth.Tests
         });
 
         [Fact]
+        public void EventOnAnUpgradeOfABuildingBuiltWhilePlayingIsTriggered() => Isolated.Run(() =>
+        {
+            using GamePlayer player = TestGame.ShowScenario();
+            GameEventsTemplate.GetConfigs().Add(new GameEventsTemplate { Id = 3, Name = "LumberjackUpgradedEvent", Condition = "upgrades_unlocked(1) > 0", Action = "start_sequence(1)", Scenarios = new[] { 1 } });
+            Assert.True(player.Click("Canvas/PlanetMenu/taskDisplayer/button"));
+            TestGame.WaitForLevel(player);
+            player.Wait(1f);
+
+            var lumberjack = Place<Alvario.MyPlanetEarth.Interactables.Buildings.ResourceBuildings.Lumberjack>(player, "Lumberjack", 5, -3);
+            Assert.False(GameManager.Instance.EventManager.IsEventFinished(3));
+            lumberjack.UpgradeState.UnlockUpgrade(UpgradesTemplate.GetConfig(1));
+            Assert.True(GameManager.Instance.EventManager.IsEventFinished(3));
+        });
+
+        [Fact]
         public void ReleaseBuildAsksItsQuestionsAtFiveMinutesAndTakesTheAnswersGroupByGroup() => Isolated.Run(() =>
         {
             using GamePlayer player = TestGame.StartNewGame();

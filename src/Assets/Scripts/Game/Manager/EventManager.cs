@@ -211,6 +211,7 @@ namespace Alvario.MyPlanetEarth.Manager
             
             BuildingManager.Instance.OnBuildingRegistered += CheckBuildings;
             BuildingManager.Instance.OnBuildingUnregistered += CheckBuildings;
+            BuildingManager.Instance.OnBuildingRegistered += RegisterBuildingEvents;
 
             GameManager.Instance.TechnologyUpgrades.OnTechnologyUnlocked += CheckTechnologies;
             GameManager.Instance.EducationProgramUpgrades.OnEducationProgramUnlocked += CheckEducationPrograms;
@@ -260,6 +261,7 @@ namespace Alvario.MyPlanetEarth.Manager
 
             BuildingManager.Instance.OnBuildingRegistered -= CheckBuildings;
             BuildingManager.Instance.OnBuildingUnregistered -= CheckBuildings;
+            BuildingManager.Instance.OnBuildingRegistered -= RegisterBuildingEvents;
 
             GameManager.Instance.TechnologyUpgrades.OnTechnologyUnlocked -= CheckTechnologies;
             GameManager.Instance.EducationProgramUpgrades.OnEducationProgramUnlocked -= CheckEducationPrograms;
@@ -289,6 +291,18 @@ namespace Alvario.MyPlanetEarth.Manager
             GameManager.Instance.GameValues.NuclearTrashCapacity.OnValueChanged -= CheckNuclearTrash;
             
             GameManager.Instance.SequenceManager.OnSequenceFinished -= CheckScriptingConditions;
+        }
+
+        private void RegisterBuildingEvents(Building building)
+        {
+            building.UpgradeState.OnUnlockUpgrade += CheckUpgrades;
+
+            if (building is ProcessBuilding processBuilding)
+            {
+                processBuilding.Storage.OnItemAdded += CheckInternalStorage;
+                processBuilding.Storage.OnItemRemoved += CheckInternalStorage;
+                processBuilding.Storage.OnStorageCleared += CheckInternalStorage;
+            }
         }
     }
 }
