@@ -92,6 +92,10 @@ namespace MyPlanetEarth.Tests
             Vector3[] map = Object.FindObjectsOfType<MapResource>().Select(r => r.transform.position).OrderBy(p => p.x).ThenBy(p => p.z).ToArray();
             Assert.NotEmpty(BaseGrid.Instance.WorldTrash.ContainerList);
             Vector3 trash = BaseGrid.Instance.WorldTrash.ContainerList[0].transform.position;
+            GameManager.Instance.SequenceManager.StartSequence(2);
+            Assert.True(player.WaitUntil(() => player.Screen().Contains("_text: \"Nature is suffering. Build cleaner and plant forests!\""), 5f));
+            Assert.True(player.Click("HUD/dialogueUI/_continueButton"));
+            Assert.True(player.WaitUntil(() => !GameManager.Instance.SequenceManager.InSequence(), 2f));
             LeaveToPlanetMenu(player);
             var saved = SavegameManager.Instance.CurrentSavegame.GameStatsSaveData;
             int wood = SavegameManager.Instance.CurrentSavegame.GlobalStorageSaveData.Items[1];
@@ -112,6 +116,7 @@ namespace MyPlanetEarth.Tests
             Assert.Equal(wood, GlobalStorage.Instance.GetItemCountInStorage(ResourceTemplate.GetConfig(1)));
             Assert.Equal(saved.Ecology, ecology);
             Assert.Equal(saved.Money, money);
+            Assert.True(GameManager.Instance.SequenceManager.IsSequenceFinished(2));
             Assert.Equal(before.StatisticsIntervals.Select(i => i.Ecology), StatisticsManager.Instance.StatisticsIntervals.Select(i => i.Ecology));
             Assert.True(player.WaitUntil(() => InfluencerManager.Instance.ActiveInfluencerWatchers.Count == before.InfluencerWatcherSavedata.activeInfluencerWatcher.Count, 2f) && InfluencerManager.Instance.ActiveInfluencerWatchers.Any());
         });

@@ -360,6 +360,7 @@ namespace Alvario.MyPlanetEarth.Manager
 
             gameValues.Save(saveData);
             eventManager.Save(saveData);
+            sequenceManager.Save(saveData);
             populationNeeds.Save(saveData);
             technologyUpgrades.Save(saveData);
             educationProgramUpgrades.Save(saveData);
@@ -381,6 +382,7 @@ namespace Alvario.MyPlanetEarth.Manager
 
             gameValues.Load(savegameData);
             eventManager.Load(savegameData);
+            sequenceManager.Load(savegameData);
             populationNeeds.Load(savegameData);
             technologyUpgrades.Load(savegameData);
             educationProgramUpgrades.Load(savegameData);
