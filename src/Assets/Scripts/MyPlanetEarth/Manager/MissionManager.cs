@@ -163,7 +163,7 @@ namespace Alvario.MyPlanetEarth.Manager
         {
             for (int i = 0; i < mission.configTarget.Count; i++)
             {
-                MissionGeneralTemplate generalTemplate = Config.Instance.GetConfigs<MissionGeneralTemplate>(24).Where(x => x.Name == mission.configTarget[i]).FirstOrDefault();
+                MissionGeneralTemplate generalTemplate = Config.Instance.GetConfigs<MissionGeneralTemplate>(Config.ConfigID.MissionGeneralTemplate).Where(x => x.Name == mission.configTarget[i]).FirstOrDefault();
 
                 if (generalTemplate != null)
                 {
@@ -172,7 +172,7 @@ namespace Alvario.MyPlanetEarth.Manager
                     mission.Value = float.Parse(mission.configValue, CultureInfo.InvariantCulture.NumberFormat);
                 }
 
-                TechnologiesTemplate techTemplate = Config.Instance.GetConfigs<TechnologiesTemplate>(13).Where(x => x.Name == mission.configTarget[i]).FirstOrDefault();
+                TechnologiesTemplate techTemplate = Config.Instance.GetConfigs<TechnologiesTemplate>(Config.ConfigID.TechnologiesTemplate).Where(x => x.Name == mission.configTarget[i]).FirstOrDefault();
 
                 if (techTemplate != null)
                 {
@@ -181,7 +181,7 @@ namespace Alvario.MyPlanetEarth.Manager
                     mission.Value = float.Parse(mission.configValue, CultureInfo.InvariantCulture.NumberFormat);
                 }
 
-                MissionBuildingsTemplate buildingTemplate = Config.Instance.GetConfigs<MissionBuildingsTemplate>(22).Where(x => x.Name == mission.configTarget[i]).FirstOrDefault();
+                MissionBuildingsTemplate buildingTemplate = Config.Instance.GetConfigs<MissionBuildingsTemplate>(Config.ConfigID.MissionBuildingsTemplate).Where(x => x.Name == mission.configTarget[i]).FirstOrDefault();
 
                 if (buildingTemplate != null)
                 {
@@ -190,7 +190,7 @@ namespace Alvario.MyPlanetEarth.Manager
                     mission.Value = float.Parse(mission.configValue, CultureInfo.InvariantCulture.NumberFormat);
                 }
 
-                MissionItemsTemplate itemTemplate = Config.Instance.GetConfigs<MissionItemsTemplate>(23).Where(x => x.Name == mission.configTarget[i]).FirstOrDefault();
+                MissionItemsTemplate itemTemplate = Config.Instance.GetConfigs<MissionItemsTemplate>(Config.ConfigID.MissionItemsTemplate).Where(x => x.Name == mission.configTarget[i]).FirstOrDefault();
 
                 if (itemTemplate != null)
                 {
@@ -284,13 +284,13 @@ namespace Alvario.MyPlanetEarth.Manager
 
             switch (configId)
             {
-                case 24:
+                case Config.ConfigID.MissionGeneralTemplate:
                     newCharacterMission = GetGeneralMission(missionId);
                     break;
-                case 22:
+                case Config.ConfigID.MissionBuildingsTemplate:
                     newCharacterMission = GetBuildingMission(missionId);
                     break;
-                case 23:
+                case Config.ConfigID.MissionItemsTemplate:
                     newCharacterMission = GetItemMission(missionId);
                     break;
 
