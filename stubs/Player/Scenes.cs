@@ -12,7 +12,7 @@ namespace MyPlanetEarth.Player
         // The first scene of the build: Entry, the splash screen and the persistent managers.
         public const string First = "SplashScreen";
         public const string PlanetMenu = "PlanetMenu";
-        // The config module's own example scene (Modules/Config/Scripts/Example), opened on its own: the player's argument names it.
+        // The config module's own example scene (src/Alvario/Modules/ConfigModule/Example), opened on its own: the player's argument names it.
         public const string ConfigExample = "ConfigExample";
 
         // The player hands this to SceneManager.SceneBuilder; a level's scene is named after its level id.
