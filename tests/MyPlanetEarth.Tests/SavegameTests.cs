@@ -7,6 +7,7 @@ using Alvario.MyPlanetEarth.Grids;
 using Alvario.MyPlanetEarth.Interactables;
 using Alvario.MyPlanetEarth.Interface.Menu.Menus;
 using Alvario.MyPlanetEarth.Interface.Menu.Menus.Helper;
+using Alvario.MyPlanetEarth.Interface.Popups.Helper;
 using Alvario.MyPlanetEarth.Manager;
 using MyPlanetEarth.Player;
 using UnityEngine;
@@ -119,6 +120,27 @@ namespace MyPlanetEarth.Tests
             Assert.True(GameManager.Instance.SequenceManager.IsSequenceFinished(2));
             Assert.Equal(before.StatisticsIntervals.Select(i => i.Ecology), StatisticsManager.Instance.StatisticsIntervals.Select(i => i.Ecology));
             Assert.True(player.WaitUntil(() => InfluencerManager.Instance.ActiveInfluencerWatchers.Count == before.InfluencerWatcherSavedata.activeInfluencerWatcher.Count, 2f) && InfluencerManager.Instance.ActiveInfluencerWatchers.Any());
+        });
+
+        [Fact]
+        public void ContinueInTheScenarioMenuLoadsTheNewestSave() => Isolated.Run(() =>
+        {
+            using GamePlayer player = TestGame.StartNewGame();
+            LeaveToPlanetMenu(player);
+            TestGame.ShowScenario(player);
+            player.Click("Canvas/PlanetMenu/taskDisplayer/button");
+            TestGame.WaitForLevel(player);
+            LeaveToPlanetMenu(player);
+            string newest = SavegameManager.Instance.SavegameInfos.OrderByDescending(i => i.DateTime).First().SavegameName;
+
+            Assert.True(player.Click("Canvas/PlanetMenu/devScenariosButton"));
+            player.Wait(0.5f);
+            player.Click("ScenarioMenu/continueButton");
+            player.Wait(0.5f);
+            Assert.Equal(2, Object.FindObjectsOfType<SavegameDisplayer>().Length);
+            Assert.True(player.Click("LoadGamePopup(Clone)/continueButton"));
+            Assert.Equal(newest, SavegameManager.Instance.CurrentSavegame.Id.ToString());
+            TestGame.WaitForLevel(player);
         });
 
         [Fact]

@@ -63,7 +63,8 @@ namespace Alvario.MyPlanetEarth.Interface.Popups
                     displayer.Setup(savegameInfo, true);
                     displayer.Toggle.onValueChanged.AddListener((value) => { this.ChangedSelection(tmpCounter, value); });
                     counter++;
-                    if (counter == this.savegameInfos.Count)
+                    // The newest savegame (the list is newest first) is the one to continue until the player picks another.
+                    if (tmpCounter == 0)
                     {
                         displayer.Toggle.onValueChanged.Invoke(true);
                     }
