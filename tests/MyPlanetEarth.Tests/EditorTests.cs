@@ -57,12 +57,7 @@ namespace MyPlanetEarth.Tests
         [Fact]
         public void ScenarioExportedToAFileImportsBackAWrongLevelIsRefusedAndPublishReachesTheConfigServer() => Isolated.Run(() =>
         {
-            string configs = Path.Combine(Application.persistentDataPath, "..", "Configs");
-            Directory.CreateDirectory(configs);
-            foreach (string sheet in Directory.GetFiles(Path.Combine(System.AppContext.BaseDirectory, "Configs")))
-            {
-                File.Copy(sheet, Path.Combine(configs, Path.GetFileName(sheet)));
-            }
+            string configs = CopyConfigs();
             using GamePlayer player = OpenEditor(new GamePlayer(TextWriter.Null) { ConfigsDir = configs });
             GridResources resources = BaseGrid.Instance.GridResources;
 
@@ -98,6 +93,55 @@ namespace MyPlanetEarth.Tests
             Assert.True(ScenariosJsonTemplate.GetConfigs().Single(s => s.Id == id).Published);
             Assert.Equal("ScenarioName Grün", ScenariosJsonTemplate.GetConfigs().Single(s => s.Id == id).Name);
         });
+
+        [Fact]
+        public void APublishedScenarioStartsWithTheStartValuesSetInTheEditor() => Isolated.Run(() =>
+        {
+            using GamePlayer player = OpenEditor(new GamePlayer(TextWriter.Null) { ConfigsDir = CopyConfigs() });
+            Assert.True(player.Click("openScenarioSettingsPopupButton"));
+            player.Wait(0.5f);
+            Assert.True(player.Click("StartEcology/_inputField"));
+            player.Type("0");
+            Assert.True(player.Click("StartEconomy/_inputField"));
+            player.Type("0");
+            Assert.True(player.Click("applyButton"));
+            ScenariosTemplate scenario = IngameLevelEditorManager.Instance.ScenarioData;
+            Assert.Equal(1000, scenario.StartEcology);
+            Assert.True(player.Click("publishScenarioButton"));
+            player.Wait(0.5f);
+            Assert.True(player.Click("acceptButton"));
+            Assert.True(player.WaitUntil(() => Config.Instance.IsLoaded && IngameLevelEditorManager.Instance.CurrentScenarioExistsInConfig(), 10f));
+
+            Assert.True(player.Click("HUD/settingsButton"));
+            player.Wait(1f);
+            Assert.True(player.Click("ScenarioSettingsMenu/leftButton"));
+            Assert.True(player.WaitUntil(() => Object.FindObjectOfType<Alvario.MyPlanetEarth.Interface.Menu.Earth>() != null, 20f));
+            player.Wait(1f);
+            Assert.True(player.Click("Canvas/PlanetMenu/devScenariosButton"));
+            player.Wait(0.5f);
+            Assert.True(player.Click("Canvas/ScenarioMenu/scenarioParent/ScenarioDisplayer(Clone)#2"));
+            player.Wait(0.5f);
+            Assert.True(player.Click("ScenarioMenu/newGameButton"));
+            player.Wait(0.5f);
+            Assert.True(player.Click("NewGamePopup(Clone)/inputField"));
+            player.Type("Mine");
+            Assert.True(player.Click("NewGamePopup(Clone)/button"));
+            Assert.True(player.WaitUntil(() => LevelManager.Instance.LoadingFinished, 60f));
+            Assert.Equal(scenario.Id, GameManager.Instance.CurrentScenario.Id);
+            Assert.Equal(1000f, GameManager.Instance.Ecology);
+            Assert.Equal(1000f, GameManager.Instance.Economy);
+        });
+
+        private static string CopyConfigs()
+        {
+            string configs = Path.Combine(Application.persistentDataPath, "..", "Configs");
+            Directory.CreateDirectory(configs);
+            foreach (string sheet in Directory.GetFiles(Path.Combine(System.AppContext.BaseDirectory, "Configs")))
+            {
+                File.Copy(sheet, Path.Combine(configs, Path.GetFileName(sheet)));
+            }
+            return configs;
+        }
 
         private static GamePlayer OpenEditor(GamePlayer player = null)
         {

@@ -259,6 +259,9 @@ namespace Alvario.MyPlanetEarth.IngameLevelEditor
         {
             ScenarioData.Savegame = SavegameManager.Instance.EditorSave();
             ScenarioData.Savegame.GameStatsSaveData.Money = ScenarioData.StartMoney;
+            ScenarioData.Savegame.GameStatsSaveData.Ecology = ScenarioData.StartEcology;
+            ScenarioData.Savegame.GameStatsSaveData.Economy = ScenarioData.StartEconomy;
+            ScenarioData.Savegame.GameStatsSaveData.Social = ScenarioData.StartSocial;
             StartCoroutine(UploadScenario(ScenarioData, publish));
         }
 
