@@ -95,6 +95,25 @@ namespace MyPlanetEarth.Tests
         });
 
         [Fact]
+        public void TheBrushLeftOpenWhileImportingPaintsTheImportedScenario() => Isolated.Run(() =>
+        {
+            using GamePlayer player = OpenEditor();
+            string file = Path.Combine(Application.persistentDataPath, "island.json");
+            player.Run("file " + file);
+            Assert.True(player.Click("localExportScenarioButton"));
+            Assert.True(player.Click("brushButton"));
+            player.Wait(0.5f);
+            Import(player, file);
+
+            player.Run("mouse 960 540 down");
+            player.Run("mouse 960 540 up");
+            CellPropertyInfo painted = Assert.Single(IngameLevelEditorManager.Instance.ScenarioData.GridSettings.cells);
+            Assert.Contains("Salzstollen-Zellen: 1", player.Screen());
+            Assert.True(player.Click("brushButton"));
+            Assert.Equal(CellPropertyType.BARREN, BaseGrid.Instance.GetCell(painted.gridPosition).CellProperty);
+        });
+
+        [Fact]
         public void APublishedScenarioStartsWithTheStartValuesSetInTheEditor() => Isolated.Run(() =>
         {
             using GamePlayer player = OpenEditor(new GamePlayer(TextWriter.Null) { ConfigsDir = CopyConfigs() });

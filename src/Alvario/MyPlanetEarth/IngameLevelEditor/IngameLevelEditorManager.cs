@@ -392,6 +392,10 @@ namespace Alvario.MyPlanetEarth.IngameLevelEditor
             _gridEditContext = new GridEditContext(DefaultGridManager.LoadDefaultGrid(), ScenarioData);
             BaseGrid.Instance.UpdateGrid();
             IngameLevelEditorHUD.Instance.OnCellsChanged(_gridEditContext);
+            if (_brush != null)
+            {
+                _brush.Setup(_gridEditContext);
+            }
         }
     }
 }
