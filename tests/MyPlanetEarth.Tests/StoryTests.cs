@@ -50,6 +50,27 @@ namespace MyPlanetEarth.Tests
             Assert.False(SavegameManager.Instance.AllowSave);
         });
 
+        // A win condition met before saving stays met in the loaded game, so the game is won once the others are met.
+        [Fact]
+        public void WinConditionMetInASavedGameCountsForTheWinAfterLoading() => Isolated.Run(() =>
+        {
+            using GamePlayer player = TestGame.StartNewGame();
+            Town(player, 5);
+            Assert.True(player.WaitUntil(() => MissionManager.Instance.VictoryMissionList[3].Completed, 3f));
+            Assert.True(player.Click("HUD/settingsButton"));
+            Assert.True(player.Click("Menus/ScenarioSettingsMenu/leftButton"));
+            Assert.True(player.WaitUntil(() => Object.FindObjectOfType<Earth>() != null, 10f));
+            TestGame.ShowScenario(player);
+            Assert.True(player.Click("saveFileDisplayer/saveFilesParent/SaveFileButton(Clone)/button"));
+            TestGame.WaitForLevel(player);
+            player.Wait(1f);
+
+            GameManager.Instance.Ecology = 700f;
+            GameManager.Instance.Economy = 700f;
+            GameManager.Instance.Social = 700f;
+            Assert.True(player.WaitUntil(() => GameOverManager.Instance.StateOfGame == GameOverManager.GameState.GameWon, 3f));
+        });
+
         [Fact]
         public void SocialDroppingToZeroLosesTheGame() => Isolated.Run(() =>
         {

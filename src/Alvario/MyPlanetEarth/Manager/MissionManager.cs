@@ -757,6 +757,7 @@ namespace Alvario.MyPlanetEarth.Manager
                     if (mission != null)
                     {
                         mission.CurrentValue = missionData.CurrentValue;
+                        mission.Completed = missionData.Completed;
                     }
                 }
             }
