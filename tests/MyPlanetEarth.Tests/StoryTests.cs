@@ -169,6 +169,27 @@ namespace MyPlanetEarth.Tests
             Assert.DoesNotContain("InfluencerUI(Clone)", player.Screen());
         });
 
+        // An event triggered just before leaving (its action waits for the next tick, the settings menu pauses) stays
+        // with its game: the next game neither plays its dialogue nor counts it as finished.
+        [Fact]
+        public void EventTriggeredJustBeforeLeavingDoesNotCarryIntoTheNextGame() => Isolated.Run(() =>
+        {
+            using GamePlayer player = TestGame.StartNewGame();
+            player.Wait(1.3f);
+            Place<Placeable>(player, "University", 5, -3);
+            Assert.True(GameManager.Instance.EventManager.IsEventFinished(1));
+            Assert.True(player.Click("HUD/settingsButton"));
+            Assert.True(player.Click("Menus/ScenarioSettingsMenu/leftButton"));
+            Assert.True(player.WaitUntil(() => Object.FindObjectOfType<Earth>() != null, 10f));
+
+            TestGame.ShowScenario(player);
+            Assert.True(player.Click("Canvas/PlanetMenu/taskDisplayer/button"));
+            TestGame.WaitForLevel(player);
+            player.Wait(3f);
+            Assert.False(GameManager.Instance.SequenceManager.InSequence());
+            Assert.False(GameManager.Instance.EventManager.IsEventFinished(1));
+        });
+
         [Fact]
         public void EventOnAnUpgradeOfABuildingBuiltWhilePlayingIsTriggered() => Isolated.Run(() =>
         {

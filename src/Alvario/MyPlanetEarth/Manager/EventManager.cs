@@ -70,6 +70,7 @@ namespace Alvario.MyPlanetEarth.Manager
             UnregisterEvents();
             
             _scripts.Clear();
+            _triggeredEvents.Clear();
             _finishedEvents.Clear();
         }
 
