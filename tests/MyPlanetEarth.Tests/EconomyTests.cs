@@ -148,6 +148,18 @@ namespace MyPlanetEarth.Tests
             Assert.True(player.WaitUntil(() => house.PopulationNeedPin != null, 5f));
             House.PopulationNeed need = house.CurrentNeed;
             GlobalStorage.Instance.AddToStorage(need.itemTemplate, need.ItemCount);
+
+            // The market hall's consumer requests list the request with its item and amount.
+            Place<Building>(player, "TradingHall", 2, 1);
+            Assert.True(player.Click("HUD/importExportButton"));
+            Assert.True(player.WaitUntil(() => Object.FindObjectOfType<MarketHallPopup>() != null, 2f));
+            Assert.True(player.Click("MarketHallPopup(Clone)/_pageTabGroup/ConsumerRequests/_button"));
+            string requests = player.Screen();
+            Assert.Contains($"_ingredientViewEntry/_productName: \"{TranslationManager.Instance.GetTranslation(need.itemTemplate.Name)}\"", requests);
+            Assert.Contains($"_ingredientViewEntry/_requiredAmountText: \"{need.ItemCount}/\"", requests);
+            Assert.True(player.Click("MarketHallPopup(Clone)/closeButton"));
+            player.Wait(0.5f);
+
             int money = GameManager.Instance.Money;
             int stored = GlobalStorage.Instance.GetItemCountInStorage(need.itemTemplate);
 
