@@ -194,8 +194,10 @@ namespace MyPlanetEarth.Tests
             int intervals = StatisticsManager.Instance.StatisticsIntervals.Count;
             player.Wait(StatisticsManager.StatisticsIntervalTime);
             Assert.Equal(intervals + 1, StatisticsManager.Instance.StatisticsIntervals.Count);
-            // The graph's details sum up the impacts of a sampled quarter minute.
+            // The graph's details sum up the impacts of a sampled minute; its marks count the game's minutes (no fifth one yet).
             Assert.True(player.Click("TownhallPopup(Clone)/_pageTabGroup/Graph/_button"));
+            Assert.True(GameManager.Instance.TotalGameTime < 300);
+            Assert.DoesNotContain("_units/_content/_unitPrefab(Clone): \"5'\"", player.Screen());
             Assert.NotEqual("0", Text(Object.FindObjectOfType<TownhallGraphDetailsView>().gameObject, "_summaryDisplay/Ecology/_valueText"));
 
             // Five sampled minutes: the left arrow scrolls the graph back; a press on the graph (its printed rectangle
