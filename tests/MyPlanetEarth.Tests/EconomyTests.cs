@@ -8,6 +8,7 @@ using Alvario.MyPlanetEarth.Environment.World;
 using Alvario.MyPlanetEarth.Interactables;
 using Alvario.MyPlanetEarth.Interactables.Buildings.EnergyBuildings;
 using Alvario.MyPlanetEarth.Interactables.Buildings.ProductionBuildings;
+using Alvario.MyPlanetEarth.Interactables.Buildings.RecyclingBuildings;
 using Alvario.MyPlanetEarth.Interactables.Buildings.ResourceBuildings;
 using Alvario.MyPlanetEarth.Interface;
 using Alvario.MyPlanetEarth.Interface.Popups;
@@ -127,7 +128,17 @@ namespace MyPlanetEarth.Tests
             Assert.True(plant.IsConditionPaused(Building.PauseConditions.NoAtomicTrashSpace));
             Assert.Equal(20, GameManager.Instance.GameValues.Energy.GetValue());
 
-            Assert.NotNull(Buy<Building>(player, "Recycling", "AtomicTrashDepony", 0, -1));
+            // The plant's popup links to the shop with the atomic depony selected, and its buy button buys that one.
+            Assert.True(player.Click(GamePlayer.PathOf(plant.gameObject)));
+            Assert.True(player.WaitUntil(() => Object.FindObjectOfType<ProductEnergyBuildingPopup>() != null, 2f));
+            player.Wait(0.5f);
+            Assert.True(player.Click("_energyResourceManagementSection/_shopButton"));
+            player.Wait(1f);
+            Assert.Contains("ShopPopup(Clone)/_shopInfoView/_headerText: \"Atomic Trash Depony\"", player.Screen());
+            Assert.True(player.Click("ShopPopup(Clone)/_shopInfoView/_button"));
+            player.Wait(1f);
+            Place(player, 0, -1);
+            Assert.IsType<AtomicTrashDepony>(At<Building>(0, -1));
             player.Wait(3f);
             Assert.False(plant.IsPaused());
             Assert.Equal(120, GameManager.Instance.GameValues.Energy.GetValue());

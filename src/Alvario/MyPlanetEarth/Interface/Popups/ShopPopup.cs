@@ -210,6 +210,7 @@ namespace Alvario.MyPlanetEarth.Interface.Popups
             int tab = 0;
 
             buildingToHighlight = building;
+            lastSelectedShopItemTemplate = building;
 
             if (EnergyBuildingsTemplate.GetConfigs().Contains(building))
             {
