@@ -118,10 +118,14 @@ namespace MyPlanetEarth.Tests
         public void ARunOfRoadsOrientsToItsNeighboursConnectsABuildingAndCarriesCars() => Isolated.Run(() =>
         {
             using GamePlayer player = TestGame.StartNewGame();
+            GameValues values = GameManager.Instance.GameValues;
+            (int traffic, int required) = (values.Traffic.GetValue(), values.TotalRequiredEnergy.GetValue());
             Buy(player, "Resource", "Lumberjack");
             Place(player, 5, 0);
             Lumberjack lumberjack = Object.FindObjectOfType<Lumberjack>();
             Assert.True(lumberjack.IsConditionPaused(Building.PauseConditions.NoRoad));
+            // Without a road it brings no traffic and needs no energy yet.
+            Assert.Equal((traffic, required), (values.Traffic.GetValue(), values.TotalRequiredEnergy.GetValue()));
             int roads = Object.FindObjectsOfType<Road>().Length;
             int waypoints = WaypointManager.Instance.Waypoints.Count;
 

@@ -295,6 +295,9 @@ namespace Alvario.MyPlanetEarth.Interactables
             BuildingManager.Instance.RegisterBuilding(this);
             base.Settle(originCell);
             SetPausedConditions();
+            // Counted again: the values leave out buildings without a road, and the road conditions of this building
+            // and its neighbours were only set while base.Settle computed them.
+            UpdateGameValues();
         }
 
         public void SettleFromShop(BaseCell originCell)
