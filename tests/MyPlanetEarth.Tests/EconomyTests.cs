@@ -51,6 +51,26 @@ namespace MyPlanetEarth.Tests
             Assert.True(player.Click("HUD/globalStorageButton"));
             player.Wait(0.5f);
             Assert.Contains("GlobalStorageViewEntry(Clone)/_itemCountText: \"" + (stored + 1) + "\"", player.Screen());
+
+            // The lumberjack's shop plants forest patches on free cells: each place plants a new forest for its price, also
+            // at the cell that the placement offers next (not again on the forest just planted).
+            Assert.True(player.Click("GlobalStoragePopup(Clone)/closeButton"));
+            player.Wait(0.5f);
+            Assert.True(player.Click(GamePlayer.PathOf(lumberjack.gameObject)));
+            Assert.True(player.WaitUntil(() => Object.FindObjectOfType<ResourceBuildingPopup>() != null, 2f));
+            player.Wait(0.5f);
+            int forests = GameManager.Instance.GameValues.Forest.GetValue();
+            int money = GameManager.Instance.Money;
+            Assert.True(player.Click("_resourceShopView/_buyButton"));
+            player.Wait(1f);
+            Assert.True(player.Click("BuyPopup(Clone)/acceptButton"));
+            player.Wait(1.5f);
+            Place(player, 4, 4);
+            Assert.NotNull(At<MapResource>(4, 4));
+            Assert.True(player.Click("HUD/navigationMenu/placeButton"));
+            player.Wait(0.5f);
+            Assert.Equal(forests + 2, GameManager.Instance.GameValues.Forest.GetValue());
+            Assert.Equal(money - 2 * ForestPatch.Template.BuildPrice, GameManager.Instance.Money);
         });
 
         [Fact]

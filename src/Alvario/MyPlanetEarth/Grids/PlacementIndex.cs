@@ -64,7 +64,8 @@ namespace Alvario.MyPlanetEarth.Grids
                     return PlacementValidationResult.WRONG_LAYER;
                 }
 
-                if (!cell.IsCellSettleable(placeable.PlaceLayer))
+                // A forest patch plants a new forest, so it takes a free cell only (a building replaces a map resource).
+                if (!cell.IsCellSettleable(placeable.PlaceLayer) || (placeable is ForestPatch && !cell.IsCellFree()))
                 {
                     return PlacementValidationResult.OCCUPIED;
                 }
