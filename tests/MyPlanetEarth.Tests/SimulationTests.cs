@@ -96,7 +96,7 @@ namespace MyPlanetEarth.Tests
             int money = GameManager.Instance.Money;
             Assert.True(UnityEngine.EventSystems.EventSystem.Click(autoCollect));
             Assert.True(player.WaitUntil(() => Object.FindObjectOfType<UpgradeUnlockPopup>() != null, 2f));
-            player.Click("UpgradeUnlockPopup(Clone)/_infoButton/_button");
+            Assert.True(player.Click("UpgradeUnlockPopup(Clone)/_infoButton/_button"));
             Assert.Equal(money, GameManager.Instance.Money);
             Assert.False(factory.UpgradeState.IsFeatureUnlocked(UpgradeConfigToken.UpgradeTargetToken.AUTO_COLLECT));
             Assert.True(player.Click("UpgradeUnlockPopup(Clone)/closeButton"));
@@ -164,6 +164,7 @@ namespace MyPlanetEarth.Tests
             float ecology = game.Ecology;
             Assert.True(player.WaitUntil(() => game.TotalGameTime == time + 1, 2f));
 
+            Assert.NotEqual(ecology, game.Ecology);
             Assert.Equal(ecology + game.BNEImpacts.GetImpacts().Sum(i => i.ecology.Truncate()), game.Ecology, 2);
             Assert.Equal(game.BNEImpacts.UnusedSpace * EnvironmentImpactsTemplate.GetConfig(1).ImpactEcology, game.BNEImpacts.UnusedSpaceImpact.ecology, 2);
             player.Wait(3f);
