@@ -77,8 +77,10 @@ namespace MyPlanetEarth.Tests
             Lumberjack second = Object.FindObjectsOfType<Lumberjack>().Single(l => l.OriginCell == null);
             Place(player, -16, 0);
             Assert.Null(second.OriginCell);
+            Assert.Contains("FadeOutText(Clone)/text: \"This building cannot stand here.\"", player.Screen());
             Place(player, 6, 1);
             Assert.Null(second.OriginCell);
+            Assert.Contains("FadeOutText(Clone)/text: \"This place is occupied.\"", player.Screen());
             Assert.Equal(money, GameManager.Instance.Money);
 
             Place(player, 8, 0);
