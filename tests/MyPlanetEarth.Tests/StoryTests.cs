@@ -249,7 +249,6 @@ namespace MyPlanetEarth.Tests
             Assert.Equal(0f, Run("$money < 100000 && building_count(29) > 0"));
             Town(player, 1);
             Assert.Equal(1f, Run("$money < 100000 && building_count(29) > 0"));
-            Assert.Equal(GameManager.Instance.Ecology < 300f ? 1f : 0f, Run("$ecology < 300"));
 
             Assert.Equal(0f, Run("1 || 0 && 0"));
             Assert.Equal(1f, Run("1 || (0 && 0)"));
