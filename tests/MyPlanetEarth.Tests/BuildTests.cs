@@ -95,14 +95,27 @@ namespace MyPlanetEarth.Tests
             Buy(player, "Resource", "Lumberjack");
             Place(player, 5, 0);
             Lumberjack lumberjack = Object.FindObjectOfType<Lumberjack>();
+            // A run of houses turned before the first: the next house stands turned too, and selecting it in edit mode
+            // and then another building leaves it so.
+            Buy(player, "Houses", "House");
+            ClickCell(player, 8, 0);
+            Assert.True(player.Click("HUD/navigationMenu/rotateButton"));
+            Place(player, 8, 0);
+            Place(player, 11, 0);
+            Assert.True(player.Click("HUD/navigationMenu/quitButton"));
+            player.Wait(1f);
+            House second = At<House>(11, 0);
+            Assert.Equal(90f, second.transform.eulerAngles.y, 1);
 
             Assert.True(player.Click("HUD/navigationMenuButton"));
             player.Wait(1f);
+            ClickCell(player, 11, 0);
             ClickCell(player, 4, -1);
             Assert.True(player.Click("HUD/navigationMenu/rotateButton"));
             Assert.True(player.Click("HUD/navigationMenu/placeButton"));
             Assert.Equal(PlaceableRotation.WEST, lumberjack.Rotation);
             Assert.Same(lumberjack, At<Lumberjack>(5, 0));
+            Assert.Equal(90f, second.transform.eulerAngles.y, 1);
 
             int money = GameManager.Instance.Money;
             ClickCell(player, 5, 0);

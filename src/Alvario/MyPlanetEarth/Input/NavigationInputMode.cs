@@ -297,7 +297,7 @@ namespace Alvario.MyPlanetEarth.Input
             }
 
             Placeable placeable = BuildingManager.InstantiatePlaceable(prefab);
-            placeable.transform.rotation = _placementContext.Placeable.transform.rotation;
+            placeable.Rotation = _placementContext.Placeable.Rotation;
 
             if (placeable is Field)
             {
