@@ -117,8 +117,9 @@ namespace MyPlanetEarth.Tests
             ProductEnergyBuilding plant = Buy<ProductEnergyBuilding>(player, "Energy", "WoodPowerPlant", -4, -1);
             player.Wait(2f);
             Assert.Equal(45, values.Energy.GetValue());
+            // One wood burns for its time (the first one burned out within a second, and a second one was taken).
             int burning = GlobalStorage.Instance.GetItemCountInStorage(wood);
-            Assert.True(burning < stored);
+            Assert.Equal(stored - 1, burning);
             player.Wait(20f);
             Assert.Equal(burning - 1, GlobalStorage.Instance.GetItemCountInStorage(wood));
 

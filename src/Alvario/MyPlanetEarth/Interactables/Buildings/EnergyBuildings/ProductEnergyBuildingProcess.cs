@@ -76,6 +76,7 @@ namespace Alvario.MyPlanetEarth.Interactables.Buildings.EnergyBuildings
             }
 
             SetTime();
+            currentValue = startValue;
             GlobalStorage.Instance.RemoveFromStorage(_building.ResourceTemplate, 1);
             ImpactEffectUI.PlayImpactUIEffect(_building);
 
