@@ -74,6 +74,43 @@ namespace MyPlanetEarth.Tests
         });
 
         [Fact]
+        public void PlantfarmHarvestsFromTheFieldBoughtInItsPopupAndAnIntensiveUpgradeSpeedsUpItsNextCycle() => Isolated.Run(() =>
+        {
+            using GamePlayer player = TestGame.StartNewGame();
+            Town(player);
+            Plantfarm farm = Buy<Plantfarm>(player, "Resource", "Plantfarm", 2, 2);
+            ResourceTemplate wheat = ResourceTemplate.GetConfig(4);
+            int money = GameManager.Instance.Money;
+            Assert.True(player.Click(GamePlayer.PathOf(farm.gameObject)));
+            Assert.True(player.WaitUntil(() => Object.FindObjectOfType<ResourceBuildingPopup>() != null, 2f));
+            player.Wait(0.5f);
+            Assert.True(player.Click("_resourceShopView/_buyButton"));
+            player.Wait(1f);
+            Assert.True(player.Click("BuyPopup(Clone)/acceptButton"));
+            player.Wait(1.5f);
+            Place(player, 2, 4);
+            Assert.True(player.Click("HUD/navigationMenu/quitButton"));
+            player.Wait(0.5f);
+            Assert.Single(farm.Fields);
+            Assert.Equal(money - farm.FieldTemplate.BuildPrice, GameManager.Instance.Money);
+
+            Assert.True(player.Click(GamePlayer.PathOf(farm.gameObject)));
+            Assert.True(player.WaitUntil(() => Object.FindObjectOfType<ResourceBuildingPopup>() != null, 2f));
+            player.Wait(0.5f);
+            Assert.Contains("ProductViewEntry(Clone)/_productName: \"Wheat\"", player.Screen());
+            Assert.True(player.Click("ProductViewEntry(Clone)/_productViewManagementSection/_productionButton"));
+            Assert.Same(wheat, farm.ResourceTemplate);
+            Assert.True(player.Click("ResourceBuildingPopup(Clone)/closeButton"));
+            Assert.True(player.WaitUntil(() => farm.Storage.GetItemCountInStorage(wheat) == 1, wheat.Time + 1f));
+
+            // Intensive planting, bought while the wheat grows, gives the next cycle its shorter time (the time was only
+            // read when a product was chosen, so the farm kept its old pace until then, and took the new one after a reload).
+            farm.UpgradeState.UnlockUpgrade(UpgradesTemplate.GetConfig(2));
+            Assert.True(player.WaitUntil(() => farm.Storage.GetItemCountInStorage(wheat) == 2, wheat.Time + 1f));
+            Assert.Equal(wheat.TimeIntensive, farm.ResourceBuildingProcess.StartValue);
+        });
+
+        [Fact]
         public void SawMillTurnsWoodIntoPlanksAndStoppingRefundsTheRunningCycle() => Isolated.Run(() =>
         {
             using GamePlayer player = TestGame.StartNewGame();
@@ -102,6 +139,17 @@ namespace MyPlanetEarth.Tests
             Assert.False(sawMill.IsProducing());
             Assert.True(sawMill.IsUserPaused());
             Assert.Equal(stored - 2, GlobalStorage.Instance.GetItemCountInStorage(wood));
+
+            // Intensive farming, bought while the cows grow, gives the next cycle its shorter time.
+            AnimalFarm farm = Place<AnimalFarm>(player, "AnimalFarm", 2, 2);
+            GlobalStorage.Instance.AddToStorage(ResourceTemplate.GetConfig(4), 4);
+            ProductsTemplate cows = ProductsTemplate.GetConfig(23);
+            farm.SetItem(cows);
+            player.Wait(1f);
+            Assert.True(farm.IsProducing());
+            farm.UpgradeState.UnlockUpgrade(UpgradesTemplate.GetConfig(18));
+            Assert.True(player.WaitUntil(() => farm.Storage.GetItemCountInStorage(cows) == 1, cows.Time + 1f));
+            Assert.Equal(cows.TimeIntensive, farm.ProductionProcess.StartValue);
         });
 
         [Fact]

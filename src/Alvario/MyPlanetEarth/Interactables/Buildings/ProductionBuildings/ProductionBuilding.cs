@@ -395,6 +395,7 @@ namespace Alvario.MyPlanetEarth.Interactables.Buildings.ProductionBuildings
             ImpactEffectUI.PlayImpactUIEffect(_building);
 
             _building.Storage.AddToStorage(template, ProductsTemplate.GetUpgradedOutput(_building));
+            SetProductionTime();
             EndProductionCycle();
         }
 

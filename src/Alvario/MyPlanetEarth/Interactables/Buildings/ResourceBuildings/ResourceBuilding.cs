@@ -305,6 +305,7 @@ namespace Alvario.MyPlanetEarth.Interactables.Buildings.ResourceBuildings
         private void HarvestFinished(Process process)
         {
             if (_building.ResourceTemplate == null) return;
+            SetProductionTime();
             _building.YieldHarvest();
             ImpactEffectUI.PlayImpactUIEffect(_building);
             _building.SetPausedConditions();
