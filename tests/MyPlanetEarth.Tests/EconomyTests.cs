@@ -15,6 +15,7 @@ using Alvario.MyPlanetEarth.Interface.Popups;
 using Alvario.MyPlanetEarth.Manager;
 using MyPlanetEarth.Player;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using Xunit;
 using static MyPlanetEarth.Tests.TestGame;
 using Object = UnityEngine.Object;
@@ -150,6 +151,18 @@ namespace MyPlanetEarth.Tests
             farm.UpgradeState.UnlockUpgrade(UpgradesTemplate.GetConfig(18));
             Assert.True(player.WaitUntil(() => farm.Storage.GetItemCountInStorage(cows) == 1, cows.Time + 1f));
             Assert.Equal(cows.TimeIntensive, farm.ProductionProcess.StartValue);
+
+            // The mill's pin names the missing wood, and then the energy shortage that comes on top of it.
+            GlobalStorage.Instance.RemoveFromStorage(wood, GlobalStorage.Instance.GetItemCountInStorage(wood));
+            sawMill.SetItem(planks);
+            player.Wait(1f);
+            Assert.True(EventSystem.Click(sawMill.ProblemPin.transform.Find("button").gameObject));
+            Assert.True(player.WaitUntil(() => player.Screen().Contains("FadeOutText(Clone)/text: \"Wood Missing\""), 1f));
+            At<WindPowerPlant>(-1, 1).Delete();
+            player.Wait(1f);
+            Assert.True(sawMill.IsConditionPaused(Building.PauseConditions.NoEnergy) && sawMill.IsConditionPaused(Building.PauseConditions.NoResource));
+            Assert.True(EventSystem.Click(sawMill.ProblemPin.transform.Find("button").gameObject));
+            Assert.True(player.WaitUntil(() => player.Screen().Contains("FadeOutText(Clone)/text: \"Not enough energy\""), 1f));
         });
 
         [Fact]

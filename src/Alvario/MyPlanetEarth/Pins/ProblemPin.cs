@@ -33,6 +33,7 @@ namespace Alvario.MyPlanetEarth.Pins
         {
             this.building = building;
             this.pauseCondition = pauseCondition;
+            productName = "";
 
             button.onClick.RemoveAllListeners();
             button.onClick.AddListener(Clicked);
