@@ -1,6 +1,7 @@
 using Alvario.MyPlanetEarth;
 using Alvario.MyPlanetEarth.Configuration.Templates;
 using Alvario.MyPlanetEarth.Console;
+using Alvario.MyPlanetEarth.Interface.Menu;
 using Alvario.MyPlanetEarth.Manager;
 using MyPlanetEarth.Player;
 using UnityEngine;
@@ -88,6 +89,19 @@ namespace MyPlanetEarth.Tests
             Assert.True(player.Click("_scenarioButtonRef"));
             player.Wait(0.5f);
             Assert.Contains(Tab + "\"Name: " + GameManager.Instance.CurrentScenario.ScenarioName + "\"", player.Screen());
+
+            // The tabs go on updating in the next game, whose game time starts again at 0.
+            Assert.True(player.Click("_runtimeButtonRef"));
+            player.Wait(20f);
+            Assert.True(player.Click("HUD/settingsButton"));
+            Assert.True(player.Click("Menus/ScenarioSettingsMenu/leftButton"));
+            Assert.True(player.WaitUntil(() => Object.FindObjectOfType<Earth>() != null, 10f));
+            TestGame.ShowScenario(player);
+            Assert.True(player.Click("Canvas/PlanetMenu/taskDisplayer/button"));
+            TestGame.WaitForLevel(player);
+            player.Wait(5f);
+            Assert.InRange(GameManager.Instance.TotalGameTime, 3, 10);
+            Assert.Contains("Game Time (Ticks): " + GameManager.Instance.TotalGameTime + "\"", player.Screen());
         }, developmentBuild: true);
 
         private static string BaseGridSize()

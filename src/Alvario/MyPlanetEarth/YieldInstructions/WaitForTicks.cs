@@ -13,7 +13,7 @@ namespace Alvario.MyPlanetEarth.YieldInstructions
         {
             get
             {
-                bool wait = GameManager.Instance.TotalGameTime < _startTicks + _ticks;
+                bool wait = GameManager.Instance.TotalGameTime >= _startTicks && GameManager.Instance.TotalGameTime < _startTicks + _ticks;
                 if (!wait)
                 {
                     _startTicks = GameManager.Instance.TotalGameTime;
