@@ -127,6 +127,11 @@ namespace MyPlanetEarth.Tests
             Transform energy = Alvario.MyPlanetEarth.Interface.GUI.HUD.Instance.EnergyDisplayer.transform.parent;
             Assert.Contains(HighlightingManager.Instance.HighlighterList, h => h != null && h.transform.parent == energy);
             player.Wait(1f);
+            // The influencer icon restarts the step: its highlight is shown again, and the first one goes.
+            Assert.True(player.Click("HUD/tutorialButtonPosition/TutorialInfluencerIcon(Clone)"));
+            player.Wait(1f);
+            Assert.Equal("tutorialText4", TutorialManager.Instance.CurrentElement.TranslationKey);
+            Assert.Single(HighlightingManager.Instance.HighlighterList, h => h != null && h.transform.parent == energy);
             Assert.True(player.Click(bubble));
             player.Wait(1f);
             Assert.True(player.Click(bubble));

@@ -1069,6 +1069,7 @@ namespace Alvario.MyPlanetEarth.Manager {
             }
 
             highlighterList.Clear();
+            HighlightingManager.Instance.DestroyAllHighlighter();
         }
 
         #endregion
