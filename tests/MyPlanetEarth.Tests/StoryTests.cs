@@ -145,6 +145,17 @@ namespace MyPlanetEarth.Tests
             Assert.Equal(2, TutorialManager.Instance.SequenceIterator);
             Assert.Equal(3, TutorialManager.Instance.ElementIterator);
             Assert.Null(GamePlayer.Find("HUD/roadButton/GlowHighlighting(Clone)"));
+
+            // The level editor opened after the tutorial runs no tutorial.
+            Assert.True(player.Click("HUD/settingsButton"));
+            Assert.True(player.Click("Menus/ScenarioSettingsMenu/leftButton"));
+            Assert.True(player.WaitUntil(() => Object.FindObjectOfType<Earth>() != null, 10f));
+            player.Wait(1f);
+            Assert.True(player.Click("ingameEditorButton"));
+            Assert.True(player.WaitUntil(() => Alvario.MyPlanetEarth.Interface.GUI.IngameLevelEditorHUD.Instance != null && LevelManager.Instance.LoadingFinished, 30f));
+            player.Wait(3f);
+            Assert.True(TutorialManager.Instance == null);
+            Assert.DoesNotContain("InfluencerUI(Clone)", player.Screen());
         }, developmentBuild: true);
 
         [Fact]

@@ -56,6 +56,7 @@ namespace Alvario.MyPlanetEarth.Manager
         public void LoadIngameLevelEditorLevel(string sceneName)
         {
             IngameLevelEditorManager.Instance.InEditor = true;
+            scenariosTemplate = null;
 
             LoadingScreen.LoadResource().OnDone += (prefab) =>
             {
