@@ -93,9 +93,7 @@ namespace MyPlanetEarth.Tests
             // The tabs go on updating in the next game, whose game time starts again at 0.
             Assert.True(player.Click("_runtimeButtonRef"));
             player.Wait(20f);
-            Assert.True(player.Click("HUD/settingsButton"));
-            Assert.True(player.Click("Menus/ScenarioSettingsMenu/leftButton"));
-            Assert.True(player.WaitUntil(() => Object.FindObjectOfType<Earth>() != null, 10f));
+            TestGame.LeaveToPlanetMenu(player);
             TestGame.ShowScenario(player);
             Assert.True(player.Click("Canvas/PlanetMenu/taskDisplayer/button"));
             TestGame.WaitForLevel(player);

@@ -51,7 +51,7 @@ namespace MyPlanetEarth.Tests
             player.Click("NewGamePopup(Clone)/button");
             TestGame.WaitForLevel(player);
             Assert.Equal("6", SceneManager.GetActiveScene().name);
-            LeaveToPlanetMenu(player);
+            TestGame.LeaveToPlanetMenu(player);
             Assert.Equal("My Town", Assert.Single(SavegameManager.Instance.SavegameInfos).Name);
         });
 
@@ -65,7 +65,7 @@ namespace MyPlanetEarth.Tests
             string save = Assert.Single(Directory.GetFiles(SavegameManager.SavePath, "*.save"));
             Assert.Contains("\"AssetName\":\"Townhall\"", File.ReadAllText(save));
 
-            LeaveToPlanetMenu(player);
+            TestGame.LeaveToPlanetMenu(player);
             TestGame.ShowScenario(player);
             Assert.Single(Directory.GetFiles(SavegameManager.SavePath, "*.save"));
             Assert.Single(Object.FindObjectsOfType<SaveFileButton>());
@@ -97,7 +97,7 @@ namespace MyPlanetEarth.Tests
             Assert.True(player.WaitUntil(() => player.Screen().Contains("_text: \"Nature is suffering. Build cleaner and plant forests!\""), 5f));
             Assert.True(player.Click("HUD/dialogueUI/_continueButton"));
             Assert.True(player.WaitUntil(() => !GameManager.Instance.SequenceManager.InSequence(), 2f));
-            LeaveToPlanetMenu(player);
+            TestGame.LeaveToPlanetMenu(player);
             var saved = SavegameManager.Instance.CurrentSavegame.GameStatsSaveData;
             int wood = SavegameManager.Instance.CurrentSavegame.GlobalStorageSaveData.Items[1];
             var before = SavegameManager.Instance.CurrentSavegame;
@@ -126,11 +126,11 @@ namespace MyPlanetEarth.Tests
         public void ContinueInTheScenarioMenuLoadsTheNewestSave() => Isolated.Run(() =>
         {
             using GamePlayer player = TestGame.StartNewGame();
-            LeaveToPlanetMenu(player);
+            TestGame.LeaveToPlanetMenu(player);
             TestGame.ShowScenario(player);
             player.Click("Canvas/PlanetMenu/taskDisplayer/button");
             TestGame.WaitForLevel(player);
-            LeaveToPlanetMenu(player);
+            TestGame.LeaveToPlanetMenu(player);
             string newest = SavegameManager.Instance.SavegameInfos.OrderByDescending(i => i.DateTime).First().SavegameName;
 
             Assert.True(player.Click("Canvas/PlanetMenu/devScenariosButton"));
@@ -147,13 +147,13 @@ namespace MyPlanetEarth.Tests
         public void DeletesOneSeveralAndAllSaves() => Isolated.Run(() =>
         {
             using GamePlayer player = TestGame.StartNewGame();
-            LeaveToPlanetMenu(player);
+            TestGame.LeaveToPlanetMenu(player);
             for (int i = 0; i < 3; i++)
             {
                 TestGame.ShowScenario(player);
                 player.Click("Canvas/PlanetMenu/taskDisplayer/button");
                 TestGame.WaitForLevel(player);
-                LeaveToPlanetMenu(player);
+                TestGame.LeaveToPlanetMenu(player);
             }
             TestGame.ShowScenario(player);
             Assert.Equal(4, Object.FindObjectsOfType<SaveFileButton>().Length);
@@ -184,13 +184,5 @@ namespace MyPlanetEarth.Tests
             Assert.Empty(Directory.GetFiles(SavegameManager.SavePath));
             Assert.Empty(SavegameManager.Instance.SavegameInfos);
         });
-
-        private static void LeaveToPlanetMenu(GamePlayer player)
-        {
-            Assert.True(player.Click("HUD/settingsButton"));
-            Assert.True(player.Click("Menus/ScenarioSettingsMenu/leftButton"));
-            Assert.True(player.WaitUntil(() => SceneManager.GetActiveScene().name == "PlanetMenu" && Object.FindObjectOfType<PlanetMenu>() != null, 10f));
-            player.Wait(1f);
-        }
     }
 }

@@ -57,9 +57,7 @@ namespace MyPlanetEarth.Tests
             using GamePlayer player = TestGame.StartNewGame();
             Town(player, 5);
             Assert.True(player.WaitUntil(() => MissionManager.Instance.VictoryMissionList[3].Completed, 3f));
-            Assert.True(player.Click("HUD/settingsButton"));
-            Assert.True(player.Click("Menus/ScenarioSettingsMenu/leftButton"));
-            Assert.True(player.WaitUntil(() => Object.FindObjectOfType<Earth>() != null, 10f));
+            LeaveToPlanetMenu(player);
             TestGame.ShowScenario(player);
             Assert.True(player.Click("saveFileDisplayer/saveFilesParent/SaveFileButton(Clone)/button"));
             TestGame.WaitForLevel(player);
@@ -147,10 +145,7 @@ namespace MyPlanetEarth.Tests
             Assert.Null(GamePlayer.Find("HUD/roadButton/GlowHighlighting(Clone)"));
 
             // The level editor opened after the tutorial runs no tutorial.
-            Assert.True(player.Click("HUD/settingsButton"));
-            Assert.True(player.Click("Menus/ScenarioSettingsMenu/leftButton"));
-            Assert.True(player.WaitUntil(() => Object.FindObjectOfType<Earth>() != null, 10f));
-            player.Wait(1f);
+            LeaveToPlanetMenu(player);
             Assert.True(player.Click("ingameEditorButton"));
             Assert.True(player.WaitUntil(() => Alvario.MyPlanetEarth.Interface.GUI.IngameLevelEditorHUD.Instance != null && LevelManager.Instance.LoadingFinished, 30f));
             player.Wait(3f);
@@ -194,9 +189,7 @@ namespace MyPlanetEarth.Tests
             player.Wait(1.3f);
             Place<Placeable>(player, "University", 5, -3);
             Assert.True(GameManager.Instance.EventManager.IsEventFinished(1));
-            Assert.True(player.Click("HUD/settingsButton"));
-            Assert.True(player.Click("Menus/ScenarioSettingsMenu/leftButton"));
-            Assert.True(player.WaitUntil(() => Object.FindObjectOfType<Earth>() != null, 10f));
+            LeaveToPlanetMenu(player);
 
             TestGame.ShowScenario(player);
             Assert.True(player.Click("Canvas/PlanetMenu/taskDisplayer/button"));

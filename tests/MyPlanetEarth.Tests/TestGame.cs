@@ -4,6 +4,7 @@ using Alvario.MyPlanetEarth.Configuration;
 using Alvario.MyPlanetEarth.Grids;
 using Alvario.MyPlanetEarth.Interactables;
 using Alvario.MyPlanetEarth.Interface.Menu;
+using Alvario.MyPlanetEarth.Interface.Menu.Menus;
 using Alvario.MyPlanetEarth.Interface.Menu.Menus.Helper;
 using Alvario.MyPlanetEarth.Interface.Popups.Helper;
 using Alvario.MyPlanetEarth.Manager;
@@ -11,6 +12,7 @@ using MyPlanetEarth.Player;
 using Unity.Mathematics;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
 using Xunit;
 using Object = UnityEngine.Object;
 
@@ -60,6 +62,15 @@ namespace MyPlanetEarth.Tests
             Assert.True(player.WaitUntil(() => Object.FindObjectOfType<Earth>() != null && Config.Instance.IsLoaded, 20f));
             player.Wait(1f);
             return player;
+        }
+
+        // Leaves the level through the settings menu's left button, which saves, and waits for the planet menu.
+        public static void LeaveToPlanetMenu(GamePlayer player)
+        {
+            Assert.True(player.Click("HUD/settingsButton"));
+            Assert.True(player.Click("Menus/ScenarioSettingsMenu/leftButton"));
+            Assert.True(player.WaitUntil(() => SceneManager.GetActiveScene().name == "PlanetMenu" && Object.FindObjectOfType<PlanetMenu>() != null, 10f));
+            player.Wait(1f);
         }
 
         public static void WaitForLevel(GamePlayer player)
